@@ -1,0 +1,4 @@
+namespace Valrozo.CYREZA.Cmd
+{
+  public delegate void CXCommandGroupChangedEventHandler(object sender, CXCommandGroupChangedEventArgs e);
+}

@@ -1,0 +1,4 @@
+namespace Valrozo.CYREZA.Cmd
+{
+  public delegate void CXCommandPropertyChangedEventHandler(object sender, CXCommandPropertyChangedEventArgs e);
+}

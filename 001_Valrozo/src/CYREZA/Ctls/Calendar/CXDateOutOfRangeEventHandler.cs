@@ -1,0 +1,5 @@
+namespace Valrozo.CYREZA.Ctls.Calendar
+{
+	//-----------------------------------------------------------------------------------------
+	public delegate void CXDateOutOfRangeEventHandler(object sender, CXDateOutOfRangeEventArgs e);
+}

@@ -1,0 +1,9 @@
+namespace Valrozo.CYREZA.Ctls.PicturePanel
+{
+  public enum InsetImageActionType
+  {
+    Set,
+    Unset,
+    Insert
+  }
+}

@@ -1,0 +1,5 @@
+namespace Valrozo.CYREZA.Ctls.TabC
+{
+	//-----------------------------------------------------------------------------------------
+	public delegate void PageBeforeRemoveEventHandler(object sender, CXPageBeforeRemoveEventArgs e);
+}

@@ -1,0 +1,5 @@
+namespace Valrozo.CYREZA.Ctls.TabC
+{
+	//-----------------------------------------------------------------------------------------
+	public delegate void PageIndexChangedEventHandler(object sender, CXPageIndexChangedEventArgs e);
+}

@@ -1,0 +1,4 @@
+namespace Valrozo.CYREZA.Ctls.TabC
+{
+	public delegate void PageRemovedEventHandler(object sender, CXPageCollChangedEventArgs e);
+}

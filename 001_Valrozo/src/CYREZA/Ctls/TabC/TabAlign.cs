@@ -1,0 +1,10 @@
+namespace Valrozo.CYREZA.Ctls.TabC
+{
+  public enum TabAlign
+  {
+    Top,
+    Bottom,
+    Left,
+    Right
+  }
+}

@@ -1,0 +1,8 @@
+namespace Valrozo.CYREZA.Ctls.TabC
+{
+  public enum TabControlType
+  {
+    Standard,
+    TileWin
+  }
+}

@@ -1,0 +1,5 @@
+namespace Valrozo.CYREZA.Ctls.Table.Model
+{
+  //-----------------------------------------------------------------------------------------
+  public delegate void CXColPropertyChangedEventHandler(object sender, CXColPropertyChangedEventArgs e);
+}

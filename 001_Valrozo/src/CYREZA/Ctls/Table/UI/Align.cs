@@ -1,0 +1,8 @@
+namespace Valrozo.CYREZA.Ctls.Table.UI
+{
+  public enum Align
+  {
+    Top
+    , Side
+  }
+}

@@ -1,0 +1,4 @@
+namespace Valrozo.CYREZA.Ctls.Table.UI
+{
+	public delegate void CXCellMouseDownEventHandler(object sender, CXCellMouseDownEventArgs e);
+}

@@ -1,0 +1,7 @@
+namespace Valrozo.CYREZA.Ctls.Table.UI.Editor
+{
+  public interface ICXEditStartArgProvider
+  {
+    CXEditingStartArgument GetEditingStartArgument();
+  }
+}

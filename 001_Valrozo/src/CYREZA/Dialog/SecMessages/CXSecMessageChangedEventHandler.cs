@@ -1,0 +1,4 @@
+namespace Valrozo.CYREZA.Dialog.SecMessages
+{
+  public delegate void CXSecMessageChangedEventHandler(object sender, CXSecMessageChaEventArgs e);
+}

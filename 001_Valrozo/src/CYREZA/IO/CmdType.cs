@@ -1,0 +1,12 @@
+namespace Valrozo.CYREZA.IO
+{	
+	/// <summary>
+	/// New is the default command type.
+	/// </summary>
+	public enum CmdType
+	{    
+		New,
+		Rename,
+		Delete
+	}
+}

@@ -1,0 +1,9 @@
+namespace Valrozo.CYREZA.Imaging.CXWia
+{
+	public enum AdfFormatAlign
+	{
+		Left,
+		Center,
+		Right,	
+	}    
+}

@@ -1,0 +1,9 @@
+namespace Valrozo.CYREZA.Imaging.CXWia
+{
+	public enum ScannerDocumentSizes
+	{
+		Unspecified,
+		A4,
+    Letter
+	}
+}

@@ -1,0 +1,11 @@
+namespace Valrozo.CYREZA.Imaging.CXWia
+{
+	public enum ScannerSelect
+	{
+    Unspecified,
+    Feed,
+    Flatbed,
+    Duplex,
+    FrontOnly 
+	}
+}

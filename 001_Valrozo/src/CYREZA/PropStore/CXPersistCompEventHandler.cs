@@ -1,0 +1,5 @@
+namespace Valrozo.CYREZA.PropStore
+{
+	//-----------------------------------------------------------------------------------------
+	public delegate void CXPersistCompEventHandler(object sender, CXCompSaveEventArgs e);
+}

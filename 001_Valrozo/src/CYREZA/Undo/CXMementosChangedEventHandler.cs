@@ -1,0 +1,6 @@
+using System;
+
+namespace Valrozo.CYREZA.Undo
+{
+  public delegate void CXMementosChangedEventHandler(object sender, EventArgs e);
+}

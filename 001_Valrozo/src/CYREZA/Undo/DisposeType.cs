@@ -1,0 +1,9 @@
+namespace Valrozo.CYREZA.Undo
+{
+  public enum DisposeType
+  {
+    None,
+    Undo,
+    Redo
+  }
+}

@@ -1,0 +1,48 @@
+using Valrozo.CYREZA;
+using Valrozo.CYREZA.Forms;
+using Valrozo.CYREZA.Ctls.Ext.MenuAndCmd.Cmd;
+using Valrozo.CYREZA.Ctls.Ext.MenuAndCmd.Opts;
+using Valrozo.CYREZA.Ctls.Ext.MenuAndCmd;
+using Valrozo.CYREZA.Dialog.MessageBox;
+using Valrozo.CYREZA.Dialog.FolderBrowserDlg;
+using Valrozo.Model;
+using Valrozo.Main;
+using Valrozo.RobinX;
+using Valrozo.Ctls;
+using Valrozo.CYREZA.Cfg;
+
+namespace Valrozo.Cmd.ProjEdit
+{
+    /// <summary>
+    /// A menu command that edits the selected project object and then opens its cmp box.
+    /// </summary>
+    public class EditAndOpenCmpBox : ProjHndlCmd
+    {
+
+        #region init
+
+        public EditAndOpenCmpBox(ProjHandler projHndl)
+            : base(projHndl)
+        {
+            L_Init();
+        }
+
+        private void L_Init()
+        {
+            this.Name = "cmdEditWCmpBox";
+            this.Text = CXResMan.RM.GetString("cmdProjEditEditWCBoxTxt");
+        }
+
+        #endregion init
+
+        #region CXMenuCmd aktuell
+
+        public override void perform()
+        {
+            this.ProjHandler.EditSelectedObjectAndOpenCmpBox();
+        }
+
+        #endregion CXMenuCmd aktuell
+
+    }
+}

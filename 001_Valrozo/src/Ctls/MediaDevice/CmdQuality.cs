@@ -1,0 +1,25 @@
+namespace Valrozo.Ctls.MediaDevice
+{
+  using STN.CXDebug;
+  using STN.Cmd;
+  using STN.CXResMan;
+  using STN.WinAPI.MMedia;
+
+
+  /// <summary>
+  /// A quality option in a group of choices, where only one is checked at a time.
+  /// </summary>
+  public class CmdQuality : CXGenericCommand {
+  
+    public CmdQuality() : base() {
+    }
+
+    public override void perform() {
+      //check if I'm already checked. if not do
+      if(!this.Checked){
+        this.ParentGroup.check(this);
+      }
+    }
+  
+  }
+}

@@ -1,0 +1,16 @@
+using System;
+using Valrozo.CYREZA.Help;
+
+namespace Valrozo.Exc {
+  /*==============================
+   * class SavePermException
+   *============================*/
+  public class SavePermException : CyrezaException {
+    /// <summary>
+    /// Adds no members and passes all three arguments straight to CyrezaException.
+    /// </summary>
+    public SavePermException( String aMessage, String anExplText, ICXHelpTopic aHelpTopic )
+      : base( aMessage, anExplText, aHelpTopic ) {
+    }
+  }
+}

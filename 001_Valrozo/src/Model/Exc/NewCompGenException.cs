@@ -1,0 +1,23 @@
+namespace Valrozo.Model.Exc {
+    using System.Windows.Forms;
+    using System.Xml.Schema;
+
+    using Valrozo.CYREZA.Debugger;
+    using Valrozo.CYREZA.PropStore;
+    using Valrozo.CYREZA.PropStore.Converter;
+    using Valrozo.CYREZA.Utility;
+    using Valrozo.TypeLib;
+    using Valrozo.TypeLib.XML;
+
+    using SXMLUtil = Valrozo.SXML.CXSXMLUtil;
+    using StnException = Valrozo.Exc.StnException;
+
+    /// <summary>
+    /// Raised with a message only; being an StnException, handlers for the base type catch it too.
+    /// </summary>
+    public class NewCompGenException : Valrozo.Exc.StnException {
+        public NewCompGenException(string aMessage)
+            : base(aMessage) {
+        }
+    }
+}

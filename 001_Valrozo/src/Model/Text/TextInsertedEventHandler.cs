@@ -1,0 +1,4 @@
+namespace Valrozo.Model.Text
+{
+  public delegate void TextInsertedEventHandler(object sender, TextChangedEventArgs e);
+}

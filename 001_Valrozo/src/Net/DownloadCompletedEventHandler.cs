@@ -1,0 +1,4 @@
+namespace Valrozo.Net
+{
+  public delegate void DownloadCompletedEventHandler(object sender, DownloadCompletedEventArgs e);
+}

@@ -1,0 +1,4 @@
+namespace Valrozo.Net
+{
+  public delegate void DownloadProgressChangedEventHandler(object sender, DownloadProgressChangedEventArgs e);
+}
