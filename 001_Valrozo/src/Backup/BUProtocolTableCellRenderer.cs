@@ -13,7 +13,6 @@ using Valrozo.Exc;
 using Valrozo.TypeLib.XML;
 using Valrozo.Model;
 using Valrozo.Ctls.Property;
-using Valrozo.Ctls.Property.Renderer;
 using Valrozo.Utils;
 
 namespace Valrozo.Backup {

@@ -1,9 +1,7 @@
 using System;
 
-using Valrozo.CYREZA.Ctls.Generics;
 using Valrozo.CYREZA.Ctls.Table.UI;
 using Valrozo.CYREZA.Ctls.Table.UI.Renderer;
-using Valrozo.CYREZA.Ctls.Table.UI.Layouter;
 
 namespace Valrozo.Backup
 {

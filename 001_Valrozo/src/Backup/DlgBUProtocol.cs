@@ -4,11 +4,9 @@ using System.ComponentModel;
 using System.Windows.Forms;
 
 using Valrozo.CYREZA;
-using Valrozo.CYREZA.UI;
-using Valrozo.CYREZA.UI.TreeView;
 using Valrozo.CYREZA.Backup;
 using Valrozo.CYREZA.Theme;
-using Valrozo.CYREZA.CXResMan;
+using static Valrozo.CYREZA.CXResMan;
 using Valrozo.CYREZA.Ctls.Table.Model;
 using Valrozo.CYREZA.Ctls.Table.UI;
 

@@ -2,7 +2,6 @@ using System;
 using System.Text;
 using System.Windows.Forms;
 
-using Valrozo.Basics.FileAccess;
 using Valrozo.CYREZA;
 using Valrozo.CYREZA.Dialog.MessageBox;
 

@@ -4,12 +4,10 @@ using System.Windows.Forms;
 using Valrozo.Main;
 using Valrozo.CYREZA.Ctls.Table.UI;
 using Valrozo.CYREZA.Ctls.Table.UI.Renderer;
-using Valrozo.CYREZA.Ctls.Model;
 using Valrozo.CYREZA;
 using Valrozo.CYREZA.Ctls.Table;
 using Valrozo.CYREZA.Utils;
 using Valrozo.CYREZA.Ctls;
-using Valrozo.CYREZA.Ctls.Button;
 using Valrozo.CYREZA.Help;
 
 namespace Valrozo.Backup

@@ -2,7 +2,8 @@ using System;
 using Valrozo.CYREZA.Backup;
 using System.IO;
 using Valrozo.CYREZA.IO;
-using Valrozo.CYREZA.CXResMan;
+using Valrozo.CYREZA;
+using static Valrozo.CYREZA.CXResMan;
 
 namespace Valrozo.Backup
 {

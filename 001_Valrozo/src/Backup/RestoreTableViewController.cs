@@ -1,12 +1,10 @@
 using System;
 using Valrozo.CYREZA;
-using Valrozo.CYREZA.W32;
 using Valrozo.CYREZA.Backup;
 using Valrozo.CYREZA.Ctls;
 using Valrozo.CYREZA.Ctls.Table;
 using Valrozo.CYREZA.Ctls.Table.UI;
 using Valrozo.CYREZA.Ctls.Table.UI.Renderer;
-using Valrozo.CYREZA.Dlg;
 using Valrozo.Main;
 namespace Valrozo.Backup {
     // =============================================================

@@ -5,7 +5,6 @@ using System.Collections;
 
 using Valrozo.Basics.ClipBoardUtils;
 using Valrozo.Model;
-using STNC=Valrozo.CYREZA.ComponentState;
 using Valrozo.TypeLib.XML;
 using Valrozo.CYREZA.Dialog.MessageBox;
 using Valrozo.CYREZA;
@@ -310,7 +309,7 @@ namespace Valrozo.Basics
                         sb.Append("...\n");
                     }
                     CXDialogResult diaRes = CXMessageBox.ShowMessage(CXIconType.Warning,
-                        CXResMan.RM.GetString("msgClpBSApplyDelEls"), sb.ToString(), CXMessageType.OKCancel, new STN.Help.CXHelpAttribute("hdlgClpBSApplyDelEls")
+                        CXResMan.RM.GetString("msgClpBSApplyDelEls"), sb.ToString(), CXMessageType.OKCancel, new Valrozo.CYREZA.Help.CXHelpAttribute("hdlgClpBSApplyDelEls")
                         );
                     if (diaRes.DlgResult == System.Windows.Forms.DialogResult.Cancel)
                         retVal = false;

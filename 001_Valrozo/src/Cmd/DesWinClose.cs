@@ -2,7 +2,7 @@ namespace Valrozo.Cmd
 {
     using Valrozo.Ctls.TWin;
     using Valrozo.CYREZA.Cmd;
-    using Valrozo.CYREZA.CXResMan;
+    using static Valrozo.CYREZA.CXResMan;
 
     /// <summary>
     /// Summary description for DesWinClose.

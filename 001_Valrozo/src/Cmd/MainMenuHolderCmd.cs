@@ -7,7 +7,7 @@ namespace Valrozo.Cmd
     using Valrozo.CYREZA;
     using Valrozo.CYREZA.Cmd;
     using Valrozo.CYREZA.Ctls.ToolStrip;
-    using Valrozo.CYREZA.CXResMan;
+    using static Valrozo.CYREZA.CXResMan;
     //
     using Valrozo.Main;
 

@@ -1,7 +1,7 @@
 using System;
 using System.Windows.Forms;
 using Valrozo.CYREZA;
-using Valrozo.CYREZA.CXResMan;
+using static Valrozo.CYREZA.CXResMan;
 using Valrozo.CYREZA.Cmd;
 using Valrozo.CYREZA.Utils;
 using Valrozo.Main;

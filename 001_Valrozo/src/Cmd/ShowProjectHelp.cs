@@ -1,5 +1,4 @@
 namespace Valrozo.Cmd {
-  using Valrozo.CYREZA.Basics;
   using Valrozo.Cmd;
   using Valrozo.CYREZA;
   using Valrozo.TypeLib;
@@ -21,7 +20,7 @@ namespace Valrozo.Cmd {
     private void L_Init()
     {
       Name = "cmdShowPrjHlp";
-      Text = RM.GetString("cmdShowPrjHlp");
+      Text = CXResMan.RM.GetString("cmdShowPrjHlp");
       Shortcut = Shortcut.ShiftF1;
       ShortcutKeys = Keys.F1 | Keys.Shift;
     }

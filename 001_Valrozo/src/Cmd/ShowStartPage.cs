@@ -4,9 +4,9 @@ using System.Windows.Forms;
 
 using Valrozo.Basics;
 using Valrozo.Main;
+using Valrozo.CYREZA;
 using Valrozo.CYREZA.Ctls;
 using Valrozo.CYREZA.Cmd;
-using Valrozo.CYREZA.Dialog.Wizard;
 using Valrozo.CYREZA.Dialog.MessageBox;
 using Valrozo.CYREZA.Globalization;
 using Valrozo.CYREZA.PropStore;

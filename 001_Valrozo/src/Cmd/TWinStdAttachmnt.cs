@@ -1,7 +1,6 @@
 using System.Windows.Forms;
 using Valrozo.CYREZA;
 using Valrozo.CYREZA.Cmd;
-using Valrozo.CYREZA.Task;
 
 
 namespace Valrozo.Cmd 

@@ -3,9 +3,6 @@ using System.Windows.Forms;
 
 using Valrozo.CYREZA;
 using Valrozo.CYREZA.Cmd;
-using Valrozo.CYREZA.Task;
-using Valrozo.CYREZA.Setting;
-using Valrozo.CYREZA.GUI;
 
 using Valrozo.Main;
 

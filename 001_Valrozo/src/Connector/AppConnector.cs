@@ -6,7 +6,6 @@ namespace Valrozo.Connector {
   using System.Collections.Generic;
   using System.IO;
 
-  using Valrozo.CYREZA.Basics;
   using Valrozo.Exc;
   using Valrozo.CYREZA;
   using Valrozo.CYREZA.PropStore;
@@ -15,7 +14,6 @@ namespace Valrozo.Connector {
   using Valrozo.CYREZA.Dialog.MessageBox;
   using Valrozo.CYREZA.Help;
   using Valrozo.CYREZA.IO;
-  using Valrozo.CYREZA.Msg;
   using Valrozo.Ctls.TWin;
 
   using Valrozo.Model;
@@ -23,7 +21,6 @@ namespace Valrozo.Connector {
   using Valrozo.TypeLib;
   using Valrozo.TypeLib.XML;
   using Valrozo.IO;
-  using Valrozo.Ctls.DocHost;
 
   /// <summary>
   /// This class handles the situations, where the selected

@@ -1,6 +1,6 @@
 using System;
 using Valrozo.CYREZA;
-using Valrozo.CYREZA.CXResMan;
+using static Valrozo.CYREZA.CXResMan;
 using Valrozo.CYREZA.Cmd;
 using Valrozo.Main;
 using System.Windows.Forms;

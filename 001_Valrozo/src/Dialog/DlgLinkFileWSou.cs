@@ -6,8 +6,8 @@ using System.Windows.Forms;
 
 using Valrozo.CYREZA;
 using Valrozo.CYREZA.Help;
-using Valrozo.CYREZA.CXResMan;
-using Valrozo.CYREZA.Theme.CXUITheme;
+using static Valrozo.CYREZA.CXResMan;
+using static Valrozo.CYREZA.Theme.CXUITheme;
 using Valrozo.CYREZA.Dialog.MessageBox;
 using Valrozo.TypeLib.XML.TypeEditor;
 

@@ -34,7 +34,7 @@ namespace Valrozo.Dialog
             // version and the current time, each on its own line.
             StringBuilder lSB = new StringBuilder();
 
-            lSB.Append(STN.CXEnvironment.OSMainRelease.ToString());
+            lSB.Append(Valrozo.CYREZA.CXEnvironment.OSMainRelease.ToString());
             lSB.Append(" (");
             lSB.Append(Environment.OSVersion.ToString());
             lSB.Append(") \nFramework: ");
@@ -118,10 +118,10 @@ namespace Valrozo.Dialog
             {
                 // The mail client is started first and the report is put on the clipboard
                 // afterwards, since the user pastes it into the mail.
-                STN.CXEnvironment.StartProcess("mailto:support@support-desk.example?subject=Error", false, false, false, null);
+                Valrozo.CYREZA.CXEnvironment.StartProcess("mailto:support@support-desk.example?subject=Error", false, false, false, null);
                 Clipboard.SetDataObject(m_errMsg);
             }
-            catch (STN.CXExtProcessException lExc)
+            catch (Valrozo.CYREZA.CXExtProcessException lExc)
             {
                 // A failed process start shows both the message and the explanation of why the
                 // start failed.

@@ -4,7 +4,6 @@ using System.Drawing;
 using System.Windows.Forms;
 
 using Valrozo.CYREZA;
-using Valrozo.CYREZA.Base;
 using Valrozo.CYREZA.Dialog;
 using Valrozo.CYREZA.Dialog.MessageBox;
 using Valrozo.CYREZA.Help;

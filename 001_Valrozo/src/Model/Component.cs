@@ -21,11 +21,6 @@ using Valrozo.TypeLib.XML.Format;
 
 namespace Valrozo.Model
 {
-	#region Handler delegates
-	public delegate void ComponentPropertyChangedEventHandler(object sender, ComponentPropertyChangedEventArgs e);
-	public delegate void ComponentDisplayElementChangedEventHandler(object sender, ComponentDisplayElementChangedEventArgs e);
-	#endregion
-
 	#region class Component
 	public class Component
 	{

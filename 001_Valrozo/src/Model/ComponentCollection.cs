@@ -3,7 +3,6 @@ using System.Collections;
 using Valrozo.TypeLib.XML;
 using Valrozo.CYREZA.Undo;
 using Valrozo.CYREZA.Cmd;
-using Valrozo.CYREZA.Logger;
 using Valrozo.CYREZA.PropStore;
 using Valrozo.Exc;
 using Valrozo.CYREZA.Help;

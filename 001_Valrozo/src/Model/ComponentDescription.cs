@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Valrozo.Model;
 using Valrozo.TypeLib;
-using Valrozo.Converter;
 using Valrozo.TypeLib.XML;
 
 namespace Valrozo.Model

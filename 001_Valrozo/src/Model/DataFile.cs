@@ -3,8 +3,6 @@ using System.Xml;
 using Valrozo.Main;
 using Valrozo.CYREZA;
 using Valrozo.CYREZA.Cmd;
-using Valrozo.CYREZA.Ctls.Structure;
-using Valrozo.CYREZA.Pers;
 using Valrozo.TypeLib.XML;
 using Valrozo.TypeLib.XML.Format;
 

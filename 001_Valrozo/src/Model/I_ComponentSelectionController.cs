@@ -13,7 +13,7 @@ namespace Valrozo.Model
     /// <summary>
     /// Returns the design page for the given component; the page type is fixed by this contract.
     /// </summary>
-    GenDesPageWithSelection GetComponentEditor(System.ComponentModel.Component aComp);
+    GenDesPageWithSelection GetComponentEditor(Component aComp);
     /// <summary>
     /// Called so that the implementer can re-evaluate which commands are enabled.
     /// </summary>

@@ -20,7 +20,6 @@ using Valrozo.CYREZA.Help;
 using Valrozo.CYREZA.IO;
 using Valrozo.CYREZA.Undo;
 using Valrozo.CYREZA.Utils;
-using Valrozo.Model.AbstrXSD;
 using Valrozo.TypeLib;
 using Valrozo.TypeLib.XML;
 using Valrozo.TypeLib.XML.Exc;

@@ -4,20 +4,14 @@ using System.Xml;
 using System.Xml.Schema;
 using System.Windows.Forms;
 
-using STNUtil = Valrozo.CYREZA.CXStnUtil;
-using SXMLUtil = Valrozo.SXML.CXSXMLUtil;
 using StnException = Valrozo.Exc.StnException;
 using SysException = Valrozo.Exc.SysException;
-using SCTrace = Valrozo.CYREZA.Debugger.CXSCTrace;
-using STNConsts = Valrozo.CYREZA.CXSTNConsts;
 using SResMngr = Valrozo.CYREZA.CXResMan;
 using SInst = Valrozo.Main.ProjHandler;
 
 using Valrozo.TypeLib;
 using Valrozo.TypeLib.XML;
 using Valrozo.CYREZA.PropStore;
-using Valrozo.CYREZA.XMLHandler;
-using Valrozo.CYREZA.Debugger;
 using Valrozo.CYREZA.Cmd;
 using Valrozo.Main;
 

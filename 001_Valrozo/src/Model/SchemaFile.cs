@@ -11,12 +11,11 @@ using Valrozo.CYREZA.Undo;
 using Valrozo.TypeLib.XML;
 using Valrozo.TypeLib.XML.Exc;
 using Valrozo.CYREZA;
-using Valrozo.CYREZA.CXResMan;
+using static Valrozo.CYREZA.CXResMan;
 using Valrozo.CYREZA.Globalization;
 using Valrozo.CYREZA.IO;
 
 using Valrozo.Model.Exc;
-using Valrozo.Model.Projects;
 using Valrozo.Model.Undo;
 using Valrozo.Model.Schema;
 using Valrozo.Model.Schema.Info;

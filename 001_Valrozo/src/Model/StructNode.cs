@@ -4,7 +4,6 @@ using System.ComponentModel;
 using System.Windows.Forms;
 
 using Valrozo.TypeLib.XML;
-using Valrozo.CYREZA.Ctls.Table;
 
 #pragma warning disable 1591
 

@@ -6,7 +6,6 @@ using System.Windows.Forms;
 using System.Xml;
 using System.Xml.Schema;
 using Valrozo.CYREZA;
-using Valrozo.CYREZA.Log;
 using Valrozo.CYREZA.Dialog.MessageBox;
 using Valrozo.CYREZA.Undo;
 using Valrozo.CYREZA.Help;

@@ -329,7 +329,7 @@ namespace Valrozo.Net
 						}
 					catch(Exception ignEx) 
 						{
-						STN.CXWAUtil.L_Ignore(ignEx);
+						Valrozo.CYREZA.CXWAUtil.L_Ignore(ignEx);
 						}
 					}
 				// Only the processing flag is cleared here. IsBusy stays true until the posted

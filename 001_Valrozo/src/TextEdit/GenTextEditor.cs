@@ -3,11 +3,8 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Windows.Forms;
 
-using Valrozo.CYREZA.CXDlgMan;
-using Valrozo.CYREZA.Win;
 using Valrozo.CYREZA.Ctls.CtxMenu;
 using Valrozo.CYREZA.Ctls.TextEdit;
-using Valrozo.CYREZA.Base.Proc;
 using Valrozo.TextEdit.Base;
 using Valrozo.Main;
 

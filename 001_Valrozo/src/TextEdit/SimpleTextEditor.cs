@@ -2,11 +2,8 @@ using System;
 using System.Windows.Forms;
 using System.Drawing;
 
-using Valrozo.CYREZA.CXDlgMan;
-using Valrozo.CYREZA.Win;
 using Valrozo.CYREZA.Ctls.CtxMenu;
 using Valrozo.CYREZA.Ctls.TextEdit;
-using Valrozo.CYREZA.Base.Proc;
 using Valrozo.TextEdit.Base;
 using Valrozo.Main;
 

@@ -7,10 +7,7 @@ using Valrozo.CYREZA.Globalization;
 using Valrozo.CYREZA.Help;
 using Valrozo.Main;
 using Valrozo.Exc;
-using Valrozo.NewProject;
 using Valrozo.Model;
-using Valrozo.Targeting.Mapping;
-using Valrozo.Model.Sit;
 using Valrozo.Model.Exc;
 
 namespace Valrozo.TypeLib{
@@ -34,7 +31,7 @@ namespace Valrozo.TypeLib{
             // The category caption is loaded from resources once and shared by all instances; a
             // null result makes the next constructor try again.
             if (STN_CATEGORY_DISPLAYNAME == null)
-                STN_CATEGORY_DISPLAYNAME = STN.CXResMan.RM.GetString("moCSAttCatDispName");
+                STN_CATEGORY_DISPLAYNAME = Valrozo.CYREZA.CXResMan.RM.GetString("moCSAttCatDispName");
             m_disposed = false;
             m_displayName = null;
             m_nameID = null;

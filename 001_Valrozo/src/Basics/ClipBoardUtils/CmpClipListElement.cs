@@ -3,8 +3,6 @@ namespace Valrozo.Basics.ClipBoardUtils {
   using System.Collections;
 
   using Valrozo.Model;
-  using Valrozo.CYREZA.Basics;
-  using Valrozo.CYREZA.CXUndo;
   using Valrozo.CYREZA.IO;
   using Valrozo.TypeLib;
   using Valrozo.TypeLib.XML;

@@ -1,9 +1,6 @@
 namespace Valrozo.CYREZA.Cmd
 { 
-	using Valrozo.CYREZA.Ctls.Form;
 	using Valrozo.CYREZA.Ctls.Table.UI;
-	using Valrozo.CYREZA.Ctls.Table.Dat.Search;
-	using Valrozo.Util;
 	using Valrozo.CYREZA.Form;
 	using Valrozo.TypeLib;
 

@@ -5,7 +5,6 @@ using Valrozo.CYREZA.Ctls.Table.UI.Renderer;
 
 namespace Valrozo.CYREZA.Cmd
 {
-    public delegate void L_SubCommandsRequestedEventHandler(object sender, EventArgs e);
 
     /// <summary>
     /// Command that owns a group of sub commands and shows them as a drop-down.

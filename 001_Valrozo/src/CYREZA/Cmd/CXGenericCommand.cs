@@ -1,7 +1,6 @@
 using System.Windows.Forms;
 using System.Drawing;
 
-using Valrozo.CYREZA.Resources;
 using Valrozo.CYREZA.Ctls.Menu;
 
 

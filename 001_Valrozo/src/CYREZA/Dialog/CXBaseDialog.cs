@@ -14,7 +14,7 @@ namespace Valrozo.CYREZA.Dialog
     /// bar and a thin status strip; subclasses supply the content, buttons, hint text and initial
     /// mask size.
     /// </summary>
-    public abstract class CXBaseDialog : Form
+    public abstract class CXBaseDialog : System.Windows.Forms.Form
     {
         private static int HINT_SPACING = 8;
 

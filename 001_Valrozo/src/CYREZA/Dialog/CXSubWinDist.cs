@@ -15,7 +15,7 @@ namespace Valrozo.CYREZA.Dialog {
 	/// <summary>
 	/// Dialog to change the sub window allocation.
 	/// </summary>
-	public class CXSubWinDist : CXGenCyrezaDialog {
+	public class CXSubWinDist : CXGenStnDialog {
 		private CXWinTileManager m_winTileMan;
 
         private ArrayList m_winTilePanels;

@@ -5,7 +5,7 @@ namespace Valrozo.CYREZA.Help
   ///<summary>
   ///URL konnte nicht geöffnet werden
   ///</summary>
-  public class CXExcUrlNotFound : CXCyrezaException
+  public class CXExcUrlNotFound : CXStnException
   {
     public CXExcUrlNotFound(string aMessage) : base(aMessage)
     {

@@ -2,7 +2,6 @@ using System;
 using System.Security.Policy;
 using System.Security.Permissions;
 using Valrozo.CYREZA.Dialog.MessageBox;
-using Valrozo.CYREZA.Dialog.Progress;
 
 namespace Valrozo.CYREZA.Help {
     /// <summary>

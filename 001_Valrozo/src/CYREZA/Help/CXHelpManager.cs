@@ -19,7 +19,6 @@ using Valrozo.CYREZA.Help.Cmd;
 
 namespace Valrozo.CYREZA.Help
 {
-	public delegate void CXHelpTopicChangedEventHandler(Object sender, CXHelpTopicChangedEventArgs e);
 
 	/// <summary>
 	/// The central control point of the whole help system; 

@@ -543,7 +543,7 @@ namespace Valrozo.CYREZA.IO
                CXIOUtils.CheckPathName(newLabel, true);
                ok = true;
             }
-            catch (CXCyrezaException ex)
+            catch (CXStnException ex)
             {
                ex.HelpTopic = new CXHelpAttribute("hdlgFolderEdit");
                CXMessageBox.ShowInputErrorMessage(ex);

@@ -6,7 +6,7 @@ namespace Valrozo.CYREZA.Print
   /// A printing failure carries a message and optionally an explanation text and a help topic,
   /// passed unchanged to the base exception.
   /// </summary>
-  public class CXPrintException : CXCyrezaException
+  public class CXPrintException : CXStnException
   {
     public CXPrintException(string aMessage)
       : base(aMessage)

@@ -6,7 +6,6 @@ using System.Windows.Forms;
 using System.Drawing;
 
 using Valrozo.CYREZA;
-using Valrozo.CYREZA.Exc;
 using Valrozo.CYREZA.PropStore;
 using Valrozo.CYREZA.PropStore.XML;
 

@@ -1,4 +1,3 @@
-using Valrozo.TypeLib.Table;
 
 namespace Valrozo.CYREZA.Theme
 {

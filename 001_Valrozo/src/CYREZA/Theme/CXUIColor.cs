@@ -11,7 +11,7 @@ namespace Valrozo.CYREZA.Theme
     /// Owning theme; used for the fallback colours and to raise change events.
     /// </summary>
     private CXUITheme m_theme;
-    private CyrezaColorType m_cyrezaType;
+    private StnColorType m_cyrezaType;
     /// <summary>
     /// Theme default; when it is empty the type-dependent standard value is used.
     /// </summary>
@@ -50,14 +50,14 @@ namespace Valrozo.CYREZA.Theme
     /// </summary>
     private void L_Init()
     {
-      m_cyrezaType = CyrezaColorType.None;
+      m_cyrezaType = StnColorType.None;
       m_valueCyreza = System.Drawing.Color.Empty;
       m_value = System.Drawing.Color.Empty;
     }
 
     //-----------------------------------------
     // properties
-    internal CyrezaColorType CyrezaType
+    internal StnColorType CyrezaType
     {
       get { return m_cyrezaType; }
       set { m_cyrezaType = value; }
@@ -147,10 +147,10 @@ namespace Valrozo.CYREZA.Theme
         {
           // For None this is m_valueCyreza itself, which is empty at this point, so the result
           // is Color.Empty.
-          case CyrezaColorType.None:   // we (me) have that color set (that means our given default)
+          case StnColorType.None:   // we (me) have that color set (that means our given default)
             rtn = m_valueCyreza;
             break;
-          case CyrezaColorType.MenuBack:
+          case StnColorType.MenuBack:
             if (IsClassicStyle)
             {
               rtn = m_theme.InstColors.Control.Value;
@@ -160,7 +160,7 @@ namespace Valrozo.CYREZA.Theme
               rtn = m_theme.InstColors.MenuModern.Value;
             }
             break;
-          case CyrezaColorType.MenuFore: // control text color
+          case StnColorType.MenuFore: // control text color
             if (IsClassicStyle)
             {
               rtn = m_theme.InstColors.ControlText.Value;
@@ -170,7 +170,7 @@ namespace Valrozo.CYREZA.Theme
               rtn = m_theme.InstColors.MenuModernText.Value; ;
             }
             break;
-          case CyrezaColorType.MenuSeparator:
+          case StnColorType.MenuSeparator:
             if (IsClassicStyle)
             {
               rtn = m_theme.InstColors.ControlDark.Value;
@@ -180,7 +180,7 @@ namespace Valrozo.CYREZA.Theme
               rtn = m_theme.InstColors.MenuModernSeparator.Value;
             }
             break;
-          case CyrezaColorType.ItemSelectedBack:
+          case StnColorType.ItemSelectedBack:
             if (IsClassicStyle)
             {
               rtn = m_theme.InstColors.Highlight.Value;
@@ -190,7 +190,7 @@ namespace Valrozo.CYREZA.Theme
               rtn = m_theme.InstColors.WinMinControlMinHighlight;
             }
             break;
-          case CyrezaColorType.ItemSelectedFore:
+          case StnColorType.ItemSelectedFore:
             if (IsClassicStyle)
             {
               rtn = m_theme.InstColors.HighlightText.Value;
@@ -200,7 +200,7 @@ namespace Valrozo.CYREZA.Theme
               rtn = m_theme.InstColors.MenuModernText.Value;
             }
             break;
-          case CyrezaColorType.ItemDisBack:
+          case StnColorType.ItemDisBack:
             if (IsClassicStyle)
             {
               rtn = m_theme.InstColors.Control.Value;
@@ -210,7 +210,7 @@ namespace Valrozo.CYREZA.Theme
               rtn = m_theme.InstColors.MenuModern.Value; ;
             }
             break;
-          case CyrezaColorType.ItemDisFore:
+          case StnColorType.ItemDisFore:
             if (IsClassicStyle)
             {
               rtn = m_theme.InstColors.ControlDark.Value;
@@ -220,7 +220,7 @@ namespace Valrozo.CYREZA.Theme
               rtn = m_theme.InstColors.MenuModernTextDisabled;
             }
             break;
-          case CyrezaColorType.ItemSelectedDisBack:
+          case StnColorType.ItemSelectedDisBack:
             if (IsClassicStyle)
             {
               rtn = m_theme.InstColors.Highlight.Value;
@@ -230,7 +230,7 @@ namespace Valrozo.CYREZA.Theme
               rtn = m_theme.InstColors.MenuModern.Value;
             }
             break;
-          case CyrezaColorType.ItemSelectedDisFore:
+          case StnColorType.ItemSelectedDisFore:
             if (IsClassicStyle)
             {
               rtn = m_theme.InstColors.ControlDarkDark.Value;
@@ -240,7 +240,7 @@ namespace Valrozo.CYREZA.Theme
               rtn = m_theme.InstColors.MenuModernTextDisabled;
             }
             break;
-          case CyrezaColorType.ItemSelectedBorder:
+          case StnColorType.ItemSelectedBorder:
             if (IsClassicStyle)
             {
               rtn = Color.Empty;
@@ -250,7 +250,7 @@ namespace Valrozo.CYREZA.Theme
               rtn = m_theme.InstColors.Highlight.Value;
             }
             break;
-          case CyrezaColorType.ImageMargin:
+          case StnColorType.ImageMargin:
             if (IsClassicStyle)
             {
               rtn = Color.Empty;
@@ -260,7 +260,7 @@ namespace Valrozo.CYREZA.Theme
               rtn = m_theme.InstColors.WinLittleControl;
             }
             break;
-          case CyrezaColorType.ImageCheckedBack:
+          case StnColorType.ImageCheckedBack:
             if (IsClassicStyle)
             {
               rtn = Color.Empty;
@@ -270,7 +270,7 @@ namespace Valrozo.CYREZA.Theme
               rtn = m_theme.InstColors.HighlightMinWin;
             }
             break;
-          case CyrezaColorType.ImageCheckedBorder:
+          case StnColorType.ImageCheckedBorder:
             if (IsClassicStyle)
             {
               rtn = Color.Empty;
@@ -280,7 +280,7 @@ namespace Valrozo.CYREZA.Theme
               rtn = m_theme.InstColors.Highlight.Value;
             }
             break;
-          case CyrezaColorType.ImageSelectedFore:
+          case StnColorType.ImageSelectedFore:
             if (IsClassicStyle)
             {
               rtn = m_theme.InstColors.HighlightText.Value;
@@ -290,7 +290,7 @@ namespace Valrozo.CYREZA.Theme
               rtn = Color.Empty;
             }
             break;
-          case CyrezaColorType.GenCtlSelBack:
+          case StnColorType.GenCtlSelBack:
             if (IsClassicStyle)
             {
               rtn = m_theme.InstColors.Menu.Value;
@@ -300,7 +300,7 @@ namespace Valrozo.CYREZA.Theme
               rtn = m_theme.InstColors.WinMinControlMinMinHighlight;
             }
             break;
-          case CyrezaColorType.GenCtlSelFore:
+          case StnColorType.GenCtlSelFore:
             if (IsClassicStyle)
             {
               rtn = m_theme.InstColors.MenuText.Value;
@@ -310,7 +310,7 @@ namespace Valrozo.CYREZA.Theme
               rtn = m_theme.InstColors.MenuModernText.Value;
             }
             break;
-          case CyrezaColorType.GenCtlSelBorder:
+          case StnColorType.GenCtlSelBorder:
             if (IsClassicStyle)
             {
               rtn = m_theme.InstColors.Highlight.Value;

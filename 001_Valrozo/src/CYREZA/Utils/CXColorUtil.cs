@@ -157,7 +157,7 @@ namespace Valrozo.CYREZA.Utils
 							}
 							else
 							{
-								throw new CXCyrezaException("");
+								throw new CXStnException("");
 							}
 						}
 

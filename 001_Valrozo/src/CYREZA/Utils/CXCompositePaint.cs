@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using Valrozo.CYREZA;
 using Valrozo.CYREZA.Ctls;
 using Valrozo.CYREZA.Theme;
-using Valrozo.CYREZA.Theme.CXUITheme;
 
 namespace Valrozo.CYREZA.Utils
 {

@@ -1,7 +1,7 @@
 using System;
 
 using Valrozo.CYREZA.Cmd;
-using Valrozo.CYREZA.CXResMan;
+using static Valrozo.CYREZA.CXResMan;
 
 using Valrozo.Main;
 

@@ -1,7 +1,7 @@
 namespace Valrozo.Cmd.Edit
 {
     using Valrozo.CYREZA.Cmd;
-    using Valrozo.CYREZA.CXResMan;
+    using static Valrozo.CYREZA.CXResMan;
     using Valrozo.Main;
 
     public class Cut : ProjHndlCmd

@@ -1,6 +1,6 @@
 namespace Valrozo.Cmd.FileCmp {
 	using System.Windows.Forms;
-	using Valrozo.CYREZA.CXResMan;
+	using static Valrozo.CYREZA.CXResMan;
 	using Valrozo.CYREZA.Ctls;
 	using Valrozo.Main;
 

@@ -2,7 +2,7 @@ using System.Text;
 
 using System.Windows.Forms; // for shortcuts
 
-using Valrozo.CYREZA.CXResMan;
+using static Valrozo.CYREZA.CXResMan;
 
 using Valrozo.Main;
 

@@ -1,15 +1,8 @@
 using Valrozo.CYREZA;
-using Valrozo.CYREZA.Forms;
-using Valrozo.CYREZA.Ctls.Ext.MenuAndCmd.Cmd;
-using Valrozo.CYREZA.Ctls.Ext.MenuAndCmd.Opts;
-using Valrozo.CYREZA.Ctls.Ext.MenuAndCmd;
 using Valrozo.CYREZA.Dialog.MessageBox;
-using Valrozo.CYREZA.Dialog.FolderBrowserDlg;
 using Valrozo.Model;
 using Valrozo.Main;
-using Valrozo.RobinX;
 using Valrozo.Ctls;
-using Valrozo.CYREZA.Cfg;
 
 namespace Valrozo.Cmd.ProjEdit
 {

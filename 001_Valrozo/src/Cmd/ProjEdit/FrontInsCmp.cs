@@ -1,6 +1,6 @@
 namespace Valrozo.Cmd.ProjEdit {
 	using System.Windows.Forms;
-	using Valrozo.CYREZA.CXResMan;
+	using static Valrozo.CYREZA.CXResMan;
 	using Valrozo.Main;
 
 	// The command class

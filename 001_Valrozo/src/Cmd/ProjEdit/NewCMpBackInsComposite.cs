@@ -21,7 +21,7 @@ namespace Valrozo.Cmd.ProjEdit {
     private void L_Init()
     {
       Name = "cmdProjEditNewCmpBackIns";
-      Text = RM.GetString("cmdProjEditNewCmpBackInsTxt");
+      Text = CXResMan.RM.GetString("cmdProjEditNewCmpBackInsTxt");
       AbbriviatedText = Text;
       ImageName = "imIcoNewCmpBackIns#it#";
       ToolbarGroupName = "cmdGrpMainProj";

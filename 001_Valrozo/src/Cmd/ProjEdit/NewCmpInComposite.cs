@@ -1,5 +1,4 @@
-using Valrozo.CYREZA.CXResMan;
-using Valrozo.CYREZA.ResourceManager;
+using static Valrozo.CYREZA.CXResMan;
 using Valrozo.CYREZA.Cmd;
 using Valrozo.CYREZA.Ctls;
 using Valrozo.Cmd;

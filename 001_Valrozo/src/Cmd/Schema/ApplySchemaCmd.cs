@@ -1,4 +1,4 @@
-using Valrozo.CYREZA.CXResMan;
+using static Valrozo.CYREZA.CXResMan;
 
 namespace Valrozo.Cmd.Schema
 {

@@ -1,6 +1,5 @@
 using System.Windows.Forms;
-using Valrozo.CYREZA.CXResMan;
-using Valrozo.CYREZA.ResourceManager;
+using static Valrozo.CYREZA.CXResMan;
 using Valrozo.CYREZA.Cmd;
 using Valrozo.CYREZA.Ctls;
 using Valrozo.Main;

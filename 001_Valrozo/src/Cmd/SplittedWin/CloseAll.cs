@@ -19,7 +19,7 @@ namespace Valrozo.Cmd.SplittedWin {
     private void L_Init()
     {
       Name = "cmdSpltWinCloseAll";
-      Text = RM.GetString("cmdSpltWinCloseAllTxt");
+      Text = CXResMan.RM.GetString("cmdSpltWinCloseAllTxt");
     }
 
     public override void perform()

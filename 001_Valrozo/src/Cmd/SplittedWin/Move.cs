@@ -2,7 +2,6 @@ using System.Windows.Forms;
 
 using Valrozo.CYREZA;
 using Valrozo.CYREZA.Cmd;
-using Valrozo.CYREZA.Ctls.Win;
 
 using Valrozo.Ctls.TWin;
 using Valrozo.Main;

@@ -6,7 +6,7 @@ using System.Windows.Forms;
 
 using Valrozo.CYREZA;
 using Valrozo.CYREZA.Theme;
-using Valrozo.CYREZA.CXResMan;
+using static Valrozo.CYREZA.CXResMan;
 
 namespace Valrozo.Ctls.Browser {
 

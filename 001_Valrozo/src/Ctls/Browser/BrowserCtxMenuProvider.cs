@@ -5,15 +5,11 @@ using System.Windows.Forms;
 using System.IO.Compression;
 using System.Text;
 
-using CXCommon.WbDocHost;
-using mshtml;
 
 using Valrozo.Cmd;
 using Valrozo.Exc;
 using Valrozo.CYREZA;
-using Valrozo.CYREZA.Boolean;
 using Valrozo.CYREZA.Ctls;
-using Valrozo.CYREZA.Ctls.StatusBar;
 using Valrozo.CYREZA.Ctls.CtxMenu;
 using Valrozo.CYREZA.Dialog.MessageBox;
 using Valrozo.CYREZA.Theme;

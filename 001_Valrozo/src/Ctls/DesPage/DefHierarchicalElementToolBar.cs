@@ -5,9 +5,7 @@ using Valrozo.CYREZA;
 using Valrozo.CYREZA.Cmd;
 using Valrozo.CYREZA.Dialog.MessageBox;
 using Valrozo.CYREZA.Help;
-using Valrozo.CYREZA.CXApp;
 
-using Valrozo.Ctls.DesPage.Edit.XML.Cmd;
 using Valrozo.Ctls.DesPage.Cmd;
 
 namespace Valrozo.Ctls.DesPage

@@ -8,7 +8,6 @@ namespace Valrozo.Ctls.DesPage
 
 	using Valrozo.CYREZA;
 	using Valrozo.CYREZA.Cmd;
-	using Valrozo.CYREZA.Disp.Props;
 
 
 	/// <summary>

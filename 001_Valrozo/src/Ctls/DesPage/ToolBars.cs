@@ -3,7 +3,6 @@ using System.Windows.Forms;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 
-using Valrozo.CYREZA.Utils.Graphics;
 using Valrozo.CYREZA.Theme;
 using Valrozo.Ctls.TWin;
 using Valrozo.Ctls.DesPage;

@@ -33,7 +33,7 @@ namespace Valrozo.Ctls.ImageDevice
 	#########################################################################################*/
     public class  ScreenshotCtlr
     {
-		internal  const  STN.Utils.Screenshot.ScreenshotMode STN_SCSMODE = STN.Utils.Screenshot.ScreenshotMode.Area;
+		internal  const  Valrozo.CYREZA.Utils.Screenshot.ScreenshotMode STN_SCSMODE = Valrozo.CYREZA.Utils.Screenshot.ScreenshotMode.Area;
 		internal  const  bool   STN_COPY_TO_CLPBRD  = false;
 		internal  const  bool   STN_SHOW_SAVEDLG  = false;
 		internal  const  string STN_SCRSHOT_FOLDER  = "screenshots";
@@ -240,7 +240,7 @@ namespace Valrozo.Ctls.ImageDevice
 		 ### 
 		 ### 
 		 #########################################################################################*/
-		public  void  Perform(STN.Utils.Screenshot.ScreenshotMode  aScsType, bool  hideMainWin)
+		public  void  Perform(Valrozo.CYREZA.Utils.Screenshot.ScreenshotMode  aScsType, bool  hideMainWin)
         {
 			Bitmap bmp = null;
 			
@@ -289,7 +289,7 @@ namespace Valrozo.Ctls.ImageDevice
 		 ### 
 		 ### 
 		 #########################################################################################*/
-		private Bitmap  GetScreenshot(STN.Utils.Screenshot.ScreenshotMode  aScrshotMode, bool  hideMainWin)
+		private Bitmap  GetScreenshot(Valrozo.CYREZA.Utils.Screenshot.ScreenshotMode  aScrshotMode, bool  hideMainWin)
         {
 			Bitmap bmp = null;
 			Form   mainForm = m_imDevice.FindForm();
@@ -298,7 +298,7 @@ namespace Valrozo.Ctls.ImageDevice
 			{
 				try
 				{
-					STN.Utils.Screenshot.CXScreenshot scsCore = new STN.Utils.Screenshot.CXScreenshot();
+					Valrozo.CYREZA.Utils.Screenshot.CXScreenshot scsCore = new Valrozo.CYREZA.Utils.Screenshot.CXScreenshot();
 					
 					scsCore.Mode = aScrshotMode;
 					scsCore.MagnifierSizeLabel = m_magnifierLbl;

@@ -7,14 +7,12 @@ using System.Windows.Forms;
 
 using Valrozo.CYREZA;
 using Valrozo.CYREZA.Cmd;
-using Valrozo.CYREZA.Cmd.Ctls;
 using Valrozo.CYREZA.Ctls.ToolStrip;
 using Valrozo.CYREZA.Theme;
 using Valrozo.CYREZA.PropStore;
 using Valrozo.CYREZA.Utils;
 
 using Valrozo.Cmd;
-using Valrozo.Cmd.Appli;
 
 
 namespace Valrozo.Ctls.Main {

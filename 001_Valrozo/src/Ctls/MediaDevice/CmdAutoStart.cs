@@ -29,8 +29,8 @@ namespace Valrozo.Ctls.MediaDevice
     private void L_Init()
     {
       Name = "cmdMediaDevAutoStart";
-      Text = STN.CXResMan.RM.GetString( "cmdMDevAutoStartTxt" );
-      AbbriviatedText = STN.CXResMan.RM.GetString( "cmdMDevAutoStartTxtAbb" );
+      Text = Valrozo.CYREZA.CXResMan.RM.GetString( "cmdMDevAutoStartTxt" );
+      AbbriviatedText = Valrozo.CYREZA.CXResMan.RM.GetString( "cmdMDevAutoStartTxtAbb" );
       ImageName = "imIcoMPlayerAutoStart#it#";
     }
 

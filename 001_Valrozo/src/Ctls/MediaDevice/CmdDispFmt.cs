@@ -1,12 +1,8 @@
 namespace Valrozo.Ctls.MediaDevice {
 	using Valrozo.CYREZA.Cmd;
-	using Valrozo.Windows.Forms;
 	using Valrozo.CYREZA.WinAPI;
-	using Valrozo.CYREZA.WinAPI.Kernel;
-	using Valrozo.CYREZA.WinAPI.GDI;
 	using Valrozo.CYREZA.WinAPI.MMedia;
-	using Valrozo.CYREZA.CXResMan;
-	using Valrozo.CYREZA.XML.Base;
+	using static Valrozo.CYREZA.CXResMan;
 	using Valrozo.Ctls.TWin;
 
 	/// <summary>

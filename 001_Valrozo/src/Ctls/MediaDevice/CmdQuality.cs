@@ -1,9 +1,7 @@
 namespace Valrozo.Ctls.MediaDevice
 {
-  using STN.CXDebug;
-  using STN.Cmd;
-  using STN.CXResMan;
-  using STN.WinAPI.MMedia;
+  using Valrozo.CYREZA.Cmd;
+  using Valrozo.CYREZA.WinAPI.MMedia;
 
 
   /// <summary>

@@ -4,8 +4,6 @@ using Valrozo.Ctls.TWin;
 using Valrozo.CYREZA;
 using Valrozo.CYREZA.Cmd;
 using Valrozo.CYREZA.Undo;
-using Valrozo.CYREZA.Visitor;
-using Valrozo.CYREZA.Visitor.Sm;
 
 
 namespace Valrozo.Ctls.MediaDevice

@@ -2,7 +2,6 @@ using System;
 using System.ComponentModel;
 using System.Collections;
 using Valrozo.CYREZA.PropStore;
-using Valrozo.CYREZA.CmdSys;
 using Valrozo.CYREZA;
 using Valrozo.Ctls.TWin;
 using System.Timers;

@@ -5,7 +5,6 @@ namespace Valrozo.Ctls.MediaDevice
   using System.Windows.Forms;
   using System.IO;
 
-  using Valrozo.CYREZA.CXDebug;
   using Valrozo.CYREZA.WinAPI.MMedia;
   using Valrozo.CYREZA.WinAPI;
   using Valrozo.CYREZA.Cmd;

@@ -1,5 +1,4 @@
 namespace Valrozo.Ctls.Output {
-    using Valrozo.CYREZA.Messaging;
 
     /// <summary>
     /// Administration information for IDs which denote sets of output message descriptors.

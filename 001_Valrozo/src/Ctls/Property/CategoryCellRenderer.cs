@@ -53,7 +53,7 @@ namespace Valrozo.Ctls.Property
             return lClone;
         }
         // Clone the content to another object.
-        protected override void CloneContent(STN.Ctls.Table.UI.Renderer.CXGenCellRenderer aGenCellRend)
+        protected override void CloneContent(Valrozo.CYREZA.Ctls.Table.UI.Renderer.CXGenCellRenderer aGenCellRend)
         {
             base.CloneContent(aGenCellRend);
             CategoryCellRenderer lClone = (CategoryCellRenderer)aGenCellRend;
@@ -100,7 +100,7 @@ namespace Valrozo.Ctls.Property
          * @param aColumnIndex Column
          * @param isHotCell True if this cell has the mouse. 
          */
-        public override void L_Prepare(STN.Ctls.Table.UI.CXTableView aTableView, int aRowIndex, int aColumnIndex,
+        public override void L_Prepare(Valrozo.CYREZA.Ctls.Table.UI.CXTableView aTableView, int aRowIndex, int aColumnIndex,
                 bool isHotCell)
         {
             base.L_Prepare(aTableView, aRowIndex, aColumnIndex, isHotCell);
@@ -108,7 +108,7 @@ namespace Valrozo.Ctls.Property
             // prepare, so a later change of Font is not picked up here.
             if (L_Font == null)
             {
-                L_Font = STN.Theme.CXFonts.GetFont(Font, FontStyle.Bold);
+                L_Font = Valrozo.CYREZA.Theme.CXFonts.GetFont(Font, FontStyle.Bold);
             }
             Font = L_Font;
         }
@@ -121,7 +121,7 @@ namespace Valrozo.Ctls.Property
             // Draws only in the first column, one pixel above the bottom edge and inset 2 pixels
             // at each side.
             if (CurrColumn == 0) pea.Graphics.DrawLine(
-                STN.Theme.CXUITheme.Pens.SuppWinDimmedText,
+                Valrozo.CYREZA.Theme.CXUITheme.Pens.SuppWinDimmedText,
                 pea.ClipRectangle.Left + 2, pea.ClipRectangle.Bottom - 1,
                 pea.ClipRectangle.Right - 2, pea.ClipRectangle.Bottom - 1);
         }

@@ -6,8 +6,6 @@ using Valrozo.CYREZA;
 using Valrozo.CYREZA.Cmd;
 using Valrozo.TypeLib;
 using Valrozo.CYREZA.Undo;
-using Valrozo.CYREZA.Visitor;
-using Valrozo.CYREZA.Visitor.Sm;
 
 
 namespace Valrozo.Ctls.Property

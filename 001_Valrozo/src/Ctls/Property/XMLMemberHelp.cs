@@ -2,15 +2,12 @@ using System;
 
 using Valrozo.Main;
 using Valrozo.Model;
-using Valrozo.Model.XML;
 using Valrozo.TypeLib.XML;
 using Valrozo.CYREZA;
 using Valrozo.CYREZA.Cmd;
 using Valrozo.CYREZA.Help;
 using Valrozo.CYREZA.Undo;
 using Valrozo.CYREZA.Utils;
-using Valrozo.CYREZA.Visitor;
-using Valrozo.CYREZA.Visitor.Sm;
 
 
 namespace Valrozo.Ctls.Property

@@ -8,7 +8,6 @@ using System.Runtime.InteropServices;
 using Valrozo.Main;
 using Valrozo.Model;
 using Valrozo.Model.Schema;
-using Valrozo.Model.Names;
 using Valrozo.Model.Query;
 using Valrozo.Model.Transform;
 //

@@ -1,7 +1,6 @@
 using Valrozo.CYREZA;
 using Valrozo.CYREZA.Help;
 using Valrozo.CYREZA.Cmd;
-using Valrozo.CYREZA.Ctls.AdvSplitters;
 using Valrozo.CYREZA.Ctls.TWin;
 
 namespace Valrozo.Ctls.TWin

@@ -3,7 +3,7 @@ namespace Valrozo.Ctls.TWin
     //==========================================================
     /** Toggle toolbar visible
      */
-    public class CmdToggleTBVisible : STN.Cmd.CXGenericCommand
+    public class CmdToggleTBVisible : Valrozo.CYREZA.Cmd.CXGenericCommand
     {
         private I_HideableToolBar winTBHideable;
 

@@ -215,10 +215,10 @@ namespace Valrozo.Ctls.TWin
 
         private CXMultiTileWin getNewMultiTileWin(string aName, ContextMenuStrip aCTxtMenu)
         {
-            CXMultiTileWin mtWin = new CXMultiTileWin(aName, desWinTMan, STN.Ctls.TabC.TabControlType.Standard);
+            CXMultiTileWin mtWin = new CXMultiTileWin(aName, desWinTMan, Valrozo.CYREZA.Ctls.TabC.TabControlType.Standard);
             // Border 3D
             mtWin.L_BorderWidth = 0;
-            mtWin.TabAlignment = STN.Ctls.TabC.TabAlign.Top;
+            mtWin.TabAlignment = Valrozo.CYREZA.Ctls.TabC.TabAlign.Top;
             mtWin.AutoHideTabControl = false;
             mtWin.AutoHide = false; // AutoHide produced grid display faults when grids are assigned
             mtWin.TabContextMenu = aCTxtMenu;

@@ -5,21 +5,21 @@ namespace Valrozo.Ctls.TWin
 	using System.Drawing;
 	using System.Windows.Forms;
     using Valrozo.Utils;
-    using STN;
-    using STN.Theme;
-    using STN.Ctls.ToolStrip;
-    using STN.Ctls.Panel;
-    using STN.Ctls.TabC;
-    using STN.Ctls.TWin;
-    using STN.Cmd;
-    using STN.PropStore;
+    using Valrozo.CYREZA;
+    using Valrozo.CYREZA.Theme;
+    using Valrozo.CYREZA.Ctls.ToolStrip;
+    using Valrozo.CYREZA.Ctls.Panel;
+    using Valrozo.CYREZA.Ctls.TabC;
+    using Valrozo.CYREZA.Ctls.TWin;
+    using Valrozo.CYREZA.Cmd;
+    using Valrozo.CYREZA.PropStore;
     using Cmd.SplittedWin;
 
     /// <summary>
     /// Holds two tabbed panes in one splitter and keeps track of which pane is active for the move,
     /// close and align commands.
     /// </summary>
-    public abstract class GenSplittedWin : STN.Ctls.TWin.CXGenTileWin, ICXWinTileControl
+    public abstract class GenSplittedWin : Valrozo.CYREZA.Ctls.TWin.CXGenTileWin, ICXWinTileControl
     {
 
         private CXSplitted              m_spnlMain = null;

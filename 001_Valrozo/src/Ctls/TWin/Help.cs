@@ -10,7 +10,6 @@ using System.Windows.Forms.Design;
 using Valrozo.CYREZA;
 using Valrozo.CYREZA.Help;
 using Valrozo.CYREZA.Ctls.Label;
-using Valrozo.CYREZA.Ctls.AdvSplitters;
 using Valrozo.CYREZA.Ctls.TWin;
 using Valrozo.CYREZA.Theme;
 

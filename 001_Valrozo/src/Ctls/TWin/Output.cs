@@ -12,8 +12,6 @@ using Valrozo.CYREZA.Ctls.Table.UI;
 using Valrozo.CYREZA.Dialog.SecMessages;
 using Valrozo.CYREZA.Dialog.MessageBox;
 using Valrozo.CYREZA.Theme;
-using Valrozo.CYREZA.Error;
-using Valrozo.CYREZA.Error.Err;
 using Valrozo.CYREZA.Help;
 using Valrozo.Ctls.Output;
 
@@ -213,7 +211,7 @@ namespace Valrozo.Ctls.TWin{
 				return PREFERRED_VISIBLE_STATE;
 			}
 			
-			public override void saveState(ArrayList al, STN.PropStore.ICXPropStorage propStore){
+			public override void saveState(ArrayList al, Valrozo.CYREZA.PropStore.ICXPropStorage propStore){
 				base.saveState(al, propStore);
 				ArrayList l_al = new ArrayList(al);
 				l_al.Add(Name);
@@ -238,7 +236,7 @@ namespace Valrozo.Ctls.TWin{
 				return activeSends.ToString();
 			}
 
-			public override void restoreState(ArrayList al, STN.PropStore.ICXPropStorage propStore){
+			public override void restoreState(ArrayList al, Valrozo.CYREZA.PropStore.ICXPropStorage propStore){
 				base.restoreState(al, propStore);
 				ArrayList l_al = new ArrayList(al);
 				l_al.Add(Name);

@@ -9,7 +9,6 @@ using Valrozo.Ctls.Structure;
 using Valrozo.CYREZA;
 using Valrozo.CYREZA.Ctls.ToolStrip;
 using Valrozo.CYREZA.Help;
-using Valrozo.CYREZA.Logger;
 using Valrozo.CYREZA.PropStore;
 using Valrozo.CYREZA.Cmd;
 using Valrozo.CYREZA.Ctls.TWin;

@@ -4,12 +4,11 @@ using Valrozo.CYREZA.Help;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
-using Valrozo.CYREZA.CXResMan;
+using static Valrozo.CYREZA.CXResMan;
 using Valrozo.CYREZA.Utils;
 using Valrozo.CYREZA.Dialog;
 using Valrozo.CYREZA.Cmd;
 using Valrozo.CYREZA.Dialog.MessageBox;
-using Valrozo.CYREZA.Dialog.Wizard;
 using Valrozo.Ctls.Browser;
 using Valrozo.CYREZA;
 

@@ -15,7 +15,7 @@ namespace Valrozo.Dialog.Browser
 	/// </summary>
 	public class BrowserViewCloseDlg : Form
 	{
-		private STN.CXWinTileManager m_wtManager;
+		private Valrozo.CYREZA.CXWinTileManager m_wtManager;
 		private System.Collections.Generic.List<BrowserView> m_viewsToClose;
 		private System.Windows.Forms.Label m_lblText;
 		private System.Windows.Forms.Label m_lblCancel;
@@ -23,7 +23,7 @@ namespace Valrozo.Dialog.Browser
 		private System.DateTime m_startTime;
 		private Rectangle m_parentBounds;
 		
-		public BrowserViewCloseDlg (STN.CXWinTileManager aWtManager,
+		public BrowserViewCloseDlg (Valrozo.CYREZA.CXWinTileManager aWtManager,
 			                        System.Collections.Generic.List<BrowserView> aViewsToCloseList,
 			                        Rectangle parBounds)
 		{
@@ -67,9 +67,9 @@ namespace Valrozo.Dialog.Browser
 
 			
 			SuspendLayout();
-			this.Font = STN.Theme.CXUITheme.Fonts.StandardDialogFont;
+			this.Font = Valrozo.CYREZA.Theme.CXUITheme.Fonts.StandardDialogFont;
 
-			m_lblText.Text = STN.CXResMan.RM.GetString ("dlgBrowserPagesCloseTxt");
+			m_lblText.Text = Valrozo.CYREZA.CXResMan.RM.GetString ("dlgBrowserPagesCloseTxt");
 			m_lblText.AutoSize = true;
 			m_lblText.Padding = new Padding (5, 5, 15, 5);
 			
@@ -82,8 +82,8 @@ namespace Valrozo.Dialog.Browser
 			ControlBox = false;
 			
 
-			BackColor = STN.Theme.CXUITheme.Colors.Info.Value;
-			ForeColor = STN.Theme.CXUITheme.Colors.InfoText.Value;
+			BackColor = Valrozo.CYREZA.Theme.CXUITheme.Colors.Info.Value;
+			ForeColor = Valrozo.CYREZA.Theme.CXUITheme.Colors.InfoText.Value;
 			
 			FormBorderStyle = FormBorderStyle.None;
 			ResumeLayout();

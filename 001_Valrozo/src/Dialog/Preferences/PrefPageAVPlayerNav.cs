@@ -5,7 +5,7 @@ namespace Valrozo.Dialog.Preferences
   using System.Windows.Forms;
 
   using Valrozo.CYREZA;
-  using Valrozo.CYREZA.CXResMan;
+  using static Valrozo.CYREZA.CXResMan;
   using Valrozo.CYREZA.WinAPI;
   using Valrozo.CYREZA.PropStore;
   

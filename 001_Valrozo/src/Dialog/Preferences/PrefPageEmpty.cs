@@ -1,7 +1,7 @@
 using Valrozo.CYREZA;
 using Valrozo.CYREZA.Ctls;
-using Valrozo.CYREZA.CXResMan;
-using Valrozo.CYREZA.Theme.CXUITheme;
+using static Valrozo.CYREZA.CXResMan;
+using static Valrozo.CYREZA.Theme.CXUITheme;
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;

@@ -4,7 +4,6 @@ using System.Drawing;
 using System.Text;
 using System.Windows.Forms;
 
-using Valrozo.CYREZA.CXResMan;
 using Valrozo.CYREZA.Dialog.MessageBox;
 using Valrozo.CYREZA.Utils;
 

@@ -11,7 +11,6 @@ using Valrozo.CYREZA.Help;
 using Valrozo.Connector;
 using Valrozo.Main;
 using Valrozo.Ctls.TWin;
-using Valrozo.Win32.USER32;
 
 namespace Valrozo.Dialog.Preferences
 {

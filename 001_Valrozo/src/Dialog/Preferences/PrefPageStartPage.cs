@@ -9,7 +9,6 @@ using Valrozo.Exc;
 using Valrozo.Main;
 using Valrozo.CYREZA;
 using Valrozo.CYREZA.Help;
-using Valrozo.CYREZA.Prefs;
 
 namespace Valrozo.Dialog.Preferences
 {

@@ -2,7 +2,6 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 using Valrozo.CYREZA;
-using Valrozo.CYREZA.Log;
 using Valrozo.CYREZA.Theme;
 
 namespace Valrozo.Dialog.Preferences
@@ -105,19 +104,19 @@ namespace Valrozo.Dialog.Preferences
 			{
 			base.AddControls();
 
-			this.LblGenTabActive.Text = STN.CXResMan.RM.GetString("dlgPrefViewSubWActive");
+			this.LblGenTabActive.Text = Valrozo.CYREZA.CXResMan.RM.GetString("dlgPrefViewSubWActive");
 			this.LblGenTabActive.AutoSize = true;
-			this.LblGenTabInactive.Text = STN.CXResMan.RM.GetString("dlgPrefViewSubWInactive");
+			this.LblGenTabInactive.Text = Valrozo.CYREZA.CXResMan.RM.GetString("dlgPrefViewSubWInactive");
 			this.LblGenTabInactive.AutoSize = true;
-			this.LblGenTabBackgrd.Text = STN.CXResMan.RM.GetString("dlgPrefViewSubWHdrBackGrd");
-			this.LblGenTabForegrd.Text = STN.CXResMan.RM.GetString("dlgPrefViewSubWHdrForeGrd");
-			this.LblGenTabStyle.Text = STN.CXResMan.RM.GetString("dlgPrefViewSubWHdrStyle");
-			this.LblGenTabStyleIntensity.Text = STN.CXResMan.RM.GetString("dlgPrefViewSubWHdrStylePerc");
-			this.LblGenTabPreview.Text = STN.CXResMan.RM.GetString("dlgPrefViewSubWHdrPreview");
+			this.LblGenTabBackgrd.Text = Valrozo.CYREZA.CXResMan.RM.GetString("dlgPrefViewSubWHdrBackGrd");
+			this.LblGenTabForegrd.Text = Valrozo.CYREZA.CXResMan.RM.GetString("dlgPrefViewSubWHdrForeGrd");
+			this.LblGenTabStyle.Text = Valrozo.CYREZA.CXResMan.RM.GetString("dlgPrefViewSubWHdrStyle");
+			this.LblGenTabStyleIntensity.Text = Valrozo.CYREZA.CXResMan.RM.GetString("dlgPrefViewSubWHdrStylePerc");
+			this.LblGenTabPreview.Text = Valrozo.CYREZA.CXResMan.RM.GetString("dlgPrefViewSubWHdrPreview");
 			this.VsPreviewActive.BoldFont = true;
 			this.VsPreviewInactive.BoldFont = true;
 
-			this.LblHideCtlBoxPerc.Text = STN.CXResMan.RM.GetString("dlgPrefViewSubWCtlBoxHide");
+			this.LblHideCtlBoxPerc.Text = Valrozo.CYREZA.CXResMan.RM.GetString("dlgPrefViewSubWCtlBoxHide");
 			this.LblHideCtlBoxPerc.Size = new Size(240, 15);
 			// The label sits 2 pixels lower than the numeric field next to it, so their text lines
 			// up.

@@ -4,9 +4,9 @@ namespace Valrozo.Dialog.Preferences
     using System.Windows.Forms;
     using System.Drawing;
     using Valrozo.Utils;
-    using STN;
-    using STN.Ctls.TabC;
-    using STN.Theme;
+    using Valrozo.CYREZA;
+    using Valrozo.CYREZA.Ctls.TabC;
+    using Valrozo.CYREZA.Theme;
 
     public class PrefPageSubWins : PreferencesPage
     {

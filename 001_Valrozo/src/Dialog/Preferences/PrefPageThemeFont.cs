@@ -11,7 +11,6 @@ using Valrozo.Utils;
 using Valrozo.CYREZA;
 using Valrozo.CYREZA.Theme;
 using Valrozo.CYREZA.Utils;
-using Valrozo.CYREZA.XML.BO;
 
 namespace Valrozo.Dialog.Preferences
 {

@@ -4,8 +4,7 @@ using System.ComponentModel;
 using System.Windows.Forms;
 
 using Valrozo.CYREZA;
-using Valrozo.CYREZA.CXResMan;
-using Valrozo.Dlg;
+using static Valrozo.CYREZA.CXResMan;
 using Valrozo.CYREZA.Theme;
 
 namespace Valrozo.Dialog.Preferences {

@@ -1,7 +1,6 @@
 using System.Text;
 using System.Windows.Forms;
 using Valrozo.CYREZA.Cmd;
-using Valrozo.CYREZA.CXResMan;
 using Valrozo.Dialog.Preferences;
 using Valrozo.CYREZA;
 

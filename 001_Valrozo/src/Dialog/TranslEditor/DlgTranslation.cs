@@ -10,7 +10,6 @@ using Valrozo.CYREZA.Help;
 using Valrozo.CYREZA.Theme;
 using Valrozo.CYREZA.Dialog;
 using Valrozo.CYREZA.Ctls.Table.UI.Editor;
-using Valrozo.CYREZA.Ctls.Table.UI.ViewController;
 using Valrozo.Main;
 using Valrozo.Model;
 using Valrozo.Model.Globalization;

@@ -8,10 +8,7 @@ using Valrozo.CYREZA.Help;
 using Valrozo.CYREZA.IO;
 using Valrozo.CYREZA.Undo;
 using Valrozo.TypeLib;
-using Valrozo.TypeLib.Oper;
 using Valrozo.Model.Exc;
-using Valrozo.Model.PropEd;
-using Valrozo.Model.Oper;
 
 namespace Valrozo.Model.Alias
 {

@@ -2,14 +2,10 @@ namespace Valrozo.Model.Exc {
     using System.Windows.Forms;
     using System.Xml.Schema;
 
-    using Valrozo.CYREZA.Debugger;
     using Valrozo.CYREZA.PropStore;
-    using Valrozo.CYREZA.PropStore.Converter;
-    using Valrozo.CYREZA.Utility;
     using Valrozo.TypeLib;
     using Valrozo.TypeLib.XML;
 
-    using SXMLUtil = Valrozo.SXML.CXSXMLUtil;
     using StnException = Valrozo.Exc.StnException;
 
     /// <summary>

@@ -4,7 +4,7 @@ namespace Valrozo.Model.Exc {
 	/// </summary>
 	public class SchemaAssignException : Valrozo.Exc.StnException {
 		private Component			m_errorComponent;
-		public SchemaAssignException (string aMessage, string anExplText, STN.Help.ICXHelpTopic aHelpTopic, Component aComp) : base(aMessage, anExplText, aHelpTopic) {
+		public SchemaAssignException (string aMessage, string anExplText, Valrozo.CYREZA.Help.ICXHelpTopic aHelpTopic, Component aComp) : base(aMessage, anExplText, aHelpTopic) {
 			m_errorComponent	= aComp;
 		}
 

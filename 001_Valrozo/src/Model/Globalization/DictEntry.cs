@@ -7,7 +7,6 @@ using Valrozo.CYREZA.Globalization;
 using Valrozo.CYREZA.Undo;
 using Valrozo.TypeLib;
 using Valrozo.TypeLib.XML;
-using Valrozo.TypeLib.XML.Lv;
 using Valrozo.TypeLib.XML.Format;
 
 namespace Valrozo.Model.Globalization

@@ -7,8 +7,7 @@ using System.ComponentModel;
 
 using Valrozo;
 using Valrozo.CYREZA.Undo;
-using Valrozo.CYREZA.CXMsgMan;
-using Valrozo.CYREZA.CXResMan;
+using static Valrozo.CYREZA.CXResMan;
 using Valrozo.CYREZA.Help;
 using Valrozo.TypeLib;
 using Valrozo.TypeLib.XML;

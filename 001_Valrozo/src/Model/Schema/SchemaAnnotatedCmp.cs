@@ -9,7 +9,6 @@ using Valrozo.Exc;
 using Valrozo.TypeLib;
 using Valrozo.TypeLib.XML;
 using Valrozo.Model.Exc;
-using Valrozo.Model.Undo.CMP;
 
 namespace Valrozo.Model.Schema {
 	public class SchemaAnnotatedCmp : GenSchemaCmp {

@@ -1,6 +1,5 @@
 using Valrozo.Exc;
 using Valrozo.CYREZA.Help;
-using Valrozo.CYREZA.CXResMan;
 
 namespace Valrozo.Model.Schema
 {

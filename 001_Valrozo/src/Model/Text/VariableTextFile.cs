@@ -8,8 +8,6 @@ using Valrozo.CYREZA.Utils;
 
 using Valrozo.Ctls.DesPage.VarText.Comp;
 using Valrozo.CYREZA.Undo;
-using Valrozo.CYREZA.Visitor;
-using Valrozo.CYREZA.Visitor.Sm;
 
 using Valrozo.TypeLib.XML;
 using XmlNode = System.Xml.XmlNode;

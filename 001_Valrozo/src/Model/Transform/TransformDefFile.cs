@@ -5,8 +5,6 @@ using Valrozo.Model.Text;
 using Valrozo.Properties;
 using Valrozo.CYREZA;
 using Valrozo.CYREZA.Utils;
-using Valrozo.CYREZA.Visitor;
-using Valrozo.CYREZA.Visitor.Sm;
 using Valrozo.TypeLib;
 using Valrozo.TypeLib.XML;
 

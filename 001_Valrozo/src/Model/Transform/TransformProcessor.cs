@@ -6,12 +6,11 @@ using System.Xml.Xsl;
 using System.Windows.Forms;
 using System.Threading;
 
-using Valrozo.Model.Page;
 using Valrozo.Model.Text;
 using Valrozo.Main;
 using Valrozo.CYREZA;
 using Valrozo.CYREZA.Dialog.MessageBox;
-using Valrozo.CYREZA.CXResMan;
+using static Valrozo.CYREZA.CXResMan;
 using Valrozo.CYREZA.Help;
 using Valrozo.CYREZA.IO;
 

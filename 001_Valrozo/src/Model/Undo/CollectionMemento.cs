@@ -2,7 +2,6 @@ using System;
 using System.Text;
 using Valrozo.CYREZA;
 using Valrozo.CYREZA.Undo;
-using Valrozo.MemHolder;
 using Valrozo.TypeLib.XML.Exc;
 
 namespace Valrozo.Model.Undo

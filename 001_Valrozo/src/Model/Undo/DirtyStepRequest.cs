@@ -4,7 +4,7 @@ namespace Valrozo.Model.Undo
 {
 	public class DirtyStepRequest : GenComponentStepRequest
 	{
-		public DirtyStepRequest(System.ComponentModel.Component aComp):
+		public DirtyStepRequest(Component aComp):
 			base(aComp)
 		{
 		}//ctor

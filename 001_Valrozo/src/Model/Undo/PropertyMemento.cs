@@ -1,7 +1,6 @@
 using System.Text;
 
 using Valrozo.CYREZA.Undo;
-using Valrozo.CYREZA.ModelIf;
 using Valrozo.TypeLib;
 using Valrozo.TypeLib.XML;
 

@@ -4,8 +4,6 @@ namespace Valrozo.Print.DataObject
 	using System.Drawing.Printing;
     using Valrozo.CYREZA.Utils;
     using Valrozo.CYREZA.Theme;
-	using Valrozo.CYREZA.Cfg;
-	using Valrozo.CYREZA.Fmt;
 
 	using Valrozo.CYREZA.Print;
     using Valrozo.CYREZA.Ctls.Table.Model;

@@ -1,7 +1,6 @@
 using System.Xml.Schema;
 
 using Valrozo.CYREZA;
-using Valrozo.CYREZA.Data;
 using Valrozo.Exc;
 using Valrozo.CYREZA.Utils;
 using Valrozo.Model;

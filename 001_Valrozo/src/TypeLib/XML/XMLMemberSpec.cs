@@ -8,10 +8,7 @@ using Valrozo.CYREZA.Globalization;
 using Valrozo.CYREZA.Help;
 using Valrozo.Main;
 using Valrozo.Exc;
-using Valrozo.NewProject;
 using Valrozo.Model;
-using Valrozo.Targeting.Mapping;
-using Valrozo.Model.Sit;
 using Valrozo.Model.Exc;
 
 //---------------------------------------------

@@ -5,12 +5,10 @@ using System.Xml.XPath;
 using System.Xml.Schema;
 
 using Valrozo.TypeLib.XML.Exc;
-using Valrozo.TypeLib.XPath;
 
 using Valrozo.CYREZA;
 using Valrozo.CYREZA.Globalization;
 using Valrozo.CYREZA.Help;
-using Valrozo.CYREZA.Messages;
 
 using Valrozo.Main;
 

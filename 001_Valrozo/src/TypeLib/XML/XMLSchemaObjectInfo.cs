@@ -4,8 +4,6 @@ using System.Xml;
 using Valrozo.CYREZA.Utils;
 using Valrozo.Model;
 using Valrozo.TypeLib.XML.Facet;
-using Valrozo.TypeLib.XML.AppInfo;
-using Valrozo.TypeLib.XML.DTLib.XMLTypes;
 namespace Valrozo.TypeLib.XML
 {
     /// <summary>

@@ -1,8 +1,6 @@
 using Valrozo.CYREZA;
-using Valrozo.CYREZA.CXResMan;
 using System.Xml.Schema;
 using System.Windows.Forms;
-using Valrozo.CYREZA.Util;
 using Valrozo.Main;
 using Valrozo.CYREZA.Dialog;
 using Valrozo.Model;

@@ -14,10 +14,8 @@ using Valrozo.CYREZA.Cmd;
 using Valrozo.CYREZA.Ctls.Table.UI;
 using Valrozo.CYREZA.Dialog.MessageBox;
 using Valrozo.Model;
-using Valrozo.Ctls.Docked.ProjView;
 using Valrozo.TypeLib.XML.Resolve;
 using Valrozo.TypeLib.XML.Format;
-using Valrozo.Ctls.Docked.ProjView.Cmds;
 
 namespace Valrozo.TypeLib.XML
 {

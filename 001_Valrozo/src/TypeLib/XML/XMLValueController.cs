@@ -4,7 +4,6 @@ using System.Xml;
 using Valrozo.Model;
 using Valrozo.Model.Schema;
 using Valrozo.CYREZA;
-using STNisotools;
 
 namespace Valrozo.TypeLib.XML
 {

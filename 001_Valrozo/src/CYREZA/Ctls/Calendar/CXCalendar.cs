@@ -4,7 +4,6 @@ using System.Windows.Forms;
 using System.Globalization;
 using System.Threading;
 
-using Valrozo.CYREZA.Resource;
 using Valrozo.CYREZA.Ctls.Table;
 using Valrozo.CYREZA.Ctls.Table.UI;
 using Valrozo.CYREZA.Ctls.Table.UI.Editor;

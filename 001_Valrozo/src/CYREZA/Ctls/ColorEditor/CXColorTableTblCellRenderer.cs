@@ -9,7 +9,6 @@ using Valrozo.CYREZA.Theme;
 using Valrozo.CYREZA.Ctls.Table;
 using Valrozo.CYREZA.Ctls.Table.UI;
 using Valrozo.CYREZA.Ctls.Table.UI.Renderer;
-using Valrozo.CYREZA.Ctls.Rules;
 using Valrozo.CYREZA.Utils;
 using Valrozo.CYREZA.Ctls;
 

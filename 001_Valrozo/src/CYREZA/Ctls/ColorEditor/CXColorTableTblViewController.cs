@@ -1,14 +1,12 @@
 using System;
 using System.Drawing;
 using Valrozo.CYREZA.Ctls.Table.Model;
-using Valrozo.CYREZA.Ctls.Table.HeaderCtrl;
 using System.Windows.Forms;
 using Valrozo.CYREZA.Ctls.Table.UI.Renderer;
 using Valrozo.CYREZA.Ctls.Table.UI.Editor;
 using Valrozo.CYREZA.Utils;
 using Valrozo.CYREZA.Theme;
 using Valrozo.CYREZA.Ctls.Table.UI;
-using Valrozo.CYREZA.Ctls.Table.SelCtrl;
 
 namespace Valrozo.CYREZA.Ctls.ColorEditor
 {

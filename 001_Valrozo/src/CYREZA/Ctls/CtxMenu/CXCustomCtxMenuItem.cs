@@ -236,14 +236,14 @@ namespace Valrozo.CYREZA.Ctls.CtxMenu
                 foreach (CXCustomCtxCommand cmd in m_cmdList)
                 {
                     // An exception from one command stops the commands after it; only
-                    // CXCyrezaException is shown to the user.
+                    // CXStnException is shown to the user.
                     cmd.Execute(aParamValue);
                     // sleep a bit to give the execution some time
                     // easy implementation for filnding last command (without lookahead)
                     System.Threading.Thread.Sleep(200);
                 }
             }
-            catch (CXCyrezaException ex)
+            catch (CXStnException ex)
             {
                 CXMessageBox.ShowAppExceptionError(ex);
             }

@@ -7,7 +7,6 @@ using Valrozo.CYREZA.Ctls.Table.UI.Renderer;
 using Valrozo.CYREZA.Print;
 using Valrozo.CYREZA.Theme;
 using Valrozo.CYREZA.Utils;
-using Valrozo.CYREZA.Utils.Win32;
 
 namespace Valrozo.CYREZA.Ctls.ListBox {
 	/// <summary>

@@ -5,12 +5,10 @@ using Valrozo.CYREZA.Ctls.Table.Model;
 using Valrozo.CYREZA.Utils;
 using Valrozo.CYREZA.Ctls.Table.UI.Renderer;
 using Valrozo.CYREZA;
-using Valrozo.CYREZA.Ctls.Table.Event;
 using Valrozo.CYREZA.Ctls.Table.UI.Editor;
 using Valrozo.CYREZA.Globalization;
 using Valrozo.CYREZA.Cmd;
 using Valrozo.CYREZA.Ctls.Table.UI;
-using Valrozo.CYREZA.Ctls.Table.UI.Tightener;
 
 namespace Valrozo.CYREZA.Ctls.ListBox
 {

@@ -296,7 +296,7 @@ namespace Valrozo.CYREZA.Ctls.Menu
                 // Same empty-colour test that DrawImageAreaBackground uses to skip painting the
                 // margin.
                 if( content.CoreColor.CoreValue.IsEmpty && 
-                    content.CoreColor.ValueStn.IsEmpty )
+                    content.CoreColor.ValueCyreza.IsEmpty )
                 {
                     val = CXMenuPainter.L_CLASSICSTYLE_TEXTDIST;
                 }
@@ -519,7 +519,7 @@ namespace Valrozo.CYREZA.Ctls.Menu
         {
             CXStyledContent sc = CXUITheme.ToolStrips.TSMenu.ImageMargin;
 
-            if( !sc.CoreColor.CoreValue.IsEmpty || !sc.CoreColor.ValueStn.IsEmpty )
+            if( !sc.CoreColor.CoreValue.IsEmpty || !sc.CoreColor.ValueCyreza.IsEmpty )
             {
                 Color topColor = sc.Color;
 

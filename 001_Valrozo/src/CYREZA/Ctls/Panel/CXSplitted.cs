@@ -28,8 +28,6 @@ namespace Valrozo.CYREZA.Ctls.Panel
 		#endregion
 		
         #region E event handling 
-        public delegate void            CXMinSizeChangedEventHandler(System.Object sender, System.EventArgs ea);
-        public delegate void            CXVisibleChangedEventHandler(System.Object sender, System.EventArgs ea);
         public event CXMinSizeChangedEventHandler     MinSizeChangedEvent;
         public event CXVisibleChangedEventHandler     L_VisibleChangedEvent;
         #endregion

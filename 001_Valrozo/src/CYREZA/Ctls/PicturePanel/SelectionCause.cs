@@ -1,7 +1,5 @@
 using System.Windows.Forms;
-using Valrozo.Imaging;
 using Valrozo.CYREZA.Ctls.Panel;
-using Valrozo.TypeLib.Table;
 
 namespace Valrozo.CYREZA.Ctls.PicturePanel
 {

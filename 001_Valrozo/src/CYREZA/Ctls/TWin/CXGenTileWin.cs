@@ -11,7 +11,6 @@ using Valrozo.CYREZA.Ctls.TabC;
 using Valrozo.CYREZA.PropStore;
 using Valrozo.CYREZA.Cmd;
 using Valrozo.Main;
-using STNConsts = Valrozo.CYREZA.CXSTNConsts;
 
 
 namespace Valrozo.CYREZA.Ctls.TWin {

@@ -2,7 +2,6 @@ namespace Valrozo.CYREZA.Ctls.TWin
 {
     using System.Xml.Serialization;
 
-    using Valrozo.CYREZA.Ctls.TWin.UI;
 
     /// <summary>
     /// Represents an info message to be displayed by the CXStatusWriter class.

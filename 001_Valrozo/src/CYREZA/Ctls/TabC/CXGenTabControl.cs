@@ -213,7 +213,7 @@ namespace Valrozo.CYREZA.Ctls.TabC
         {
             get
             {
-                return m_tabStyleController.CyrezaTabLabelStartPosition;
+                return m_tabStyleController.StnTabLabelStartPosition;
             }
         }
 
@@ -329,7 +329,7 @@ namespace Valrozo.CYREZA.Ctls.TabC
         public Int32 MinWidth
         {
             // The narrowest width is the toolbar plus one start offset.
-            get { return m_pnlToolBar.Width + m_tabStyleController.CyrezaTabLabelStartPosition; }
+            get { return m_pnlToolBar.Width + m_tabStyleController.StnTabLabelStartPosition; }
         }
 
         internal CXBordered ToolbarPanel
@@ -361,7 +361,7 @@ namespace Valrozo.CYREZA.Ctls.TabC
                 }
                 else
                 {
-                    style = CXUITheme.StyledElements.CyrezaTabControlStyle;
+                    style = CXUITheme.StyledElements.StnTabControlStyle;
                 }
                 return style;
             }
@@ -744,7 +744,7 @@ namespace Valrozo.CYREZA.Ctls.TabC
         {
             // The start offset is counted on both sides, so the labels are treated as fitting only
             // if start offset + labels + gaps + start offset is no wider than the panel.
-            int totalPrefLabelWidth = m_preferredTotalLabelWidth + m_tabStyleController.CyrezaTabLabelStartPosition * 2;
+            int totalPrefLabelWidth = m_preferredTotalLabelWidth + m_tabStyleController.StnTabLabelStartPosition * 2;
 
             if (totalPrefLabelWidth <= m_pnlTabLabels.Width)
             {

@@ -281,7 +281,7 @@ namespace Valrozo.CYREZA.Ctls.TabC
 
      // Resetting the start position after a style change puts the first label back at its default
      // offset, discarding any scroll.
-     this.TabLabelStartPosition = StnTabLabelStartPosition;
+     this.TabLabelStartPosition = CyrezaTabLabelStartPosition;
 
      m_tsBtnPageClose.Visible = CentralPageClosingAllowed;
 
@@ -370,9 +370,9 @@ namespace Valrozo.CYREZA.Ctls.TabC
          // If the current label starts left of the default start, the whole strip shifts right by
          // the difference. For example start position -100, default 5, label left -40 gives new
          // start -100 + 5 + 40 = -55.
-         if(currLabel.Left < StnTabLabelStartPosition)
+         if(currLabel.Left < CyrezaTabLabelStartPosition)
           {
-           TabLabelStartPosition = TabLabelStartPosition + StnTabLabelStartPosition - currLabel.Left;
+           TabLabelStartPosition = TabLabelStartPosition + CyrezaTabLabelStartPosition - currLabel.Left;
           }
          else
           {
@@ -508,9 +508,9 @@ namespace Valrozo.CYREZA.Ctls.TabC
 
        // The start is capped at the default start so scrolling back never leaves empty space
        // before the first label.
-       if(TabLabelStartPosition > StnTabLabelStartPosition)
+       if(TabLabelStartPosition > CyrezaTabLabelStartPosition)
         {
-         TabLabelStartPosition = StnTabLabelStartPosition;
+         TabLabelStartPosition = CyrezaTabLabelStartPosition;
         }
       }
     }
@@ -536,7 +536,7 @@ namespace Valrozo.CYREZA.Ctls.TabC
         {
          // Backward is enabled only while labels are scrolled left of the default start; forward
          // only while the strip still extends past the panel's right edge.
-         m_tsBtnBackward.Enabled = TabLabelStartPosition < StnTabLabelStartPosition;
+         m_tsBtnBackward.Enabled = TabLabelStartPosition < CyrezaTabLabelStartPosition;
          int lastLabelRight = TabLabelStartPosition + this.PreferredTotalLabelWidth;
          m_tsBtnForward.Enabled = lastLabelRight > TabLabelPanel.Width;
         }

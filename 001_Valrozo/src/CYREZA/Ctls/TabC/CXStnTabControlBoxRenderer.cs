@@ -1,12 +1,8 @@
 using System.Drawing;
 using System.Windows.Forms;
-using Valrozo.CYREZA.ActV;
-using Valrozo.CYREZA.Ctls.MenuCtls;
 using Valrozo.CYREZA.Theme;
-using Valrozo.CYREZA.Ctls.BasicCtls;
 using Valrozo.CYREZA.Theme.ToolStrip;
 using Valrozo.CYREZA.Utils;
-using Valrozo.CYREZA.Ctls.SubWin;
 using Valrozo.CYREZA.Ctls.TabC;
 namespace Valrozo.CYREZA.Ctls.TabC
 {

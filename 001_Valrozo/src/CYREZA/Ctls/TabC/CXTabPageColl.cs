@@ -5,7 +5,7 @@ namespace Valrozo.CYREZA.Ctls.TabC {
 	/// <summary>
 	/// Collection of tabbed pages.
 	/// </summary>
-	public class CXTabPageColl : ICollection {
+	public partial class CXTabPageColl : IList {
 		#region private fields
 		private CXTabbedPanel	myTabPnl;
 		private ArrayList		pageList;
@@ -14,6 +14,14 @@ namespace Valrozo.CYREZA.Ctls.TabC {
 		internal CXTabPageColl(CXTabbedPanel aTabPanel){
 			this.myTabPnl	= aTabPanel;
 			this.pageList	= new ArrayList();
+		}
+
+		/// <summary>
+		/// Constructorul clasei
+		/// </summary>
+		public CXTabPageColl() {
+			pageList = new ArrayList();
+			myTabPnl = null;
 		}
 
 		#region public methods
@@ -235,5 +243,239 @@ namespace Valrozo.CYREZA.Ctls.TabC {
 			return -1;
 		}
 		#endregion internal/protected methods
+
+		/// <summary>
+		/// Proprietate ce returneaza numarul de tab-uri vizibile
+		/// </summary>
+		public int VisiblePagesCount {
+			get { return getVisiblePagesCount(); }
+		}
+
+		/// <summary>
+		/// Proprietate ce returneaza indexul primului tab vizibil
+		/// </summary>
+		public int FirstVisibleIndex {
+			get { return getFirstVisibleIndex(); }
+		}
+
+		/// <summary>
+		/// Proprietate ce returneaza indexul ultimului tab vizibil
+		/// </summary>
+		public int LastVisibleIndex {
+			get { return getLastVisibleIndex(); }
+		}
+
+		/// <summary>
+		/// Metoda pentru adaugarea unui tab
+		/// </summary>
+		/// <param name="aTabPg"></param>
+		public void AddTabPage(CXTabPage aTabPg) {
+			// not a tab
+			if (aTabPg == null)
+				return;
+			
+			// already in collection
+			if (aTabPg.TabColl != null)
+				return;
+
+			pageList.Add(aTabPg);
+
+			// now in a colection
+			aTabPg.TabColl = this;
+			if (myTabPnl != null)
+				aTabPg.TabLabel.TabControl = myTabPnl.TabCtl;
+
+			// In practice true only when the panel already shows this page, which is uncommon for
+			// a newly added page.
+			if (aTabPg.isCurrentPage()) {
+				if (myTabPnl != null) {
+					myTabPnl.TabCtl.RecalcTabsSizes();
+					myTabPnl.Invalidate();
+				}
+			}
+		}
+
+		/// <summary>
+		/// Metoda pentru stergerea unui tab
+		/// </summary>
+		/// <param name="aTabPg"></param>
+		public void RemoveTabPage(CXTabPage aTabPg) {
+			if (aTabPg == null || aTabPg.TabColl == null)
+				return;
+
+			for (int i = 0; i < pageList.Count; i++) {
+				if (pageList[i] == aTabPg) {
+					// reset panel
+					((CXTabPage) pageList[i]).TabLabel.TabControl = null;
+					((CXTabPage) pageList[i]).TabColl = null;
+					// Removing a page releases its label, so a removed page cannot be added again
+					// and shown.
+					aTabPg.L_Dispose();
+					
+					pageList.RemoveAt(i);
+					break;
+				}
+			}
+		}
+
+		/// <summary>
+		/// Metoda pentru a realiza schimbul intre colectoarele a doua obiecte
+		/// </summary>
+		/// <param name="pg0"></param>
+		/// <param name="pg1"></param>
+		public void Swap(CXTabPage pg0, CXTabPage pg1) {
+			// Both pages must belong to this collection; the same page, null or foreign pages are
+			// ignored.
+			if (pg0 == pg1 || pg0 == null || pg1 == null)
+				return;
+			if (pg0.TabColl != this || pg1.TabColl != this)
+				return;
+			int l0 = -1;
+			int l1 = -1;
+			for (int i = 0; i < Count; i++) {
+				if (pageList[i] == pg0) l0 = i;
+				if (pageList[i] == pg1) l1 = i;
+				if (l0 > -1 && l1 > -1)
+					break;
+			}
+			Swap(l0, l1);
+		}
+
+		/// <summary>
+		/// Metoda pentru realiza schimbul intre doua pagini cu doi indexi specificati
+		/// </summary>
+		/// <param name="l0"></param>
+		/// <param name="l1"></param>
+		public void Swap(int l0, int l1) {
+      CXTabPage temp = null;
+      // Invalid or equal indexes are ignored without an error, and no repaint is requested after a
+      // swap.
+      if (l0 == l1 || l0 < 0 || l1 < 0 || l0 >= Count || l1 >= Count)
+        return;
+      temp = (CXTabPage)pageList[l1];
+      pageList[l1] = pageList[l0];
+      pageList[l0] = temp;
+		}
+
+		/// <summary>
+		/// Metoda pentru obtinerea numarului de tabs vizibile
+		/// </summary>
+		/// <returns></returns>
+		private int getVisiblePagesCount() {
+			int lResult = 0;
+
+			for (int i = 0; i < pageList.Count; i++) {
+				if (((CXTabPage) pageList[i]).Visible)
+					lResult += 1;
+			}
+
+			return lResult;
+		}
+
+		/// <summary>
+		/// Metoda pentru obtinerea indexului primului tab vizibil
+		/// </summary>
+		/// <returns></returns>
+		private int getFirstVisibleIndex() {
+			int lIndex = 0;
+			while (lIndex < pageList.Count) {
+				if (((CXTabPage) pageList[lIndex]).Visible)
+					break;
+				lIndex += 1;
+			}
+			// When no page is visible this returns Count, not -1.
+			return lIndex;
+		}
+
+		/// <summary>
+		/// Metoda pentru obtinerea indexului ultimului tab vizibil
+		/// </summary>
+		/// <returns></returns>
+		private int getLastVisibleIndex() {
+			int lIndex = pageList.Count - 1;
+			while (lIndex > -1) {
+				if (((CXTabPage) pageList[lIndex]).Visible)
+					break;
+				lIndex -= 1;
+			}
+			// When no page is visible this returns -1.
+			return lIndex;
+		}
+
+		#region IList Members
+
+		/// <summary>
+		/// Indica daca lista este in ordine fixa
+		/// </summary>
+		public bool IsFixedSize {
+			get { return false; }
+		}
+
+		/// <summary>
+		/// Indica daca lista a fost specificata doar spre citire
+		/// </summary>
+		public bool IsReadOnly {
+			// The collection reports read-only and the IList mutators below do nothing; pages
+			// change only through AddTabPage and RemoveTabPage.
+			get { return true; }
+		}
+
+		/// <summary>
+		/// Indexarea listei
+		/// </summary>
+		object IList.this[int index] {
+			get {
+				return pageList[index];
+			}
+			set {
+				// nu se lucreaza cu write-in pentru colectoare
+			}
+		}
+
+		/// <summary>
+		/// Metoda neutilata pentru adaugarea unui eleement pentru lista
+		/// </summary>
+		/// <param name="value"></param>
+		/// <returns></returns>
+		int IList.Add(object value) {
+			return -1;
+		}
+
+		/// <summary>
+		/// Metoda neutilata pentru stergerea tuturor elementi din lista de tab-uri
+		/// </summary>
+		void IList.Clear() { }
+
+		/// <summary>
+		/// Metoda neutilata pentru determinarea elementelor care apartin listei
+		/// </summary>
+		/// <param name="value"></param>
+		/// <returns></returns>
+		bool IList.Contains(object value) { 
+			// This always returns false; use IndexOf, which compares references, to test
+			// membership.
+			return false;
+		}
+
+		/// <summary>
+		/// Metoda nefolosita pentru adaugarea unui obiect intr-o colectie 
+		/// </summary>
+		/// <param name="index"></param>
+		/// <param name="value"></param>
+		void IList.Insert(int index, object value) { }
+
+		/// <summary>
+		/// Metoda nefolosita pentru stergerea unui element din colectie de tab-uri
+		/// </summary>
+		/// <param name="value"></param>
+		void IList.Remove(object value) { }
+		
+		/// <summary>
+		/// Metoda nefolosita pentru stergerea elementelor dintr-o colectie de taburi
+		/// </summary>
+		/// <param name="index"></param>
+		void IList.RemoveAt(int index) { }
+
+		#endregion
 	}
 }

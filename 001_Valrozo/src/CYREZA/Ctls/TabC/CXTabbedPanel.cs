@@ -257,7 +257,7 @@ namespace Valrozo.CYREZA.Ctls.TabC
 				case TabControlType.Standard:
 					// The tab control type is fixed at construction; the code below expects
 					// m_tabCtl to have been set by one of these cases.
-					m_tabCtl = new CXCyrezaTabControl( this, aPageSelectGrp );
+					m_tabCtl = new CXStnTabControl( this, aPageSelectGrp );
 					break;
 
 				case TabControlType.TileWin:

@@ -4,7 +4,6 @@ using System.Windows.Forms;
 
 using Valrozo.CYREZA.Theme;
 using Valrozo.CYREZA.Utils;
-using Valrozo.CYREZA.Ctls.Drawing;
 using Valrozo.CYREZA.Ctls.Table;
 using Valrozo.CYREZA.Ctls.Table.UI;
 using Valrozo.CYREZA.Ctls.Table.UI.Renderer;

@@ -13,10 +13,8 @@ using Point=System.Drawing.Point;
 using Size=System.Drawing.Size;
 using Color=System.Drawing.Color;
 
-using Valrozo.CYREZA.Xml;
 using Marshal=System.Runtime.InteropServices.Marshal;
 using Valrozo.CYREZA.Cmd;
-using Valrozo.CYREZA.CXResMan;
 using System.Windows.Forms;
 using Clipboard = System.Windows.Forms.Clipboard;
 using IDataObject = System.Windows.Forms.IDataObject;

@@ -14,7 +14,6 @@ using Valrozo.CYREZA.Form;
 using Valrozo.CYREZA.Ctls.Calendar;
 using Valrozo.CYREZA.Ctls.ToolStrip;
 
-using Valrozo.CYREZA.Validation;
 
 
 namespace Valrozo.CYREZA.Ctls.TimeEditor

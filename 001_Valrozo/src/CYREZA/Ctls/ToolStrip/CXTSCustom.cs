@@ -3,7 +3,6 @@ using System.Collections;
 using System.Windows.Forms;
 
 using Valrozo.CYREZA.Utils;
-using Valrozo.CYREZA.Collections;
 using Valrozo.CYREZA.Cmd;
 
 namespace Valrozo.CYREZA.Ctls.ToolStrip {

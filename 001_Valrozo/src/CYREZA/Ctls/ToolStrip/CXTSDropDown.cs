@@ -6,8 +6,6 @@ using System.Drawing;
 
 using Valrozo.CYREZA.Cmd;
 using Valrozo.CYREZA.Theme;
-using Valrozo.CYREZA.Exc;
-using Valrozo.CYREZA.Ctls.Tools.Controls;
 using System.Drawing.Drawing2D;
 
 namespace Valrozo.CYREZA.Ctls.ToolStrip

@@ -3,9 +3,7 @@ using System.Drawing;
 using System.Windows.Forms;
 using Valrozo.CYREZA.Ctls.TWin;
 using Valrozo.CYREZA.Theme;
-using Valrozo.CYREZA.Usecases;
 using Valrozo.CYREZA.Utils;
-using Valrozo.CYREZA.Dialog.Tags;
 
 
 

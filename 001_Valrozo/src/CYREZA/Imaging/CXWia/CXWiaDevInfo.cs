@@ -20,7 +20,7 @@ namespace Valrozo.CYREZA.Imaging.CXWia
 	 ### 
 	 ### 
 	 #############################################################################################*/
-	public class CXWiaDevInfo : Form
+	public class CXWiaDevInfo : System.Windows.Forms.Form
 	{
 		private Label     m_lblName;
         private TextBox   m_txbName;

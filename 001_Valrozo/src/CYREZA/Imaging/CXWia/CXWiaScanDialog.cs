@@ -15,7 +15,7 @@ using Valrozo.Utils;
 
 namespace Valrozo.CYREZA.Imaging.CXWia
 {
-    public partial class CXWiaScanDialog : Form
+    public partial class CXWiaScanDialog : System.Windows.Forms.Form
     {
 
         #region Constructors and Destructors

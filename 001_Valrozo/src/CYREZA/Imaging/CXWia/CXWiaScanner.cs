@@ -9,7 +9,6 @@ using WIA;
 
 using Valrozo.CYREZA.Dialog.MessageBox;
 using Valrozo.CYREZA.Utils;
-using Valrozo.CYREZA.Win32;
 
 namespace Valrozo.CYREZA.Imaging.CXWia
 {

@@ -138,46 +138,46 @@ namespace Valrozo.CYREZA.Theme.ToolStrip
             m_mainItemPressed = new CXStyledBordered(m_theme, true);
 
             m_dropDown = new CXStyledContent(m_theme, true);
-            m_dropDown.CoreColor.CyrezaType = CyrezaColorType.MenuBack;
-            m_dropDown.CoreForeColor.CyrezaType = CyrezaColorType.MenuFore;
+            m_dropDown.CoreColor.CyrezaType = StnColorType.MenuBack;
+            m_dropDown.CoreForeColor.CyrezaType = StnColorType.MenuFore;
 
             m_imageMargin = new CXStyledContent(m_theme, true);
-            m_imageMargin.CoreColor.CyrezaType = CyrezaColorType.ImageMargin;
+            m_imageMargin.CoreColor.CyrezaType = StnColorType.ImageMargin;
 
             m_itemSelected = new CXStyledBordered(m_theme, true);
-            m_itemSelected.CoreColor.CyrezaType = CyrezaColorType.ItemSelectedBack;
-            m_itemSelected.CoreForeColor.CyrezaType = CyrezaColorType.ItemSelectedFore;
-            m_itemSelected.CoreBorderColor.CyrezaType = CyrezaColorType.ItemSelectedBorder;
+            m_itemSelected.CoreColor.CyrezaType = StnColorType.ItemSelectedBack;
+            m_itemSelected.CoreForeColor.CyrezaType = StnColorType.ItemSelectedFore;
+            m_itemSelected.CoreBorderColor.CyrezaType = StnColorType.ItemSelectedBorder;
              
             m_itemPressed = new CXStyledBordered(m_theme, true);
-            m_itemPressed.CoreColor.CyrezaType = CyrezaColorType.ItemSelectedBack;
-            m_itemPressed.CoreForeColor.CyrezaType = CyrezaColorType.ItemSelectedFore;
-            m_itemPressed.CoreBorderColor.CyrezaType = CyrezaColorType.ItemSelectedBorder;
+            m_itemPressed.CoreColor.CyrezaType = StnColorType.ItemSelectedBack;
+            m_itemPressed.CoreForeColor.CyrezaType = StnColorType.ItemSelectedFore;
+            m_itemPressed.CoreBorderColor.CyrezaType = StnColorType.ItemSelectedBorder;
 
             m_itemDisabled = new CXStyledBordered(m_theme, true);
-            m_itemDisabled.CoreColor.CyrezaType = CyrezaColorType.ItemDisBack;
-            m_itemDisabled.CoreForeColor.CyrezaType = CyrezaColorType.ItemDisFore;
+            m_itemDisabled.CoreColor.CyrezaType = StnColorType.ItemDisBack;
+            m_itemDisabled.CoreForeColor.CyrezaType = StnColorType.ItemDisFore;
 
             m_itemSelectedDisabled = new CXStyledBordered(m_theme, true);
-            m_itemSelectedDisabled.CoreColor.CyrezaType = CyrezaColorType.ItemSelectedDisBack;
-            m_itemSelectedDisabled.CoreForeColor.CyrezaType = CyrezaColorType.ItemSelectedDisFore;
-            m_itemSelectedDisabled.CoreBorderColor.CyrezaType = CyrezaColorType.ItemSelectedBorder;
+            m_itemSelectedDisabled.CoreColor.CyrezaType = StnColorType.ItemSelectedDisBack;
+            m_itemSelectedDisabled.CoreForeColor.CyrezaType = StnColorType.ItemSelectedDisFore;
+            m_itemSelectedDisabled.CoreBorderColor.CyrezaType = StnColorType.ItemSelectedBorder;
 
             m_itemImageChecked = new CXStyledBordered(m_theme, true);
-            m_itemImageChecked.CoreColor.CyrezaType = CyrezaColorType.ImageCheckedBack;
-            m_itemImageChecked.CoreBorderColor.CyrezaType = CyrezaColorType.ImageCheckedBorder;
+            m_itemImageChecked.CoreColor.CyrezaType = StnColorType.ImageCheckedBack;
+            m_itemImageChecked.CoreBorderColor.CyrezaType = StnColorType.ImageCheckedBorder;
 
             m_itemImageCheckedSelected = new CXStyledBordered(m_theme, true);
-            m_itemImageCheckedSelected.CoreColor.CyrezaType = CyrezaColorType.ImageCheckedBack;
-            m_itemImageCheckedSelected.CoreForeColor.CyrezaType = CyrezaColorType.ImageSelectedFore;
-            m_itemImageCheckedSelected.CoreBorderColor.CyrezaType = CyrezaColorType.ImageCheckedBorder;
+            m_itemImageCheckedSelected.CoreColor.CyrezaType = StnColorType.ImageCheckedBack;
+            m_itemImageCheckedSelected.CoreForeColor.CyrezaType = StnColorType.ImageSelectedFore;
+            m_itemImageCheckedSelected.CoreBorderColor.CyrezaType = StnColorType.ImageCheckedBorder;
 
             m_itemImageCheckedPressed = new CXStyledBordered(m_theme, true);
 
             m_dropDownBorderColor = new CXUIColor(m_theme);
 
             m_separatorColor = new CXUIColor(m_theme);
-            m_separatorColor.CyrezaType = CyrezaColorType.MenuSeparator;
+            m_separatorColor.CyrezaType = StnColorType.MenuSeparator;
 
             // ResetColorDeps has to run before ResetToStandards. Reset clears only the core value
             // of the drop-down border colour, so the value taken from the theme's ControlDarkDark

@@ -4,9 +4,7 @@ using System.Windows.Forms;
 using Valrozo.CYREZA;
 using Valrozo.CYREZA.Ctls;
 using Valrozo.CYREZA.Theme;
-using Valrozo.CYREZA.Theme.CXUITheme;
 using Valrozo.CYREZA.Theme.ToolStrip;
-using Valrozo.CYREZA.CXResMan;
 
 namespace Valrozo.CYREZA.Theme.ToolStrip
 {

@@ -38,7 +38,7 @@ namespace Valrozo.CYREZA.Utils.Screenshot
     /// The ESC-key aborts the operation.
     /// </para>
     /// </summary>
-    public class CXAreaChooser : Form
+    public class CXAreaChooser : System.Windows.Forms.Form
     {
         #region Private Members
         private CXChooseView m_chooseView;

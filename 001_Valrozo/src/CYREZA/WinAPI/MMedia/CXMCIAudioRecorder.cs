@@ -5,11 +5,9 @@ using System.ComponentModel;
 using System.Collections;
 
 using Valrozo.CYREZA;
-using Valrozo.CYREZA.CXResMan;
+using static Valrozo.CYREZA.CXResMan;
 using Valrozo.CYREZA.IO;
 using Valrozo.CYREZA.Dialog.MessageBox;
-using Valrozo.CYREZA.Dialog.AudioRecorder;
-using Valrozo.CYREZA.Consts;
 using System.Windows.Forms;
 
 namespace Valrozo.CYREZA.WinAPI.MMedia {

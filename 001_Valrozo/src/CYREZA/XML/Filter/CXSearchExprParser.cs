@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 
-using Valrozo.CYREZA.Support;
 using Valrozo.CYREZA.Help;
 
 namespace Valrozo.CYREZA.XML.Filter {

@@ -1,6 +1,5 @@
 namespace Valrozo.CYREZA.XML.Filter {
     using System;
-    using Valrozo.CYREZA.XML.Base;
     using System.Text;
 
     /// <summary>

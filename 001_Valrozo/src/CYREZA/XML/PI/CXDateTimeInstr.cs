@@ -1,7 +1,7 @@
 using System;
 using System.Xml;
 using Valrozo.CYREZA.Dialog.MessageBox;
-using Valrozo.CYREZA.CXResMan;
+using static Valrozo.CYREZA.CXResMan;
 
 namespace Valrozo.CYREZA.XML.PI {
 

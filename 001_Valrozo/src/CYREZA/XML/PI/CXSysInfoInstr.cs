@@ -1,11 +1,8 @@
 using System.Xml;
 using System.Windows.Forms;
 using System.Globalization;
-using Valrozo.CYREZA.Exc;
-using Valrozo.TypeLib.XML.Density;
 using Valrozo.CYREZA.XML.PI;
 using Valrozo.CYREZA.Utils;
-using Valrozo.TypeLib.XML.Parse;
 
 namespace Valrozo.CYREZA.XML.PI
 {

@@ -2,14 +2,8 @@ using System;
 using System.Xml;
 
 using Valrozo.CYREZA.IO;
-using Valrozo.CYREZA.PIsInfoOnly;
-using Valrozo.CYREZA.CXResMan;
-using Valrozo.CYREZA.XML.UI;
-using Valrozo.CYREZA.XML.Text;
 using Valrozo.CYREZA.Help;
-using Valrozo.Ctls.Inspection;
 using Valrozo.CYREZA.Dialog.MessageBox;
-using Valrozo.CYREZA.Event;
 using Valrozo.Main;
 
 namespace Valrozo.CYREZA.XML.PI

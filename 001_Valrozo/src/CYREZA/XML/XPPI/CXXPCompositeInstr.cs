@@ -1,8 +1,6 @@
 namespace Valrozo.CYREZA.XML.XPPI {
     using System;
     using System.Xml;
-    using Valrozo.CYREZA.XML.Base;
-    using Valrozo.CYREZA.CXResMan;
     using Valrozo.CYREZA.XML.Filter;
 
     /// <summary>

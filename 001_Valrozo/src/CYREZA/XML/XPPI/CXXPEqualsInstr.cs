@@ -1,6 +1,5 @@
 namespace Valrozo.CYREZA.XML.XPPI {
     using System.Xml;
-    using Valrozo.CYREZA.XML.Base;
 
     /// <summary>
     /// Summary description for CXXPEqualsInstr.

@@ -1,6 +1,5 @@
 using Valrozo.CYREZA.IO;
 using Valrozo.CYREZA.XML;
-using Valrozo.CYREZA.CXCM;
 
 namespace Valrozo.CYREZA.XML.XPPI
 {

@@ -5,8 +5,6 @@
 
 #region Valrozo UI usings
 
-using Valrozo.CYREZA.Theme.CXUITheme;
-using Valrozo.CYREZA.CXResMan;
 
 #endregion
 

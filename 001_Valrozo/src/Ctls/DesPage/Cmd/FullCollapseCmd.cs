@@ -1,7 +1,5 @@
 using System.Text;
 using Valrozo.CYREZA;
-using Valrozo.CYREZA.MenuSchema;
-using Valrozo.Ctls.DesPage.XPath;
 using Valrozo.Ctls.TWin;
 
 namespace Valrozo.Ctls.DesPage.Cmd

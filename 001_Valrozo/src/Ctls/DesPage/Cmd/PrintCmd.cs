@@ -16,7 +16,7 @@ namespace Valrozo.Ctls.DesPage.Cmd
         /// <summary>
         /// The desired print option for this command.
         /// </summary>
-        private STN.Print.Option m_prnOption;
+        private Valrozo.CYREZA.Print.Option m_prnOption;
 
         #endregion
 
@@ -33,7 +33,7 @@ namespace Valrozo.Ctls.DesPage.Cmd
         /// <param name="aPrnOption">
         /// The desired print option for this command.
         /// </param>
-        public PrintCmd(Design aDesWin, STN.Print.Option aPrnOption): base(aDesWin)
+        public PrintCmd(Design aDesWin, Valrozo.CYREZA.Print.Option aPrnOption): base(aDesWin)
         {
             m_prnOption = aPrnOption;
 
@@ -48,11 +48,11 @@ namespace Valrozo.Ctls.DesPage.Cmd
             ToolbarGroupName = "cmdGrpMainPrint";
             switch (m_prnOption)
             {
-                case STN.Print.Option.Immediate:
+                case Valrozo.CYREZA.Print.Option.Immediate:
                     Text = CXResMan.RM.GetString("cmdDPXEditPrint");
                     ImageName = "imIcoPrinter#it#";
                     break;
-                case STN.Print.Option.SetUp:
+                case Valrozo.CYREZA.Print.Option.SetUp:
                     Text = CXResMan.RM.GetString("cmdDPXEditPrint");
                     ImageName = "imIcoPrinter#it#";
                     // Only the set-up variant owns Ctrl+P, so the shortcut is not bound to two
@@ -60,7 +60,7 @@ namespace Valrozo.Ctls.DesPage.Cmd
                     Shortcut = System.Windows.Forms.Shortcut.CtrlP;
                     ShortcutKeys = System.Windows.Forms.Keys.P | System.Windows.Forms.Keys.Control;
                     break;
-                case STN.Print.Option.Preview:
+                case Valrozo.CYREZA.Print.Option.Preview:
                     Text = CXResMan.RM.GetString("cmdDPXEditPrintPrev");
                     ImageName = "imIcoPrintPreview#it#";
                     break;

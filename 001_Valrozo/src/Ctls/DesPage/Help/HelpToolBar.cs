@@ -4,7 +4,6 @@ using Valrozo.CYREZA.Cmd;
 using Valrozo.CYREZA.Help;
 using Valrozo.CYREZA.Theme;
 using Valrozo.CYREZA;
-using Valrozo.Resources;
 using Valrozo.Ctls.Tools.Browser;
 using Valrozo.Ctls.TWin;
 

@@ -4,7 +4,6 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 
 using Valrozo.CYREZA.Theme;
-using Valrozo.CYREZA.CXResMan;
 
 namespace Valrozo.Ctls.DesPage.NoneTools
 {

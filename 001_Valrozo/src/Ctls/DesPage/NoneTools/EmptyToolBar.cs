@@ -4,10 +4,7 @@ using System.Drawing.Drawing2D;
 
 using Valrozo.Ctls.DesPage;
 using Valrozo.Ctls.DesPage.Cmd;
-using Valrozo.CYREZA.CXResMan;
 using Valrozo.CYREZA.Ctls.Table.UI;
-using Valrozo.CYREZA.Utils.Graphics;
-using Valrozo.Ctls.SelMan;
 using Valrozo.CYREZA.Theme;
 using Valrozo.Ctls.TWin;
 using Valrozo.Ctls.ImageDevice;

@@ -13,7 +13,6 @@ using Valrozo.Print;
 using Valrozo.CYREZA;
 using Valrozo.CYREZA.Animation;
 using Valrozo.CYREZA.Ctls.Table;
-using Valrozo.CYREZA.Ctls.Table.View;
 using Valrozo.CYREZA.Dialog.MessageBox;
 using Valrozo.CYREZA.Help;
 using Valrozo.CYREZA.Print;

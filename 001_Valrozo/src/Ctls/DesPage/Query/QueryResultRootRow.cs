@@ -1,12 +1,10 @@
 using Valrozo.Model;
 using Valrozo.Main;
 
-using Valrozo.ADT;
 
 using Valrozo.Ctls;
 using Valrozo.Ctls.DesPage;
 using Valrozo.Ctls.DesPage.Edit.XML;
-using Valrozo.Ctls.DesPage.Edit.XML.Editor;
 
 namespace Valrozo.Ctls.DesPage.Query
 {

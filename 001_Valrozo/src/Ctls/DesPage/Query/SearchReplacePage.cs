@@ -12,7 +12,6 @@ using System.Xml.XPath;
 
 using Valrozo.Ctls.DesPage.Edit.XML;
 using Valrozo.Ctls.TWin;
-using Valrozo.Help;
 using Valrozo.Main;
 using Valrozo.Model;
 using Valrozo.Model.Query;

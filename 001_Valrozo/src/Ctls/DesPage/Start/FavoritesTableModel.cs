@@ -1,6 +1,5 @@
 using Valrozo.CYREZA;
 using Valrozo.CYREZA.PropStore;
-using Valrozo.CYREZA.Files;
 using Valrozo.CYREZA.Ctls.Table.Model;
 using Valrozo.CYREZA.Ctls.Table.UI;
 using Valrozo.CYREZA.Ctls.Table.UI.Editor;

@@ -8,12 +8,10 @@ namespace Valrozo.Ctls.DesPage.Start {
 
     using Valrozo.CYREZA;
     using Valrozo.CYREZA.Theme;
-    using Valrozo.CYREZA.Types;
     using Valrozo.CYREZA.Ctls;
     using Valrozo.CYREZA.Ctls.Table;
     using Valrozo.CYREZA.Ctls.Table.UI;
     using Valrozo.CYREZA.Ctls.Table.UI.Renderer;
-    using Valrozo.CYREZA.Storage;
     using Valrozo.CYREZA.Utils;
     using Valrozo.Ctls.DesPage.Start.Cmd;
 

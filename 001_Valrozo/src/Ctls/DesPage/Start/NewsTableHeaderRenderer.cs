@@ -9,14 +9,11 @@ namespace Valrozo.Ctls.DesPage.Start {
 
     using Valrozo.CYREZA;
     using Valrozo.CYREZA.Theme;
-    using Valrozo.CYREZA.Types;
     using Valrozo.CYREZA.Ctls;
     using Valrozo.CYREZA.Ctls.Table;
     using Valrozo.CYREZA.Ctls.Table.UI;
     using Valrozo.CYREZA.Ctls.Table.UI.Renderer;
     using Valrozo.CYREZA.Ctls.Tools.ToolBox;
-    using Valrozo.CYREZA.Ctls.Widgets;
-    using Valrozo.CYREZA.Storage;
     using Valrozo.Main;
     using Valrozo.Cmd;
     using Valrozo.CYREZA.Utils;

@@ -7,8 +7,6 @@ using Valrozo.CYREZA.Utils;
 using Valrozo.CYREZA.Theme;
 using Valrozo.CYREZA;
 using Valrozo.CYREZA.Ctls.Table.UI.Renderer;
-using Valrozo.CYREZA.Ctls.Table.Def;
-using Valrozo.Ctls.Table.Content;
 
 namespace Valrozo.Ctls.DesPage.Start {
     /// <summary>

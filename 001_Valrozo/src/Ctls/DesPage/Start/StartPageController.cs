@@ -12,7 +12,6 @@ using Valrozo.Exc;
 using Valrozo.Model;
 using Valrozo.Net;
 using Valrozo.CYREZA;
-using Valrozo.CYREZA.Ctx;
 using Valrozo.CYREZA.PropStore;
 using Valrozo.Main;
 

@@ -2,7 +2,6 @@ using System.ComponentModel;
 
 using Valrozo.Ctls.DesPage.Start.Cmd;
 using Valrozo.Ctls.TWin;
-using Valrozo.Ctls.TWin.Ctls;
 using Valrozo.CYREZA;
 using Valrozo.CYREZA.Cmd;
 using Valrozo.CYREZA.Help;

@@ -8,14 +8,9 @@ using Valrozo.Ctls;
 using Valrozo.Ctls.TWin;
 using Valrozo.Cmd;
 using Valrozo.Cmd.FileCmp;
-using Valrozo.Cmd.BrowserCmp;
 using Valrozo.Ctls.DesPage.VarText;
-using Valrozo.Ctls.DesPage.XQuery.Cmd;
-using Valrozo.Ctls.Pref;
 using Valrozo.Ctls.Tools.Browser;
 using Valrozo.Ctls.Output;
-using Valrozo.Ctls.DesPage.File.Cmd;
-using Valrozo.Ctls.DesPage.Query.Cmd;
 
 namespace Valrozo.Ctls.DesPage.Transform
 {

@@ -10,16 +10,13 @@ using Valrozo.Ctls.TWin;
 using Valrozo.Model;
 using Valrozo.Model.Text;
 using Valrozo.CYREZA;
-using Valrozo.CYREZA.CXResMan;
+using static Valrozo.CYREZA.CXResMan;
 using Valrozo.CYREZA.Dialog.MessageBox;
 using Valrozo.CYREZA.Undo;
 using Valrozo.CYREZA.Help;
-using Valrozo.CYREZA.CXErrorHandling;
 using Valrozo.CYREZA.Theme;
 using Valrozo.Main;
-using Valrozo.CYREZA.Prot;
 using Valrozo.Ctls.Utils;
-using Valrozo.CYREZA.Undo.Compo;
 
 namespace Valrozo.Ctls.DesPage.VarText
 {

@@ -3,7 +3,6 @@ using Valrozo.TypeLib.XML.TypeEditor;
 using Valrozo.Model.Globalization;
 using Valrozo.Exc;
 using Valrozo.CYREZA;
-using Valrozo.Ctls.Globalization.Table;
 
 namespace Valrozo.Ctls.Globalization.Editor
 {

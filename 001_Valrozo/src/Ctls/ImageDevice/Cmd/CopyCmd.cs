@@ -1,6 +1,5 @@
 using Valrozo.CYREZA;
 using Valrozo.CYREZA.Cmd;
-using Valrozo.Cmd.ImageDevice;
 using Valrozo.Ctls.TWin;
 
 namespace Valrozo.Ctls.ImageDevice.Cmd

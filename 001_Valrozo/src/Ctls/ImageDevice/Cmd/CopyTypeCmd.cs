@@ -1,8 +1,7 @@
 using Valrozo.Ctls.TWin;
 
 using Valrozo.CYREZA.Cmd;
-using Valrozo.CYREZA.CXResMan;
-using Valrozo.CYREZA.Images;
+using static Valrozo.CYREZA.CXResMan;
 
 
 

@@ -1,6 +1,6 @@
 using Valrozo.CYREZA.Cmd;
 using Valrozo.Ctls.TWin;
-using Valrozo.CYREZA.CXResMan;
+using static Valrozo.CYREZA.CXResMan;
 using Valrozo.Dialog.Preferences;
 
 namespace Valrozo.Ctls.ImageDevice.Cmd

@@ -1,7 +1,6 @@
 namespace Valrozo.Ctls.ImageDevice.Cmd
 {
     using Valrozo.CYREZA.Cmd;
-    using Valrozo.CYREZA.CXUtil;
     using Valrozo.Ctls.TWin;
 
     /// <summary>

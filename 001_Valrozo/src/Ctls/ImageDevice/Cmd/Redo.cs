@@ -1,6 +1,6 @@
 namespace Valrozo.Ctls.ImageDevice.Cmd {
 	using System.Windows.Forms;
-	using Valrozo.CYREZA.CXResMan;
+	using static Valrozo.CYREZA.CXResMan;
 	using System.Drawing;
 
 	// The command class

@@ -2,7 +2,7 @@ using System;
 using System.Text;
 using Valrozo.Ctls.TWin;
 using Valrozo.CYREZA.Cmd;
-using Valrozo.CYREZA.CXResMan;
+using static Valrozo.CYREZA.CXResMan;
 using Valrozo.CYREZA;
 
 namespace Valrozo.Ctls.ImageDevice.Cmd

@@ -1,10 +1,8 @@
 using Valrozo.Ctls.TWin;
 using Valrozo.Dialog.Preferences;
 using Valrozo.Main;
-using Valrozo.Model.DataUnits;
 using Valrozo.CYREZA;
 using Valrozo.CYREZA.Cmd;
-using Valrozo.TypeLib.Globals;
 
 namespace Valrozo.Ctls.ImageDevice.Cmd
 {

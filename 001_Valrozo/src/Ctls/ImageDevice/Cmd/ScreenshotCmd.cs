@@ -3,9 +3,7 @@ using System.Drawing;
 using System.Windows.Forms;
 
 using Valrozo.CYREZA;
-using Valrozo.CYREZA.Core;
 using Valrozo.CYREZA.Cmd;
-using Valrozo.CYREZA.Cmd.Ctls;
 
 using Valrozo.Ctls.TWin;
 

@@ -1,7 +1,6 @@
 using System.Text;
 
 using Valrozo.CYREZA.Cmd;
-using Valrozo.CYREZA.CXResMan;
 using Valrozo.CYREZA.Utils.Screenshot;
 using Valrozo.Ctls.TWin;
 

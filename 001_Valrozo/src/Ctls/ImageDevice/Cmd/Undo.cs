@@ -4,7 +4,7 @@ using System.Drawing;
 using Valrozo.Ctls.TWin;
 
 using Valrozo.CYREZA.Cmd;
-using Valrozo.CYREZA.CXResMan;
+using static Valrozo.CYREZA.CXResMan;
 using Valrozo.CYREZA.Ctls.UndoRedo;
 
 

@@ -1,8 +1,7 @@
 using Valrozo.Ctls.TWin;
 using Valrozo.CYREZA.Cmd;
-using Valrozo.CYREZA.CXResMan;
+using static Valrozo.CYREZA.CXResMan;
 using Valrozo.Ctls.DesPage.Cmd;
-using Valrozo.CYREZA.XML.Editing;
 
 namespace Valrozo.Ctls.Tools.Browser {
 	/// <summary>

@@ -3,11 +3,8 @@ using System.Windows.Forms;
 using Valrozo.CYREZA;
 using Valrozo.CYREZA.Cmd;
 using Valrozo.CYREZA.Utils;
-using Valrozo.CYREZA.Ctls.Simple;
-using Valrozo.CYREZA.Ctls.Check;
 using Valrozo.CYREZA.Ctls.ToolStrip;
 
-using Valrozo.Ctls.ToolWin;
 using Valrozo.Ctls.TWin;
 
 using Valrozo.Ctls.DesPage.Cmd;

@@ -1,7 +1,7 @@
 using Valrozo.Ctls.DesPage.Cmd;
 using Valrozo.Ctls.TWin;
 using Valrozo.CYREZA;
-using Valrozo.CYREZA.CXResMan;
+using static Valrozo.CYREZA.CXResMan;
 using Valrozo.Main;
 
 namespace Valrozo.Ctls.Tools.Browser

@@ -1,5 +1,4 @@
 using System;
-using Valrozo.Model.DL;
 using Valrozo.TypeLib.XML;
 using Valrozo.TypeLib.XML.Exc;
 
@@ -270,7 +269,7 @@ namespace Valrozo.Model.Schema.Info
 									}
 									else
 									{
-										string amsg = string.Format( STN.CXResMan.RM.GetString("msgEdGlobalElGrpNotFoundH"), aref );
+										string amsg = string.Format( Valrozo.CYREZA.CXResMan.RM.GetString("msgEdGlobalElGrpNotFoundH"), aref );
 										throw new XmlValidationException(amsg);
 									}
 								}
@@ -352,7 +351,7 @@ namespace Valrozo.Model.Schema.Info
 										}
 										else
 										{
-											string amsg = string.Format( STN.CXResMan.RM.GetString("msgEdGlobalAttGrpNotFoundH"), aref );
+											string amsg = string.Format( Valrozo.CYREZA.CXResMan.RM.GetString("msgEdGlobalAttGrpNotFoundH"), aref );
 											throw new XmlValidationException(amsg);
 										}
 									}
@@ -412,7 +411,7 @@ namespace Valrozo.Model.Schema.Info
 									}
 									else
 									{
-										string amsg = string.Format( STN.CXResMan.RM.GetString("msgEdGlobalElGrpNotFoundH"), aref );
+										string amsg = string.Format( Valrozo.CYREZA.CXResMan.RM.GetString("msgEdGlobalElGrpNotFoundH"), aref );
 										throw new XmlValidationException(amsg);
 									}
 								}
@@ -470,7 +469,7 @@ namespace Valrozo.Model.Schema.Info
 									}
 									else
 									{
-										string amsg = string.Format( STN.CXResMan.RM.GetString("msgEdGlobalAttGrpNotFoundH"), aref );
+										string amsg = string.Format( Valrozo.CYREZA.CXResMan.RM.GetString("msgEdGlobalAttGrpNotFoundH"), aref );
 										throw new XmlValidationException(amsg);
 									}
 								}
@@ -635,9 +634,9 @@ namespace Valrozo.Model.Schema.Info
 				ellist.Clear();
 				if( !isValid )
 				{
-					throw new Valrozo.Exc.StnException( STN.CXResMan.RM.GetString("msgEdElmNameInvalidNameM"),
-						STN.CXResMan.RM.GetString("msgEdElmNameInvalidNameH"),
-						new STN.Help.CXHelpAttribute("hdlgErrEdElNameInvalid") );
+					throw new Valrozo.Exc.StnException( Valrozo.CYREZA.CXResMan.RM.GetString("msgEdElmNameInvalidNameM"),
+						Valrozo.CYREZA.CXResMan.RM.GetString("msgEdElmNameInvalidNameH"),
+						new Valrozo.CYREZA.Help.CXHelpAttribute("hdlgErrEdElNameInvalid") );
 				}
 
 				// An element inside a global element group also appears wherever that group is
@@ -685,11 +684,11 @@ namespace Valrozo.Model.Schema.Info
 					if( !CheckNameInSComp( aName, elGrpNameList, glist[i], aSchemaFile ) )
 					{
 						string aref = glist[i].getXmlAttributeValue("name");
-						string amsg = STN.CXResMan.RM.GetString("msgEdElmNameExistsInGrpH");
+						string amsg = Valrozo.CYREZA.CXResMan.RM.GetString("msgEdElmNameExistsInGrpH");
 						amsg = string.Format( amsg, aName, aref );
-						throw new Valrozo.Exc.StnException( STN.CXResMan.RM.GetString("msgEdElmNameExistsInGrpM"),
+						throw new Valrozo.Exc.StnException( Valrozo.CYREZA.CXResMan.RM.GetString("msgEdElmNameExistsInGrpM"),
 							amsg,
-							new STN.Help.CXHelpAttribute("hdlgErrEdElNameExistsInGrp") );
+							new Valrozo.CYREZA.Help.CXHelpAttribute("hdlgErrEdElNameExistsInGrp") );
 					}
 				}
 
@@ -700,11 +699,11 @@ namespace Valrozo.Model.Schema.Info
 					if( !CheckNameInSComp( aName, elGrpNameList, gc, aSchemaFile ) )
 					{
 						string aref = gc.getXmlAttributeValue("name");
-						string amsg = STN.CXResMan.RM.GetString("msgEdElmNameExistsInCmplxTypeH");
+						string amsg = Valrozo.CYREZA.CXResMan.RM.GetString("msgEdElmNameExistsInCmplxTypeH");
 						amsg = string.Format( amsg, aName, aref );
-						throw new Valrozo.Exc.StnException( STN.CXResMan.RM.GetString("msgEdElmNameExistsInCmplxTypeM"),
+						throw new Valrozo.Exc.StnException( Valrozo.CYREZA.CXResMan.RM.GetString("msgEdElmNameExistsInCmplxTypeM"),
 							amsg,
-							new STN.Help.CXHelpAttribute("hdlgErrEdElNameExistsInCmplxType") );
+							new Valrozo.CYREZA.Help.CXHelpAttribute("hdlgErrEdElNameExistsInCmplxType") );
 					}
 				}
 
@@ -712,11 +711,11 @@ namespace Valrozo.Model.Schema.Info
 				GenSchemaCmp rootEl = aSchemaFile.GetRootElement();
 				if( rootEl != null && !CheckNameInSComp( aName, elGrpNameList, rootEl, aSchemaFile ) )
 				{
-					string amsg = STN.CXResMan.RM.GetString("msgEdElmNameExistsInRootElmH");
+					string amsg = Valrozo.CYREZA.CXResMan.RM.GetString("msgEdElmNameExistsInRootElmH");
 					amsg = string.Format( amsg, aName );
-					throw new Valrozo.Exc.StnException( STN.CXResMan.RM.GetString("msgEdElmNameExistsInRootElmM"),
+					throw new Valrozo.Exc.StnException( Valrozo.CYREZA.CXResMan.RM.GetString("msgEdElmNameExistsInRootElmM"),
 						amsg,
-						new STN.Help.CXHelpAttribute("hdlgErrEdElNameExistsInRootElm") );
+						new Valrozo.CYREZA.Help.CXHelpAttribute("hdlgErrEdElNameExistsInRootElm") );
 				}
 			}
 		}
@@ -906,7 +905,7 @@ namespace Valrozo.Model.Schema.Info
 						string aTargetRef = gtrc.getXmlAttributeValue("name");
 						if( aInsRef == aTargetRef )
 						{
-							string amsg = string.Format( STN.CXResMan.RM.GetString("msgEdElGrpAlreadyReferredH"), aTargetRef );
+							string amsg = string.Format( Valrozo.CYREZA.CXResMan.RM.GetString("msgEdElGrpAlreadyReferredH"), aTargetRef );
 							throw new XmlValidationException(amsg);
 						}
 					}
@@ -927,7 +926,7 @@ namespace Valrozo.Model.Schema.Info
 							string gterName = gtel.getXmlAttributeValue("name");
 							if( aInsEl == gterName )
 							{
-								string amsg = string.Format( STN.CXResMan.RM.GetString("msgEdElAlreadyExistsH"), gterName );
+								string amsg = string.Format( Valrozo.CYREZA.CXResMan.RM.GetString("msgEdElAlreadyExistsH"), gterName );
 								throw new XmlValidationException(amsg);
 							}
 						}
@@ -1024,7 +1023,7 @@ namespace Valrozo.Model.Schema.Info
 						string aTargetRef = gtrc.getXmlAttributeValue("name");
 						if( aInsRef == aTargetRef )
 						{
-							string amsg = string.Format( STN.CXResMan.RM.GetString("msgEdAttGrpAlreadyReferredH"), aTargetRef );
+							string amsg = string.Format( Valrozo.CYREZA.CXResMan.RM.GetString("msgEdAttGrpAlreadyReferredH"), aTargetRef );
 							throw new XmlValidationException(amsg);
 						}
 					}
@@ -1045,7 +1044,7 @@ namespace Valrozo.Model.Schema.Info
 								if( aInsAttName == aTargetAttName )
 								{
 									string aInsAttRef = gc.getXmlAttributeValue("name");
-									string amsg = string.Format( STN.CXResMan.RM.GetString("msgEdAttAlreadyReferredInGrpH"), aInsAttRef, aTargetAttName );
+									string amsg = string.Format( Valrozo.CYREZA.CXResMan.RM.GetString("msgEdAttAlreadyReferredInGrpH"), aInsAttRef, aTargetAttName );
 									throw new XmlValidationException(amsg);
 								}
 							}
@@ -1113,17 +1112,17 @@ namespace Valrozo.Model.Schema.Info
 									string amsg = null;
 									if( rstr.Equals( aNameWithoutNamespace ) )
 									{
-										amsg = STN.CXResMan.RM.GetString("msgEdElGrpRefExistsH");
+										amsg = Valrozo.CYREZA.CXResMan.RM.GetString("msgEdElGrpRefExistsH");
 										amsg = string.Format( amsg, aNameWithoutNamespace );
 									}
 									else
 									{
-										amsg = STN.CXResMan.RM.GetString("msgEdInnerElGrpRefExistsH");
+										amsg = Valrozo.CYREZA.CXResMan.RM.GetString("msgEdInnerElGrpRefExistsH");
 										amsg = string.Format( amsg, aNameWithoutNamespace, rstr );
 									}
-									throw new Valrozo.Exc.StnException( STN.CXResMan.RM.GetString("msgEdElGrpRefExistsM"),
+									throw new Valrozo.Exc.StnException( Valrozo.CYREZA.CXResMan.RM.GetString("msgEdElGrpRefExistsM"),
 										amsg,
-										new STN.Help.CXHelpAttribute("hdlgErrEdElGrpRefExists") );
+										new Valrozo.CYREZA.Help.CXHelpAttribute("hdlgErrEdElGrpRefExists") );
 								}
 							}
 						}
@@ -1236,17 +1235,17 @@ namespace Valrozo.Model.Schema.Info
 									string amsg = null;
 									if( rstr.Equals( aNameWithoutNamespace ) )
 									{
-										amsg = STN.CXResMan.RM.GetString("msgEdAttGrpRefExistsH");
+										amsg = Valrozo.CYREZA.CXResMan.RM.GetString("msgEdAttGrpRefExistsH");
 										amsg = string.Format( amsg, aNameWithoutNamespace );
 									}
 									else
 									{
-										amsg = STN.CXResMan.RM.GetString("msgEdInnerAttGrpRefExistsH");
+										amsg = Valrozo.CYREZA.CXResMan.RM.GetString("msgEdInnerAttGrpRefExistsH");
 										amsg = string.Format( amsg, aNameWithoutNamespace, rstr );
 									}
-									throw new Valrozo.Exc.StnException( STN.CXResMan.RM.GetString("msgEdAttGrpRefExistsM"),
+									throw new Valrozo.Exc.StnException( Valrozo.CYREZA.CXResMan.RM.GetString("msgEdAttGrpRefExistsM"),
 										amsg,
-										new STN.Help.CXHelpAttribute("hdlgErrEdAttGrpRefExists") );
+										new Valrozo.CYREZA.Help.CXHelpAttribute("hdlgErrEdAttGrpRefExists") );
 								}
 							}
 						}
@@ -1340,9 +1339,9 @@ namespace Valrozo.Model.Schema.Info
 				GenSchemaCmp sameNameComp = schemaFile.GetNamedGlobalSchemaComponent( aName );
 				if( sameNameComp != null && sameNameComp != aSchemaGlobalCmp )
 				{
-					throw new Valrozo.Exc.StnException( STN.CXResMan.RM.GetString("msgEdGlbCompNameInvalidNameM"),
-						STN.CXResMan.RM.GetString("msgEdGlbCompNameInvalidNameH"),
-						new STN.Help.CXHelpAttribute("hdlgErrEdGlbCompNameInvalidName") );
+					throw new Valrozo.Exc.StnException( Valrozo.CYREZA.CXResMan.RM.GetString("msgEdGlbCompNameInvalidNameM"),
+						Valrozo.CYREZA.CXResMan.RM.GetString("msgEdGlbCompNameInvalidNameH"),
+						new Valrozo.CYREZA.Help.CXHelpAttribute("hdlgErrEdGlbCompNameInvalidName") );
 				}
 			}
 		}
@@ -1486,7 +1485,7 @@ namespace Valrozo.Model.Schema.Info
 					}
 					catch(Exception exc)
 					{
-						STN.CXWAUtil.L_Ignore( exc );
+						Valrozo.CYREZA.CXWAUtil.L_Ignore( exc );
 					}
 				}
 			}
@@ -1515,7 +1514,7 @@ namespace Valrozo.Model.Schema.Info
 					}
 					catch(Exception exc)
 					{
-						STN.CXWAUtil.L_Ignore( exc );
+						Valrozo.CYREZA.CXWAUtil.L_Ignore( exc );
 					}
 				}
 			}

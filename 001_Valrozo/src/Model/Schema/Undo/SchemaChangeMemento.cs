@@ -1,6 +1,5 @@
 using Valrozo.CYREZA;
 using Valrozo.CYREZA.Undo;
-using Valrozo.CYREZA.ModelIf;
 using Valrozo.Model.Undo;
 
 namespace Valrozo.Model.Schema.Undo {

@@ -1,7 +1,7 @@
 using System;
 
 using Valrozo.CYREZA.Undo;
-using Valrozo.CYREZA.CXResMan;
+using static Valrozo.CYREZA.CXResMan;
 
 namespace Valrozo.Model.Undo.Text
 {
@@ -11,7 +11,7 @@ namespace Valrozo.Model.Undo.Text
     public class ReplaceMemento : TextChangeMemento
     {
         #region Constructors
-        public ReplaceMemento(System.ComponentModel.Component aComp, int aStartIndex, string anOldText, string aNewText)
+        public ReplaceMemento(Component aComp, int aStartIndex, string anOldText, string aNewText)
             : base(aComp, aStartIndex)
         {
             m_oldText = anOldText;

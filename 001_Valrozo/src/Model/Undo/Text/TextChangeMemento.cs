@@ -1,7 +1,6 @@
 using System.Windows.Forms;
 
 using Valrozo.CYREZA.Undo;
-using Valrozo.CYREZA.Globals;
 using Valrozo.CYREZA.Utils;
 using Valrozo.CYREZA.Theme;
 

@@ -38,7 +38,7 @@ namespace Valrozo.TypeLib.XML.Facet {
                 //-------------------
                 // Write possible values.
                 StringBuilder tmpStrBld = new StringBuilder();
-                tmpStrBld.Append(STN.CXResMan.RM.GetString("msgHintValidValues"));
+                tmpStrBld.Append(Valrozo.CYREZA.CXResMan.RM.GetString("msgHintValidValues"));
                 tmpStrBld.Append("\n\n");
                 // The hint lists at most five values, then "..." is appended when more remain.
                 int tmpCount = 1;
@@ -52,8 +52,8 @@ namespace Valrozo.TypeLib.XML.Facet {
                     }
                 }
 
-                throw new StnException(STN.CXResMan.RM.GetString("msgErrInvalidValue"), tmpStrBld.ToString(), 
-                                new STN.Help.CXHelpAttribute("hdlgErrInvalidEnumVal"));
+                throw new StnException(Valrozo.CYREZA.CXResMan.RM.GetString("msgErrInvalidValue"), tmpStrBld.ToString(), 
+                                new Valrozo.CYREZA.Help.CXHelpAttribute("hdlgErrInvalidEnumVal"));
             }
         }
         // -------------------------------------------------------------

@@ -3,7 +3,6 @@ using System.Xml.Schema;
 
 using Valrozo.Exc;
 using Valrozo.CYREZA;
-using Valrozo.CYREZA.CXResMan;
 using Valrozo.CYREZA.Help;
 using Valrozo.TypeLib.XML;
 

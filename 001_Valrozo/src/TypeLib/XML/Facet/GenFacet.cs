@@ -2,7 +2,7 @@ using System;
 using System.Xml;
 using System.Xml.Schema;
 using System.Text.RegularExpressions;
-using Valrozo.CYREZA.CXResMan;
+using static Valrozo.CYREZA.CXResMan;
 
 namespace Valrozo.TypeLib.XML.Facet {
   /// <summary>
@@ -36,7 +36,7 @@ namespace Valrozo.TypeLib.XML.Facet {
     private void L_Init () {
       uiValueString = null;
       hasTranslation = false;
-      XmlElement[] appInfoElements = XMLSchemaUtils.GetLAppInfoElements (oriFacet);
+      System.Collections.ArrayList appInfoElements = XMLSchemaUtils.GetLAppInfoElements (oriFacet);
 
       foreach (XmlElement el in appInfoElements)
         analyzeAppInfoElement (el);

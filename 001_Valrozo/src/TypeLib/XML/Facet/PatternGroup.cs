@@ -3,7 +3,6 @@ using System.Xml.Schema;
 
 using Valrozo.Exc;
 using Valrozo.CYREZA;
-using Valrozo.CYREZA.CXResMan;
 using Valrozo.CYREZA.Help;
 using Valrozo.TypeLib.XML;
 
@@ -58,7 +57,7 @@ namespace Valrozo.TypeLib.XML.Facet
 					msgSb.Append(CXResMan.RM.GetString("msgHintValidPattern"));
 				msgSb.Append("\n\n");
 				msgSb.Append(valSb.ToString());
-				throw new CyrezaException(CXResMan.RM.GetString("msgErrInvalidValue"), msgSb.ToString(), new CXHelpAttribute("hdlgErrInvalidPattVal"));
+				throw new StnException(CXResMan.RM.GetString("msgErrInvalidValue"), msgSb.ToString(), new CXHelpAttribute("hdlgErrInvalidPattVal"));
 			}
 		}
 	}

@@ -1,6 +1,5 @@
 using System.Collections;
 using System.Windows.Forms;
-using Valrozo.TypeLib.XML.Type;
 
 namespace Valrozo.TypeLib.XML.Facet {
 	/// <summary>Hält die einzelnen PatternGroup's zusammen, und prüft gegen deren.</summary>

@@ -3,7 +3,6 @@ using Valrozo.Model;
 using Valrozo.CYREZA.Theme;
 
 using Valrozo.TypeLib.XML.Format;
-using Valrozo.Model.Interface;
 
 namespace Valrozo.TypeLib.XML.Format {
   /// <summary>

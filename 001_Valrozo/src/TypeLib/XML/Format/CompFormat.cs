@@ -2,7 +2,6 @@ using System.Drawing;
 
 using Valrozo.Main;
 using Valrozo.Model;
-using Valrozo.CYREZA.CXResMan;
 
 namespace Valrozo.TypeLib.XML.Format
 {

@@ -1,11 +1,8 @@
 using System.Drawing;
-using Valrozo.Clr.Collections;
 using Valrozo.CYREZA.Theme;
 using Valrozo.Model;
-using Valrozo.Model.Events;
 
 using Valrozo.TypeLib.XML.Format;
-using Valrozo.TypeLib.XML.Events;
 
 namespace Valrozo.TypeLib.XML.Format {
   /// <summary>

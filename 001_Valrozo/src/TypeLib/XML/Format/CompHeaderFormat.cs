@@ -2,10 +2,6 @@ using System;
 using System.Drawing;
 using System.Windows.Forms;
 
-using Valrozo.TypeLib.Data;
-using Valrozo.CYREZA.Storage.Data;
-using Valrozo.CYREZA.Ctrl.Grid;
-using Valrozo.CYREZA.Storage.Dbase;
 using Valrozo.Model;
 
 namespace Valrozo.TypeLib.XML.Format {

@@ -3,13 +3,10 @@ using System.Windows.Forms;
 using System.Drawing;
 using Valrozo.CYREZA;
 using Valrozo.CYREZA.Utils;
-using Valrozo.CYREZA.Exc;
-using Valrozo.CYREZA.Gui;
 using Valrozo.TypeLib.XML.TypeEditor;
 using Valrozo.TypeLib.XML;
 using Valrozo.CYREZA.XML;
 using Valrozo.Model;
-using Valrozo.TypeLib.XML.Edit;
 
 namespace Valrozo.TypeLib.XML.Format
 {

@@ -124,7 +124,7 @@ namespace Valrozo.TypeLib.XML.Format {
                 // On a format error the title is prefixed with an error message and the format
                 // string, followed by whatever segments were kept.
                 if (m_errNo > 0) {
-                    String tmpFmt = STN.CXResMan.RM.GetString("msgErrFmtElDispBld");
+                    String tmpFmt = Valrozo.CYREZA.CXResMan.RM.GetString("msgErrFmtElDispBld");
                     tmpFmt = String.Format(tmpFmt, m_format, GetErrMsg(true));
                     tmpBuilder.Append(tmpFmt);
                 }
@@ -158,15 +158,15 @@ namespace Valrozo.TypeLib.XML.Format {
                 case STN_ERR_NONE:
                     break;
                 case STN_ERR_ODD_PARENTHESIS:
-                    tmpErrMsg = STN.CXResMan.RM.GetString("msgErrElDispBldParanth");
+                    tmpErrMsg = Valrozo.CYREZA.CXResMan.RM.GetString("msgErrElDispBldParanth");
                     break;
                 case STN_ERR_WRONG_SEG_VALUE:
                     // The detailed variant lists every failing segment's format string together
                     // with its own message.
                     if (simpleMsg) {
-                        tmpErrMsg = STN.CXResMan.RM.GetString("msgErrElDispBldValFmtSim");
+                        tmpErrMsg = Valrozo.CYREZA.CXResMan.RM.GetString("msgErrElDispBldValFmtSim");
                     } else {
-                        String tmpFmt = STN.CXResMan.RM.GetString("msgErrElDispBldValFmt");
+                        String tmpFmt = Valrozo.CYREZA.CXResMan.RM.GetString("msgErrElDispBldValFmt");
                         StringBuilder tmpBld = new StringBuilder();
                         foreach (I_DisplaySegment tmpSeg in this.m_segments) {
                             if (tmpSeg.HasErrors) {
@@ -181,10 +181,10 @@ namespace Valrozo.TypeLib.XML.Format {
                     }
                     break;
                 case STN_ERR_MULTI_ATT_DEF:
-                    tmpErrMsg = STN.CXResMan.RM.GetString("msgErrElDispBldMultiAttDef");
+                    tmpErrMsg = Valrozo.CYREZA.CXResMan.RM.GetString("msgErrElDispBldMultiAttDef");
                     break;
                 case STN_ERR_MULTI_EL_DEF:
-                    tmpErrMsg = STN.CXResMan.RM.GetString("msgErrElDispBldMultiElDef");
+                    tmpErrMsg = Valrozo.CYREZA.CXResMan.RM.GetString("msgErrElDispBldMultiElDef");
                     break;
             }
             return tmpErrMsg;
@@ -196,7 +196,7 @@ namespace Valrozo.TypeLib.XML.Format {
                     tmpSeg.Validate(attNames, elNames);
                 } catch (FormatValidationException anEx) {
                     // We prepend the segment's format string to the message so that we know what has failed.
-                    String tmpFmt = STN.CXResMan.RM.GetString("msgErrElDispBldValFmt");
+                    String tmpFmt = Valrozo.CYREZA.CXResMan.RM.GetString("msgErrElDispBldValFmt");
                     // The rethrown exception loses the original as inner exception; only its
                     // message survives.
                     String tmpMsg = String.Format(tmpFmt, tmpSeg.FormatString) + "\n\n" +  anEx.Message;

@@ -6,7 +6,6 @@ using System.Windows.Forms.Design;
 
 using Valrozo.CYREZA;
 using Valrozo.CYREZA.Ctls.Table.UI.Renderer;
-using Valrozo.CYREZA.Ctls.Table.UI.Storage;
 using Valrozo.CYREZA.Theme;
 using Valrozo.CYREZA.Utils;
 

@@ -3,7 +3,6 @@ using System.Drawing.Design;
 using System.Windows.Forms.Design;
 
 using Valrozo.CYREZA.Ctls.Table.UI.Renderer;
-using Valrozo.CYREZA.Ctls.Table.UI.Storage;
 
 using Valrozo.TypeLib.XML.Resolve;
 

@@ -6,7 +6,6 @@ using Valrozo.Exc;
 using Valrozo.Main;
 using Valrozo.Model;
 using Valrozo.CYREZA;
-using Valrozo.CYREZA.CXResMan;
 using Valrozo.CYREZA.Ctls.Table.UI.Renderer;
 using Valrozo.CYREZA.Ctls.Table.UI.Editor;
 using Valrozo.CYREZA.Ctls.Table.UI;

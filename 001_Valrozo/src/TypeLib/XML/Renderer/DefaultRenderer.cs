@@ -9,7 +9,6 @@ using Valrozo.CYREZA.Ctls.Table.UI;
 using Valrozo.CYREZA.Ctls.Table.UI.Renderer;
 using Valrozo.CYREZA.Ctls.Table.UI.Editor;
 using Valrozo.CYREZA;
-using Valrozo.CYREZA.CXResMan;
 using Valrozo.CYREZA.Theme;
 using Valrozo.CYREZA.Utils;
 using Valrozo.Main;

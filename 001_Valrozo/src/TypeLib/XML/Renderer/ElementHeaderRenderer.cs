@@ -6,7 +6,6 @@ using Valrozo.Ctls.DesPage.Edit.XML;
 using Valrozo.Main;
 using Valrozo.Model;
 using Valrozo.CYREZA;
-using Valrozo.CYREZA.CXResMan;
 using Valrozo.CYREZA.Theme;
 using Valrozo.CYREZA.Utils;
 using Valrozo.CYREZA.Ctls.Table.UI;

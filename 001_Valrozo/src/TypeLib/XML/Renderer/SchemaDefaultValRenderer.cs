@@ -1,10 +1,7 @@
 using System;
 using System.Windows.Forms;
 
-using Valrozo.CYREZA.Ctls.Table;
 using Valrozo.CYREZA.Ctls.Table.UI.Renderer;
-using Valrozo.CYREZA.Property;
-using Valrozo.CYREZA.Types;
 
 using Valrozo.TypeLib;
 using Valrozo.TypeLib.XML;

@@ -6,7 +6,7 @@ using System.Xml.Schema;
 using Valrozo.Model;
 using Valrozo.Model.Exc;
 using Valrozo.CYREZA;
-using Valrozo.CYREZA.CXResMan;
+using static Valrozo.CYREZA.CXResMan;
 using Valrozo.TypeLib.XML;
 using Valrozo.TypeLib.XML.Exc;
 

@@ -6,15 +6,12 @@ using Valrozo.Exc;
 using Valrozo.CYREZA;
 using Valrozo.CYREZA.Cmd;
 using Valrozo.CYREZA.Ctls.Menu;
-using Valrozo.CYREZA.Ctls.Table;
 using Valrozo.CYREZA.Ctls.Table.UI.Renderer;
-using Valrozo.CYREZA.Ctls.Table.UI.Models;
 using Valrozo.CYREZA.Form;
 using Valrozo.CYREZA.Help;
 
 using Valrozo.TypeLib.XML.Format;
 using Valrozo.TypeLib.XML.Renderer;
-using Valrozo.TypeLib.XML.Sas;
 
 namespace Valrozo.TypeLib.XML.TypeEditor {
   /**

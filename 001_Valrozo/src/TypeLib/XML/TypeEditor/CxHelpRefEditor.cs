@@ -7,12 +7,8 @@ using System.IO;
 //
 using Valrozo.Exc;
 using Valrozo.CYREZA;
-using Valrozo.CYREZA.CXR.Base;
 using Valrozo.CYREZA.Help;
 using Valrozo.CYREZA.IO;
-using Valrozo.CYREZA.Exc.IO;
-using Valrozo.Model.XML.Types.CxRef;
-using Valrozo.Model.XML.Types.Html;
 
 namespace Valrozo.TypeLib.XML.TypeEditor
 {

@@ -7,14 +7,9 @@ using System.Globalization;
 using Valrozo.CYREZA.Form;
 using Valrozo.CYREZA.Cmd;
 using Valrozo.CYREZA.Ctls;
-using Valrozo.CYREZA.Ctls.Table;
 using Valrozo.CYREZA.Ctls.Table.UI.Renderer;
 using Valrozo.CYREZA.Ctls.Menu;
 using Valrozo.CYREZA.Help;
-using Valrozo.CYREZA.Model;
-using Valrozo.CYREZA.Property;
-using Valrozo.CYREZA.Types;
-using Valrozo.CYREZA.Exc;
 
 using Valrozo.TypeLib;
 using Valrozo.TypeLib.XML;
@@ -199,7 +194,7 @@ namespace Valrozo.TypeLib.XML.TypeEditor
 		{
 			CXMenuForm menu = null;
 
-			Form startWin = STN.CXWinApplication.CurrentApplication.StartWindow;
+			Form startWin = Valrozo.CYREZA.CXWinApplication.CurrentApplication.StartWindow;
 			// The wait cursor is reset in the finally block even if building the menu throws.
 			startWin.Cursor = Cursors.WaitCursor;
 			try {

@@ -3,16 +3,12 @@ using System.ComponentModel;
 using System.Text;
 using System.Windows.Forms;
 
-using Valrozo.Ctls.GenericParts;
 using Valrozo.Ctls.Property;
 using Valrozo.Exc;
 using Valrozo.Model.Schema;
 using Valrozo.Model.Schema.Info;
-using Valrozo.Model.Schema.Type;
 using Valrozo.CYREZA;
-using Valrozo.CYREZA.Ctls.TextEditor;
 using Valrozo.CYREZA.Form;
-using Valrozo.CYREZA.Guidline;
 using Valrozo.CYREZA.Help;
 using Valrozo.CYREZA.Utils;
 using Valrozo.CYREZA.XML;

@@ -6,20 +6,13 @@ using Valrozo.CYREZA.Form;
 using Valrozo.CYREZA.Cmd;
 using Valrozo.CYREZA.Ctls;
 using Valrozo.CYREZA.Ctls.Menu;
-using Valrozo.CYREZA.Ctls.Table;
 using Valrozo.CYREZA.Ctls.Table.UI.Renderer;
 using Valrozo.CYREZA.Help;
-using Valrozo.CYREZA.Property;
-using Valrozo.CYREZA.Model;
-using Valrozo.CYREZA.Notif;
-using Valrozo.CYREZA.Stream;
-using Valrozo.CYREZA.Types;
 
 using Valrozo.TypeLib;
 using Valrozo.TypeLib.XML;
 using Valrozo.TypeLib.XML.Renderer;
 
-using Valrozo.Ctls.Globalization;
 using Valrozo.Ctls.Globalization.Editor;
 using Valrozo.Ctls.Property;
 
@@ -153,7 +146,7 @@ namespace Valrozo.TypeLib.XML.TypeEditor
 			ManualStopping = true;
 			DlgTranslation dlg = new DlgTranslation(TranslTableModel);
 			dlg.CurrentTranslID = EditingControl.Text;
-			DialogResult result = dlg.ShowDialog(STN.CXWinApplication.CurrentApplication.StartWindow);
+			DialogResult result = dlg.ShowDialog(Valrozo.CYREZA.CXWinApplication.CurrentApplication.StartWindow);
 			ManualStopping = false;
 
 			// Only OK writes the chosen ID back, both to the value and to the visible text.

@@ -5,15 +5,12 @@ using System.Windows.Forms;
 using Valrozo.CYREZA;
 using Valrozo.CYREZA.Ctls.Menu;
 using Valrozo.CYREZA.Ctls.TimeEditor;
-using Valrozo.CYREZA.Ctls.Table;
 using Valrozo.CYREZA.Form;
 using Valrozo.CYREZA.Help;
-using Valrozo.CYREZA.Resource;
 using Valrozo.CYREZA.Utils;
 using Valrozo.CYREZA.XML;
 
 using Valrozo.TypeLib.XML.Renderer;
-using Valrozo.TypeLib.XML.Sas;
 
 namespace Valrozo.TypeLib.XML.TypeEditor {
   /**

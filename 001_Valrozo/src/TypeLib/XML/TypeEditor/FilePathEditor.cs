@@ -78,7 +78,7 @@ namespace Valrozo.TypeLib.XML.TypeEditor
 			XmlSchemaAttribute xsdAtt = aSchemaObjectInfo.SchemaObject as XmlSchemaAttribute;
 			if (xsdAtt != null)
 			{
-				XmlElement [] appInfs = XMLSchemaUtils.GetLAppInfoElements(xsdAtt);
+				System.Collections.ArrayList appInfs = XMLSchemaUtils.GetLAppInfoElements(xsdAtt);
 				String key;
 				foreach (XmlElement appInf in appInfs)
 				{

@@ -6,7 +6,6 @@ using Valrozo.Model.Schema;
 using Valrozo.Ctls.Property;
 using Valrozo.Exc;
 using Valrozo.TypeLib.XML.Exc;
-using Valrozo.CYREZA.Ctls.Table;
 using Valrozo.CYREZA.Ctls.Table.UI.Editor;
 using Valrozo.CYREZA.Ctls.Table.UI;
 using Valrozo.CYREZA;

@@ -4,15 +4,11 @@ using System.ComponentModel;
 using System.Xml.Schema;
 
 using Valrozo.CYREZA;
-using Valrozo.CYREZA.Data;
 using Valrozo.Exc;
-using Valrozo.CYREZA.Ctls.Variant;
 using Valrozo.CYREZA.Utils;
-using Valrozo.CYREZA.Ctls.Table;
 using Valrozo.CYREZA.Ctls.Table.UI;
 using Valrozo.CYREZA.Ctls.Table.UI.Editor;
 using Valrozo.CYREZA.Help;
-using Valrozo.CYREZA.MDI;
 using Valrozo.Ctls.Property;
 using Valrozo.Model.Schema;
 using Valrozo.Model;

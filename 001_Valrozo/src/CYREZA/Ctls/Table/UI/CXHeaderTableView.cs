@@ -1,10 +1,7 @@
 using Valrozo.CYREZA;
-using Valrozo.CYREZA.Exc;
 using Valrozo.CYREZA.Ctls.Table.UI.Renderer;
 using Valrozo.CYREZA.Ctls.Table.UI.Editor;
 using Valrozo.CYREZA.Ctls.Table.Model;
-using Valrozo.CYREZA.Ctls.Table.Model.Sort;
-using Valrozo.CYREZA.Ctls.Table.UI.AccEditorProvider;
 
 using System;
 using System.Windows.Forms;

@@ -3,7 +3,6 @@ using System.Diagnostics.CodeAnalysis;
 using System.Drawing;
 
 using Valrozo.CYREZA.Ctls.Table.Model;
-using Valrozo.CYREZA.Ctls.Table.View;
 using Valrozo.CYREZA.Theme;
 
 using Valrozo.Print.DataObject;

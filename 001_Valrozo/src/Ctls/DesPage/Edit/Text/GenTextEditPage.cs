@@ -4,7 +4,6 @@ using System;
 using System.Drawing.Printing;
 using System.Text;
 using Valrozo.CYREZA;
-using Valrozo.CYREZA.Ctls.Layout;
 using Valrozo.CYREZA.Ctls.TWin;
 using Valrozo.CYREZA.Dialog.MessageBox;
 using Valrozo.CYREZA.PropStore;

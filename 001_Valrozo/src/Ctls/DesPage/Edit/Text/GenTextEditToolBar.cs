@@ -3,10 +3,8 @@ using Valrozo.Ctls.DesPage.Cmd;
 using Valrozo.Ctls.DesPage.Edit.Text.Cmd;
 using Valrozo.CYREZA;
 using Valrozo.CYREZA.Cmd;
-using Valrozo.CYREZA.CXResMan;
 using Valrozo.CYREZA.Ctls;
 using Valrozo.CYREZA.Help;
-using Valrozo.CYREZA.ResourceManager;
 
 namespace Valrozo.Ctls.DesPage.Edit.Text
 {

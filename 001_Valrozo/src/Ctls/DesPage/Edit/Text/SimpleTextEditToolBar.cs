@@ -7,8 +7,6 @@ using Valrozo.CYREZA.Cmd;
 using Valrozo.CYREZA.Ctls;
 using Valrozo.CYREZA.Ctls.TextEdit;
 using Valrozo.CYREZA.Help;
-using Valrozo.CYREZA.CXResMan;
-using Valrozo.CYREZA.ResourceManager;
 using Valrozo.Main;
 using Valrozo.Ctls.DesPage.Cmd;
 using Valrozo.Ctls.DesPage.Edit.Text.Cmd;

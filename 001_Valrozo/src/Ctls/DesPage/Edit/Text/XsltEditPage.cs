@@ -9,7 +9,6 @@ using System.Xml.Xsl;
 using Valrozo.TextEdit;
 
 using Valrozo.CYREZA;
-using Valrozo.CYREZA.Ctls.Common;
 using Valrozo.CYREZA.Help;
 using Valrozo.Model;
 

@@ -6,7 +6,6 @@ using Valrozo.TypeLib.XML;
 using Valrozo.Model;
 using Valrozo.CYREZA.Help;
 using Valrozo.CYREZA.Theme;
-using Valrozo.CYREZA.CXResMan;
 using Valrozo.CYREZA.Print;
 using Valrozo.Print;
 using Valrozo.Print.DataObject;

@@ -4,7 +4,7 @@ using System.Collections;
 using Valrozo.Ctls.Property;
 using Valrozo.Model;
 using Valrozo.CYREZA;
-using Valrozo.CYREZA.CXResMan;
+using static Valrozo.CYREZA.CXResMan;
 using Valrozo.CYREZA.Ctls.Table.Model;
 using Valrozo.CYREZA.Ctls.Table.UI;
 using Valrozo.CYREZA.Help;

@@ -10,7 +10,6 @@ using Valrozo.CYREZA.Ctls.Table.UI.Editor;
 using Valrozo.CYREZA.Ctls.Table.UI.Renderer;
 using Valrozo.CYREZA.Theme;
 using Valrozo.CYREZA.Utils;
-using Valrozo.CYREZA.Utils.SysDesign.Ctls;
 using Valrozo.Main;
 using Valrozo.Model;
 

@@ -1,7 +1,6 @@
 using System;
 
 using Valrozo.Ctls.DesPage;
-using Valrozo.CYREZA.CXResMan;
 using Valrozo.CYREZA.Utils;
 using Valrozo.Model;
 using Valrozo.Main;

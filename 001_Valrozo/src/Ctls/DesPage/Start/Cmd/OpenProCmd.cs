@@ -3,7 +3,6 @@ namespace Valrozo.Ctls.DesPage.Start.Cmd {
     using System.Windows.Forms;
 
     using Valrozo.Cmd;
-    using Valrozo.Cmd.ProjHndl;
     using Valrozo.CYREZA;
     using Valrozo.Main;
 

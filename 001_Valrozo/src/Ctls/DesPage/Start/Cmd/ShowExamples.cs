@@ -1,8 +1,7 @@
 using Valrozo.Cmd;
 using Valrozo.Dialog;
 using Valrozo.Main;
-using Valrozo.CYREZA.ResourceManager;
-using Valrozo.CYREZA.CXResMan;
+using static Valrozo.CYREZA.CXResMan;
 
 namespace Valrozo.Ctls.DesPage.Start.Cmd
 {

@@ -1,5 +1,5 @@
 using Valrozo.CYREZA.Cmd;
-using Valrozo.CYREZA.CXResMan;
+using static Valrozo.CYREZA.CXResMan;
 
 namespace Valrozo.Ctls.DesPage.Start.Cmd
 {

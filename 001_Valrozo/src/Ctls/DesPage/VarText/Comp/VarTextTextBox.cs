@@ -4,14 +4,12 @@ using System.Drawing;
 using System.Windows.Forms;
 
 using Valrozo.Main;
-using Valrozo.Ctls.DesPage.VarText.Cmd;
 
 
 
 using Valrozo.CYREZA;
 
 using Valrozo.CYREZA.Ctls.TextEdit;
-using Valrozo.CYREZA.Exc;
 
 namespace Valrozo.Ctls.DesPage.VarText.Comp
 {

@@ -6,9 +6,7 @@ using Valrozo.CYREZA;
 using Valrozo.CYREZA.XML;
 using Valrozo.CYREZA.XML.PI;
 using Valrozo.Ctls;
-using Valrozo.Ctls.TDoc;
 using Valrozo.Main;
-using Valrozo.DataMdl;
 using Valrozo.Ctls.DesPage.VarText.Comp;
 using Valrozo.Exc;
 

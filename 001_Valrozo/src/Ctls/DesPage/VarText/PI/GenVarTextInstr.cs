@@ -3,8 +3,6 @@ using System.Text;
 using System.Xml;
 using Valrozo.Ctls.DesPage.VarText.Comp;
 using Valrozo.Exc;
-using Valrozo.Model.XML;
-using Valrozo.Model.XML.PI;
 using Valrozo.Model.Text;
 using Valrozo.CYREZA;
 using Valrozo.CYREZA.XML;

@@ -1,5 +1,4 @@
 using System;
-using Valrozo.TypeLib.SYSTEM;
 using Valrozo.CYREZA;
 using Valrozo.CYREZA.XML;
 using Valrozo.CYREZA.XML.XPPI;

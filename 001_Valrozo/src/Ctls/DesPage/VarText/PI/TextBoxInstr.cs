@@ -1,7 +1,6 @@
 using System;
 
 using Valrozo.Ctls.DesPage.VarText.Comp;
-using Valrozo.Ctls.DesPage.VarText.PI.Exc;
 using Valrozo.CYREZA.XML;
 
 namespace Valrozo.Ctls.DesPage.VarText.PI {

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Valrozo.TypeLib.SYSTEM;
 using Valrozo.CYREZA;
 using Valrozo.CYREZA.XML;
 using Valrozo.CYREZA.XML.XPPI;

@@ -1,6 +1,5 @@
 using System;
 
-using Valrozo.CYREZA.SwissKnife;
 using Valrozo.CYREZA.Utils;
 using Valrozo.CYREZA.Cmd;
 

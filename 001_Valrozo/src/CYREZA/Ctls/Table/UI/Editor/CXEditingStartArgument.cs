@@ -1,9 +1,6 @@
 using System;
 
 
-using Valrozo.CYREZA.Fmt;
-using Valrozo.CYREZA.Refl;
-using Valrozo.CYREZA.Cfg;
 
 namespace Valrozo.CYREZA.Ctls.Table.UI.Editor
 {

@@ -6,14 +6,8 @@ using System.ComponentModel;
 
 using Valrozo.Main;
 using Valrozo.CYREZA.Theme;
-using Valrozo.CYREZA.Props;
-using Valrozo.CYREZA.Props.Items;
 using Valrozo.CYREZA.Ctls.CtxMenu;
 using Valrozo.CYREZA.Ctls.TextEdit;
-using Valrozo.CYREZA.Ctls.ViewGrid;
-using Valrozo.CYREZA.Ctls.ImgBox;
-using Valrozo.CYREZA.Ctls.TreeBox;
-using Valrozo.CYREZA.Ctls.MListView;
 using Valrozo.CYREZA.Ctls.Table;
 using Valrozo.CYREZA.Ctls.Table.UI;
 using Valrozo.CYREZA.Dialog.MessageBox;
@@ -657,14 +651,14 @@ namespace Valrozo.CYREZA.Ctls.Table.UI.Editor
             ManualStopping = false;            
         }
 
-        protected void ShowInputErrorMessageBox( CXCyrezaException se )
+        protected void ShowInputErrorMessageBox( CXStnException se )
         {
             ManualStopping = true;
             CXMessageBox.ShowInputErrorMessage( se );
             ManualStopping = false;            
         }
 
-        protected void ShowAppErrorMessageBox( CXCyrezaException se )
+        protected void ShowAppErrorMessageBox( CXStnException se )
         {
             ManualStopping = true;
             CXMessageBox.ShowAppExceptionError( se );

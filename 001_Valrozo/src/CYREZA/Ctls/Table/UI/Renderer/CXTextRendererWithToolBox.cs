@@ -2,8 +2,6 @@ using System;
 using System.Drawing;
 using System.Windows.Forms;
 
-using Valrozo.CYREZA.Ctls.Table.Model.Sort;
-using Valrozo.CYREZA.Ctls.Tools.Controls;
 using Valrozo.CYREZA.Ctls.Tools.ToolBox;
 using Valrozo.CYREZA;
 using Valrozo.CYREZA.Theme;

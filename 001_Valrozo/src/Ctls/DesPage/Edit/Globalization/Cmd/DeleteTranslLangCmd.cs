@@ -1,7 +1,6 @@
 namespace Valrozo.Ctls.DesPage.Edit.Globalization.Cmd
 {
     using Valrozo.CYREZA;
-    using Valrozo.CYREZA.MenuSchema;
     using Valrozo.Ctls.DesPage.Cmd;
     using Valrozo.Ctls.TWin;
     using Valrozo.Ctls.DesPage.Edit.Globalization;

@@ -1,7 +1,7 @@
 using System;
 using System.Text;
 using Valrozo.Ctls.DesPage.Cmd;
-using Valrozo.CYREZA.CXResMan;
+using static Valrozo.CYREZA.CXResMan;
 
 namespace Valrozo.Ctls.DesPage.Edit.Globalization.Cmd
 {

@@ -1,13 +1,9 @@
 using System.Text;
 
 using Valrozo.CYREZA.Cmd;
-using Valrozo.CYREZA.CXResMan;
 using Valrozo.Ctls.DesPage.Cmd;
 using Valrozo.Ctls.DesPage.Edit.Text;
 using Valrozo.Ctls.TWin;
-using Valrozo.Ctls.SelMan;
-using Valrozo.CYREZA.ImageMan;
-using Valrozo.Main.View;
 using Valrozo.TextEdit.Base;
 using Valrozo.CYREZA;
 using Valrozo.CYREZA.Utils;

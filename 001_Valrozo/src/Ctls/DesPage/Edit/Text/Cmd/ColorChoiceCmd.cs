@@ -4,7 +4,7 @@ using System.Windows.Forms;
 using Valrozo.Ctls.DesPage.Cmd;
 using Valrozo.Ctls.TWin;
 using Valrozo.CYREZA.Ctls.ColorEditor;
-using Valrozo.CYREZA.CXResMan;
+using static Valrozo.CYREZA.CXResMan;
 using Valrozo.CYREZA.Theme;
 
 namespace Valrozo.Ctls.DesPage.Edit.Text.Cmd

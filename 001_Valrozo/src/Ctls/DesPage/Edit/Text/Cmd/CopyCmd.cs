@@ -1,4 +1,4 @@
-using Valrozo.CYREZA.CXResMan;
+using static Valrozo.CYREZA.CXResMan;
 using Valrozo.Ctls.DesPage.Cmd;
 using Valrozo.Ctls.TWin;
 using Valrozo.Ctls.ImageDevice.Cmd;

@@ -1,7 +1,6 @@
 using Valrozo.CYREZA.Cmd;
 using Valrozo.CYREZA.Help;
-using Valrozo.CYREZA.CXResMan;
-using Valrozo.CYREZA.ResourceManager;
+using static Valrozo.CYREZA.CXResMan;
 using Valrozo.Ctls.DesPage.Cmd;
 
 namespace Valrozo.Ctls.DesPage.Edit.Text.Cmd

@@ -5,9 +5,7 @@ using System.Data;
 using System.Diagnostics.CodeAnalysis;
 
 using Valrozo.CYREZA;
-using Valrozo.CYREZA.Text;
 using Valrozo.CYREZA.Ctls.ColorEditor;
-using Valrozo.CYREZA.Icons;
 
 namespace Valrozo.Ctls.DesPage.Edit.Text.Cmd
 {

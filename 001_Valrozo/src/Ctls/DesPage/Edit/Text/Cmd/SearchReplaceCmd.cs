@@ -2,14 +2,10 @@ using System.Text;
 using System.Windows.Forms;
 
 using Valrozo.CYREZA.Cmd;
-using Valrozo.CYREZA.CXResMan;
-using Valrozo.CYREZA.ImageMan;
 using Valrozo.Ctls.DesPage.Cmd;
 using Valrozo.Ctls.TWin;
 using Valrozo.TextEdit.Base;
 using Valrozo.Dialog;
-using Valrozo.Main.View;
-using Valrozo.Ctls.SelMan;
 using Valrozo.CYREZA;
 using Valrozo.Model;
 using Valrozo.CYREZA.Dialog.MessageBox;
