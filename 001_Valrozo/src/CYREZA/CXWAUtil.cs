@@ -77,6 +77,21 @@ namespace Valrozo.CYREZA
 
 
     /// <summary>
+    /// Virtual key codes, as Windows gives them in key messages.
+    /// </summary>
+    public const int VK_TAB = 0x09;
+    public const int VK_RETURN = 0x0D;
+    public const int VK_SPACE = 0x20;
+    public const int VK_PRIOR = 0x21;
+    public const int VK_NEXT = 0x22;
+    public const int VK_END = 0x23;
+    public const int VK_HOME = 0x24;
+    public const int VK_LEFT = 0x25;
+    public const int VK_UP = 0x26;
+    public const int VK_RIGHT = 0x27;
+    public const int VK_DOWN = 0x28;
+
+    /// <summary>
     /// Intentionally empty; called to mark a caught exception as deliberately ignored.
     /// </summary>
     public static void L_Ignore(Object anObject)

@@ -14,6 +14,7 @@ namespace Valrozo.Connector {
   using Valrozo.CYREZA.Dialog.MessageBox;
   using Valrozo.CYREZA.Help;
   using Valrozo.CYREZA.IO;
+  using static Valrozo.CYREZA.CXResMan;
   using Valrozo.Ctls.TWin;
 
   using Valrozo.Model;

@@ -351,7 +351,7 @@ namespace Valrozo.Dialog
             // one width plus one spacing to the right.
             int aXCoord = this.MaskControl.Right - 4 * CXSystemDesign.STN_DLG_BTN_WIDTH - 3 * CXSystemDesign.STN_DLG_BTN_SPACING;
             CXUITheme.StyledElements.SetWinStyle( this.m_btnReplace );
-            this.m_btnReplace.Location  = new Point( aXCoord, SearchAndReplaceDlg.StnDlgMargin );
+            this.m_btnReplace.Location  = new Point( aXCoord, this.StnDlgMargin );
             this.m_btnReplace.Anchor    = AnchorStyles.Top | AnchorStyles.Right;
             this.m_btnReplace.Name      = "m_btnRepl";
             this.m_btnReplace.Size      = CXSystemDesign.StdDialogButtonSize;
@@ -361,7 +361,7 @@ namespace Valrozo.Dialog
 
             aXCoord = this.MaskControl.Right - 3 * CXSystemDesign.STN_DLG_BTN_WIDTH - 2 * CXSystemDesign.STN_DLG_BTN_SPACING;
             CXUITheme.StyledElements.SetWinStyle( this.m_btnReplaceAll );
-            this.m_btnReplaceAll.Location  = new Point( aXCoord, SearchAndReplaceDlg.StnDlgMargin );
+            this.m_btnReplaceAll.Location  = new Point( aXCoord, this.StnDlgMargin );
             this.m_btnReplaceAll.Anchor    = AnchorStyles.Top | AnchorStyles.Right;
             this.m_btnReplaceAll.Name      = "m_btnReplAll";
             this.m_btnReplaceAll.Size      = CXSystemDesign.StdDialogButtonSize;
@@ -371,7 +371,7 @@ namespace Valrozo.Dialog
 
             aXCoord = this.MaskControl.Right - 2 * CXSystemDesign.STN_DLG_BTN_WIDTH - CXSystemDesign.STN_DLG_BTN_SPACING;
             CXUITheme.StyledElements.SetWinStyle( this.m_btnFindNext );
-            this.m_btnFindNext.Location  = new Point( aXCoord, SearchAndReplaceDlg.StnDlgMargin );
+            this.m_btnFindNext.Location  = new Point( aXCoord, this.StnDlgMargin );
             this.m_btnFindNext.Anchor    = AnchorStyles.Top | AnchorStyles.Right;
             this.m_btnFindNext.Name      = "m_btnFindNext";
             this.m_btnFindNext.Size      = CXSystemDesign.StdDialogButtonSize;
@@ -382,7 +382,7 @@ namespace Valrozo.Dialog
             aXCoord = this.MaskControl.Right - CXSystemDesign.STN_DLG_BTN_WIDTH;
             this.m_btnCancel.DialogResult = DialogResult.Cancel;
             CXUITheme.StyledElements.SetWinStyle( this.m_btnCancel );
-            this.m_btnCancel.Location  = new Point( aXCoord, SearchAndReplaceDlg.StnDlgMargin );
+            this.m_btnCancel.Location  = new Point( aXCoord, this.StnDlgMargin );
             this.m_btnCancel.Anchor    = AnchorStyles.Top | AnchorStyles.Right;
             this.m_btnCancel.Name      = "m_btnCancel";
             this.m_btnCancel.Size      = CXSystemDesign.StdDialogButtonSize;

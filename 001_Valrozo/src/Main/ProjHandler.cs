@@ -627,7 +627,7 @@ namespace Valrozo.Main
 			bool disable = false;
 			if (mainForm != null)
 			{
-				CXMultiTileWin mtWin = mainForm.GetCurrentMTWin();
+				Valrozo.CYREZA.Ctls.TWin.CXMultiTileWin mtWin = mainForm.GetCurrentMTWin();
 				if (mtWin != null)
 				{
 					if (!(mtWin.CurrentTileWin is I_CanSelectComps))

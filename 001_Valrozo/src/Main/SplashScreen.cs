@@ -420,7 +420,7 @@ namespace Valrozo.Main
         }
         CXMessageBox.ShowMessage(anAppName, CXIconType.Error,
                                   wErr, wMsg,
-                                  CXMessageType.Close, false, null); 
+                                  CXMessageType.Close, false, null, null, CXDefaultButton.None); 
 
         return false;
       }

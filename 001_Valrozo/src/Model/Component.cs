@@ -171,7 +171,7 @@ namespace Valrozo.Model
 			}
 
 			// special handling for repl, because it uses a not existing namespace
-			if (aRootNode != null && aRootNode.NamespaceURI == "http://www.schema-repl.example/schema_repl")
+			if (aRootNode != null && aRootNode.NamespaceURI == XMLSchema.STN_XML_W3SCHEMANAMESPACE_REPL)
 			{
 				// either response or request file
 				if (anElementName.StartsWith("lp_"))
@@ -182,7 +182,7 @@ namespace Valrozo.Model
 				{
 					// rule file
 					anElementNsPrfx = "xs";
-					anElementNsURI = "http://www.schema-repl.example/schema_repl";
+					anElementNsURI = XMLSchema.STN_XML_W3SCHEMANAMESPACE_REPL;
 				}
 			}
 

@@ -109,7 +109,7 @@ namespace Valrozo.Model {
 
         private const String STN_PROJBUTESTFILE              = "_CXWrTst.ctl";
 
-        private const String STN_PRJ_NAMESPACE               = "http://www.projecttool.example/L_Project.xsd";
+        internal const String STN_PRJ_NAMESPACE              = "http://www.projecttool.example/L_Project.xsd";
 
 
         private Dictionary<String, PathAliasEntry> m_pathAliasValCache;

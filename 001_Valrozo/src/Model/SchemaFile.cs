@@ -850,7 +850,7 @@ namespace Valrozo.Model {
                 df = ( df2);
                 // Each data file is validated against the currently installed schema, not against
                 // a pending edit.
-                XMLData.Validate(df.XMLData, m_dataSchema.XmlSchema);
+                Valrozo.TypeLib.XML.XMLData.Validate(df.XMLData, m_dataSchema.XmlSchema);
             }
         }
 
@@ -873,7 +873,7 @@ namespace Valrozo.Model {
                             df = df2 as DataFile;
                             // Raw XML validation of every data file has to pass before any data
                             // model is reassigned to the new schema.
-                            XMLData.Validate(df.XMLData, newSchemaHolder.XmlSchema);
+                            Valrozo.TypeLib.XML.XMLData.Validate(df.XMLData, newSchemaHolder.XmlSchema);
                         }
                         Output.Inst.AddMessageID("SFileValidate", "msgSFileDataRead");
                         try {
@@ -925,7 +925,7 @@ namespace Valrozo.Model {
             // Before loading, the text is rewritten so that this namespace reads as the W3C XML
             // Schema namespace. The copy is then parsed by the standard schema reader, while the
             // document in the model stays unchanged.
-            myContent = myContent.Replace("http://www.xmlapp.example/schema_repl", "http://www.w3.org/2001/XMLSchema");
+            myContent = myContent.Replace(XMLSchema.STN_XML_W3SCHEMANAMESPACE_REPL, "http://www.w3.org/2001/XMLSchema");
             XmlDocument db = new XmlDocument();
             db.LoadXml(myContent);
             // The new XMLSchema gets a cloned translator and the file URI of the current data

@@ -123,7 +123,7 @@ namespace Valrozo.Model
       Project prj = this.getProject();
       if (prj != null)
       {
-        IProjHandler ph= ProjHandler.Inst;
+        ProjHandler ph= ProjHandler.Inst;
         if (ph.CurrentProject!=null)
         {
           string buildDate = getXmlAttributeValue("buildDate");
@@ -311,7 +311,7 @@ namespace Valrozo.Model
     {
       //****************************//
       internal const string XMLSchemaRepln= 
-        "http://www.product.example/schema_repl";
+        XMLSchema.STN_XML_W3SCHEMANAMESPACE_REPL;
     }
   }
 }

@@ -2,8 +2,8 @@ namespace Valrozo.Print
 {
 
 	/// <summary>Header on component pages</summary>
-	/// <see cref="StnPageHeader"/> for constructor params
-	public class StnCompPageHeader : StnPageHeader
+	/// <see cref="CyrezaPageHeader"/> for constructor params
+	public class StnCompPageHeader : CyrezaPageHeader
 	{
 		
 		/// <summary>

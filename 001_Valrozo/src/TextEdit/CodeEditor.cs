@@ -124,7 +124,7 @@ namespace Valrozo.TextEdit
 			{
 				// Blends the theme highlight into the current background rather than replacing it,
 				// so the marked brackets stay readable on any background.
-				back = back.MixColor(CXUITheme.Colors.Highlight.Value, 200);
+				back = CXColorUtil.MixColor(back, CXUITheme.Colors.Highlight.Value, 200);
 			}
 			// Each highlight covers exactly one character at the open and close positions.
 			TextHighlight[] highlight = new TextHighlight[]

@@ -33,11 +33,11 @@ namespace Valrozo.CYREZA.Backup{
     // -------------------------------------------------------------
     public CXGenBackupException(String message) : base(message) { }	
     // -------------------------------------------------------------
-    public CXGenBackupException(String message, String explanation, STN.Help.ICXHelpTopic helpTopic) : 
+    public CXGenBackupException(String message, String explanation, Valrozo.CYREZA.Help.ICXHelpTopic helpTopic) : 
         base(message, explanation, helpTopic) { }
 
     // -------------------------------------------------------------
-    public CXGenBackupException(String message, String explanation, STN.Help.ICXHelpTopic helpTopic, Exception innerException) :
+    public CXGenBackupException(String message, String explanation, Valrozo.CYREZA.Help.ICXHelpTopic helpTopic, Exception innerException) :
         base(message, explanation, helpTopic, innerException) { }
 
     // -------------------------------------------------------------

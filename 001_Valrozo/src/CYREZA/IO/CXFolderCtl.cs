@@ -13,6 +13,7 @@ using Valrozo.CYREZA.Dialog.MessageBox;
 
 using Valrozo.CYREZA.Help;
 using Valrozo.CYREZA.WinAPI;
+using DriveType = Valrozo.CYREZA.WinAPI.DriveType;
 
 namespace Valrozo.CYREZA.IO
 {

@@ -150,14 +150,14 @@ namespace Valrozo.CYREZA.Theme
 		internal void ResetColorDeps()
 		{
 			// empty the dependent colors
-			m_backColor.ValueStn					= Color.Empty;
-			m_foreColor.ValueStn					= Color.Empty;
-			m_effectColor.ValueStn					= Color.Empty;
-			m_favoritesHdrColor.ValueStn			= Color.Empty;
-			m_projectsHdrColor.ValueStn				= Color.Empty;
-			m_servicesHdrColor.ValueStn				= Color.Empty;
-			m_servicesNewsHdrColor.ValueStn			= Color.Empty;
-			m_servicesNewsReadHdrColor.ValueStn		= Color.Empty;
+			m_backColor.ValueCyreza					= Color.Empty;
+			m_foreColor.ValueCyreza					= Color.Empty;
+			m_effectColor.ValueCyreza					= Color.Empty;
+			m_favoritesHdrColor.ValueCyreza			= Color.Empty;
+			m_projectsHdrColor.ValueCyreza				= Color.Empty;
+			m_servicesHdrColor.ValueCyreza				= Color.Empty;
+			m_servicesNewsHdrColor.ValueCyreza			= Color.Empty;
+			m_servicesNewsReadHdrColor.ValueCyreza		= Color.Empty;
 
 			// emptay all non-serialised colors
 			m_colServiceHdrLine						= Color.Empty;
@@ -245,7 +245,7 @@ namespace Valrozo.CYREZA.Theme
 			// An empty core colour means the standard is in use, so nothing is written.
 			if(!aColor.CoreValue.IsEmpty)
 			{
-				valStr = aColor.CoreValue.GetColorValueString(true);
+				valStr = CXColorUtil.GetColorValueString(aColor.CoreValue, true);
 				aStrgItem.AddProperty(aPropName, valStr);
 			}
 		}//method
@@ -327,9 +327,9 @@ namespace Valrozo.CYREZA.Theme
 			{
 				// The standard is worked out lazily from the theme colours and cached until
 				// ResetColorDeps clears it.
-				if(m_backColor.ValueStn.IsEmpty)
+				if(m_backColor.ValueCyreza.IsEmpty)
 				{	// not calculated yet
-					m_backColor.ValueStn = m_theme.InstColors.Window.Value;;
+					m_backColor.ValueCyreza = m_theme.InstColors.Window.Value;;
 				}
 				return m_backColor;
 			}
@@ -338,9 +338,9 @@ namespace Valrozo.CYREZA.Theme
 		{
 			get
 			{
-				if(m_foreColor.ValueStn.IsEmpty)
+				if(m_foreColor.ValueCyreza.IsEmpty)
 				{	// not calculated yet
-					m_foreColor.ValueStn = m_theme.InstColors.WindowText.Value;
+					m_foreColor.ValueCyreza = m_theme.InstColors.WindowText.Value;
 				}
 				return m_foreColor;
 			}
@@ -349,9 +349,9 @@ namespace Valrozo.CYREZA.Theme
 		{
 			get
 			{
-				if(m_effectColor.ValueStn.IsEmpty)
+				if(m_effectColor.ValueCyreza.IsEmpty)
 				{	// not calculated yet
-					m_effectColor.ValueStn = m_theme.InstColors.Control.Value;
+					m_effectColor.ValueCyreza = m_theme.InstColors.Control.Value;
 				}
 				return m_effectColor;
 			}
@@ -360,9 +360,9 @@ namespace Valrozo.CYREZA.Theme
 		{
 			get
 			{
-				if(m_favoritesHdrColor.ValueStn.IsEmpty)
+				if(m_favoritesHdrColor.ValueCyreza.IsEmpty)
 				{	// not calculated yet
-					m_favoritesHdrColor.ValueStn = m_theme.InstColors.ControlDarkDark.Value;
+					m_favoritesHdrColor.ValueCyreza = m_theme.InstColors.ControlDarkDark.Value;
 				}
 				return m_favoritesHdrColor;
 			}
@@ -371,9 +371,9 @@ namespace Valrozo.CYREZA.Theme
 		{
 			get
 			{
-				if(m_projectsHdrColor.ValueStn.IsEmpty)
+				if(m_projectsHdrColor.ValueCyreza.IsEmpty)
 				{	// not calculated yet
-					m_projectsHdrColor.ValueStn = m_theme.InstColors.ControlDarkDark.Value;
+					m_projectsHdrColor.ValueCyreza = m_theme.InstColors.ControlDarkDark.Value;
 				}
 				return m_projectsHdrColor;
 			}
@@ -382,9 +382,9 @@ namespace Valrozo.CYREZA.Theme
 		{
 			get
 			{
-				if(m_servicesHdrColor.ValueStn.IsEmpty)
+				if(m_servicesHdrColor.ValueCyreza.IsEmpty)
 				{	// not calculated yet
-					m_servicesHdrColor.ValueStn = m_theme.InstColors.ControlDarkDark.Value;
+					m_servicesHdrColor.ValueCyreza = m_theme.InstColors.ControlDarkDark.Value;
 				}
 				return m_servicesHdrColor;
 			}
@@ -393,9 +393,9 @@ namespace Valrozo.CYREZA.Theme
 		{
 			get
 			{
-				if(m_servicesNewsHdrColor.ValueStn.IsEmpty)
+				if(m_servicesNewsHdrColor.ValueCyreza.IsEmpty)
 				{	// not calculated yet
-					m_servicesNewsHdrColor.ValueStn = m_theme.InstColors.ControlDarkDark.Value;
+					m_servicesNewsHdrColor.ValueCyreza = m_theme.InstColors.ControlDarkDark.Value;
 				}
 				return m_servicesNewsHdrColor;
 			}
@@ -404,11 +404,11 @@ namespace Valrozo.CYREZA.Theme
 		{
 			get
 			{
-				if(m_servicesNewsReadHdrColor.ValueStn.IsEmpty)
+				if(m_servicesNewsReadHdrColor.ValueCyreza.IsEmpty)
 				{	// not calculated yet
 					// Falls back to the news header colour, so it follows that value, including
 					// any own value set for it.
-					m_servicesNewsReadHdrColor.ValueStn = ServicesNewsHdrForeColor.Value;
+					m_servicesNewsReadHdrColor.ValueCyreza = ServicesNewsHdrForeColor.Value;
 				}
 				return m_servicesNewsReadHdrColor;
 			}

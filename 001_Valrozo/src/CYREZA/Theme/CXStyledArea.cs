@@ -96,11 +96,11 @@ namespace Valrozo.CYREZA.Theme
             {
                 // With empty standards, a colour that has no override resolves to Color.Empty
                 // instead of a default.
-                m_color.ValueStn = Color.Empty;
+                m_color.ValueCyreza = Color.Empty;
             }// if use the empty-standard-pattern
             else
             {
-                m_color.ValueStn = Color.Gray;
+                m_color.ValueCyreza = Color.Gray;
             }
 
             if (withEmptyStns)

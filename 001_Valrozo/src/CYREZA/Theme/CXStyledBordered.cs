@@ -147,11 +147,11 @@ namespace Valrozo.CYREZA.Theme
 
             if (withEmptyStns)
             {
-                m_cxBorderColor.ValueStn = Color.Empty;
+                m_cxBorderColor.ValueCyreza = Color.Empty;
             }// if use the empty-standard-pattern
             else
             {
-                m_cxBorderColor.ValueStn = Color.LightGray;
+                m_cxBorderColor.ValueCyreza = Color.LightGray;
             }
 
             // Without empty standards the corners are rounded Medium by default.

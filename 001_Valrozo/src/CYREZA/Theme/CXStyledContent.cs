@@ -70,12 +70,12 @@ namespace Valrozo.CYREZA.Theme
 
             if (withEmptyStns)
             {
-                m_cxForeColor.ValueStn = Color.Empty;
+                m_cxForeColor.ValueCyreza = Color.Empty;
             }// if use the empty-standard-pattern
             else
             {
                 // Without the flag the standard fore colour is Black.
-                m_cxForeColor.ValueStn = Color.Black;
+                m_cxForeColor.ValueCyreza = Color.Black;
             }
 
             // Now Reset also the visible value to standard

@@ -82,24 +82,24 @@ namespace Valrozo.CYREZA.Theme {
     /// </summary>
     internal void ResetColorDeps() {
       if (m_xmlElementTypeHot!=null) {
-        m_xmlElementTypeHot.CoreColor.ValueStn=m_theme.InstColors.Control.Value;
-        m_xmlElementTypeHot.CoreForeColor.ValueStn=m_theme.InstColors.ControlText.Value;
+        m_xmlElementTypeHot.CoreColor.ValueCyreza=m_theme.InstColors.Control.Value;
+        m_xmlElementTypeHot.CoreForeColor.ValueCyreza=m_theme.InstColors.ControlText.Value;
       }
       if (m_xmlElementTypeHotSelected!=null) {
-        m_xmlElementTypeHotSelected.CoreColor.ValueStn=m_theme.InstColors.ControlMinWin;
-        m_xmlElementTypeHotSelected.CoreForeColor.ValueStn=m_theme.InstColors.ControlText.Value;
+        m_xmlElementTypeHotSelected.CoreColor.ValueCyreza=m_theme.InstColors.ControlMinWin;
+        m_xmlElementTypeHotSelected.CoreForeColor.ValueCyreza=m_theme.InstColors.ControlText.Value;
       }
       if (m_xmlElementTypeSelected!=null) {
-        m_xmlElementTypeSelected.CoreColor.ValueStn=m_theme.InstColors.WinMinControlMinHighlight;
-        m_xmlElementTypeSelected.CoreForeColor.ValueStn=m_theme.InstColors.WindowText.Value;
+        m_xmlElementTypeSelected.CoreColor.ValueCyreza=m_theme.InstColors.WinMinControlMinHighlight;
+        m_xmlElementTypeSelected.CoreForeColor.ValueCyreza=m_theme.InstColors.WindowText.Value;
       }
       if (m_xmlElementTypeSelectedFocused!=null) {
-        m_xmlElementTypeSelectedFocused.CoreColor.ValueStn=m_theme.InstColors.Window.Value;
-        m_xmlElementTypeSelectedFocused.CoreForeColor.ValueStn=m_theme.InstColors.WindowText.Value;
+        m_xmlElementTypeSelectedFocused.CoreColor.ValueCyreza=m_theme.InstColors.Window.Value;
+        m_xmlElementTypeSelectedFocused.CoreForeColor.ValueCyreza=m_theme.InstColors.WindowText.Value;
       }
       if (m_xmlElementTypeEdit!=null) {
-        m_xmlElementTypeEdit.CoreColor.ValueStn=m_theme.InstColors.WinMinControlMinHighlight;
-        m_xmlElementTypeEdit.CoreForeColor.ValueStn=m_theme.InstColors.WindowText.Value;
+        m_xmlElementTypeEdit.CoreColor.ValueCyreza=m_theme.InstColors.WinMinControlMinHighlight;
+        m_xmlElementTypeEdit.CoreForeColor.ValueCyreza=m_theme.InstColors.WindowText.Value;
       }
       if (m_genCtlSelected!=null) SetDepGenCtlSel();
       if (m_stnTabControlStyle!=null) {
@@ -115,26 +115,26 @@ namespace Valrozo.CYREZA.Theme {
       if (m_startPageStyle!=null) m_startPageStyle.ResetColorDeps();
     }
     private void SetDepStnTabStn() {
-      m_stnTabControlStyle.TabLabelStyle.CoreColor.ValueStn=m_theme.InstColors.WinLittleControl;
-      m_stnTabControlStyle.TabLabelStyle.CoreForeColor.ValueStn=m_theme.InstColors.WinTextNormal;
-      m_stnTabControlStyle.TabLabelStyleCurr.CoreColor.ValueStn=m_theme.InstColors.WinLittleControl;
-      m_stnTabControlStyle.TabLabelStyleCurr.CoreForeColor.ValueStn=m_theme.InstColors.WinTextNormal;
-      m_stnTabControlStyle.ControlStyle.CoreColor.ValueStn=m_theme.InstColors.ControlLittleWin;
-      m_stnTabControlStyle.ControlStyle.CoreForeColor.ValueStn=m_theme.InstColors.ControlText.Value;
-      m_stnTabControlStyle.ControlStyleHighlight.CoreColor.ValueStn=m_theme.InstColors.Highlight.Value;
-      m_stnTabControlStyle.ControlStyleHighlight.CoreForeColor.ValueStn=m_theme.InstColors.HighlightText.Value;
+      m_stnTabControlStyle.TabLabelStyle.CoreColor.ValueCyreza=m_theme.InstColors.WinLittleControl;
+      m_stnTabControlStyle.TabLabelStyle.CoreForeColor.ValueCyreza=m_theme.InstColors.WinTextNormal;
+      m_stnTabControlStyle.TabLabelStyleCurr.CoreColor.ValueCyreza=m_theme.InstColors.WinLittleControl;
+      m_stnTabControlStyle.TabLabelStyleCurr.CoreForeColor.ValueCyreza=m_theme.InstColors.WinTextNormal;
+      m_stnTabControlStyle.ControlStyle.CoreColor.ValueCyreza=m_theme.InstColors.ControlLittleWin;
+      m_stnTabControlStyle.ControlStyle.CoreForeColor.ValueCyreza=m_theme.InstColors.ControlText.Value;
+      m_stnTabControlStyle.ControlStyleHighlight.CoreColor.ValueCyreza=m_theme.InstColors.Highlight.Value;
+      m_stnTabControlStyle.ControlStyleHighlight.CoreForeColor.ValueCyreza=m_theme.InstColors.HighlightText.Value;
       m_stnTabControlStyle.TabCtlBorderColorStn=m_theme.InstColors.ControlLittleControlDark;
       m_stnTabControlStyle.TabCtlBorderColorCurrStn=m_theme.InstColors.ControlLittleControlText;
     }
     private void SetDepTileWinTabStn() {
-      m_tileWinTabControlStyle.TabLabelStyle.CoreColor.ValueStn=m_theme.InstColors.Control.Value;
-      m_tileWinTabControlStyle.TabLabelStyle.CoreForeColor.ValueStn=m_theme.InstColors.ControlText.Value;
-      m_tileWinTabControlStyle.TabLabelStyleCurr.CoreColor.ValueStn=m_theme.InstColors.Window.Value;
-      m_tileWinTabControlStyle.TabLabelStyleCurr.CoreForeColor.ValueStn=m_theme.InstColors.WindowText.Value;
-      m_tileWinTabControlStyle.ControlStyle.CoreColor.ValueStn=m_theme.InstColors.InactiveCaption.Value;
-      m_tileWinTabControlStyle.ControlStyle.CoreForeColor.ValueStn=m_theme.InstColors.InactiveCaptionText.Value;
-      m_tileWinTabControlStyle.ControlStyleHighlight.CoreColor.ValueStn=m_theme.InstColors.ActiveCaption.Value;
-      m_tileWinTabControlStyle.ControlStyleHighlight.CoreForeColor.ValueStn=m_theme.InstColors.ActiveCaptionText.Value;
+      m_tileWinTabControlStyle.TabLabelStyle.CoreColor.ValueCyreza=m_theme.InstColors.Control.Value;
+      m_tileWinTabControlStyle.TabLabelStyle.CoreForeColor.ValueCyreza=m_theme.InstColors.ControlText.Value;
+      m_tileWinTabControlStyle.TabLabelStyleCurr.CoreColor.ValueCyreza=m_theme.InstColors.Window.Value;
+      m_tileWinTabControlStyle.TabLabelStyleCurr.CoreForeColor.ValueCyreza=m_theme.InstColors.WindowText.Value;
+      m_tileWinTabControlStyle.ControlStyle.CoreColor.ValueCyreza=m_theme.InstColors.InactiveCaption.Value;
+      m_tileWinTabControlStyle.ControlStyle.CoreForeColor.ValueCyreza=m_theme.InstColors.InactiveCaptionText.Value;
+      m_tileWinTabControlStyle.ControlStyleHighlight.CoreColor.ValueCyreza=m_theme.InstColors.ActiveCaption.Value;
+      m_tileWinTabControlStyle.ControlStyleHighlight.CoreForeColor.ValueCyreza=m_theme.InstColors.ActiveCaptionText.Value;
     }
     private void SetDepGenCtlSel() {
     }
@@ -227,9 +227,9 @@ namespace Valrozo.CYREZA.Theme {
       get {
         if (m_xmlElementTypeHot==null) {
           m_xmlElementTypeHot=new CXStyledContent(m_theme);
-          m_xmlElementTypeHot.CoreColor.ValueStn=m_theme.InstColors.Control.Value;
+          m_xmlElementTypeHot.CoreColor.ValueCyreza=m_theme.InstColors.Control.Value;
           m_xmlElementTypeHot.CoreColor.CoreValue=Color.Empty;
-          m_xmlElementTypeHot.CoreForeColor.ValueStn=m_theme.InstColors.ControlText.Value;
+          m_xmlElementTypeHot.CoreForeColor.ValueCyreza=m_theme.InstColors.ControlText.Value;
           m_xmlElementTypeHot.CoreForeColor.CoreValue=Color.Empty;
           m_xmlElementTypeHot.VisualStyleStn=CXVisualControlStyle.Flat;
           m_xmlElementTypeHot.VisualStyle=CXVisualControlStyle.None;
@@ -243,9 +243,9 @@ namespace Valrozo.CYREZA.Theme {
       get {
         if (m_xmlElementTypeHotSelected==null) {
           m_xmlElementTypeHotSelected=new CXStyledContent(m_theme);
-          m_xmlElementTypeHotSelected.CoreColor.ValueStn=m_theme.InstColors.ControlMinWin;
+          m_xmlElementTypeHotSelected.CoreColor.ValueCyreza=m_theme.InstColors.ControlMinWin;
           m_xmlElementTypeHotSelected.CoreColor.CoreValue=Color.Empty;
-          m_xmlElementTypeHotSelected.CoreForeColor.ValueStn=m_theme.InstColors.ControlText.Value;
+          m_xmlElementTypeHotSelected.CoreForeColor.ValueCyreza=m_theme.InstColors.ControlText.Value;
           m_xmlElementTypeHotSelected.CoreForeColor.CoreValue=Color.Empty;
           m_xmlElementTypeHotSelected.VisualStyleStn=CXVisualControlStyle.Flat;
           m_xmlElementTypeHotSelected.VisualStyle=CXVisualControlStyle.None;
@@ -259,9 +259,9 @@ namespace Valrozo.CYREZA.Theme {
       get {
         if (m_xmlElementTypeSelected==null) {
           m_xmlElementTypeSelected=new CXStyledContent(m_theme);
-          m_xmlElementTypeSelected.CoreColor.ValueStn=m_theme.InstColors.WinMinControlMinHighlight;
+          m_xmlElementTypeSelected.CoreColor.ValueCyreza=m_theme.InstColors.WinMinControlMinHighlight;
           m_xmlElementTypeSelected.CoreColor.CoreValue=Color.Empty;
-          m_xmlElementTypeSelected.CoreForeColor.ValueStn=m_theme.InstColors.WindowText.Value;
+          m_xmlElementTypeSelected.CoreForeColor.ValueCyreza=m_theme.InstColors.WindowText.Value;
           m_xmlElementTypeSelected.CoreForeColor.CoreValue=Color.Empty;
           m_xmlElementTypeSelected.VisualStyleStn=CXVisualControlStyle.Flat;
           m_xmlElementTypeSelected.VisualStyle=CXVisualControlStyle.None;
@@ -275,9 +275,9 @@ namespace Valrozo.CYREZA.Theme {
       get {
         if (m_xmlElementTypeSelectedFocused==null) {
           m_xmlElementTypeSelectedFocused=new CXStyledContent(m_theme);
-          m_xmlElementTypeSelectedFocused.CoreColor.ValueStn=m_theme.InstColors.Window.Value;
+          m_xmlElementTypeSelectedFocused.CoreColor.ValueCyreza=m_theme.InstColors.Window.Value;
           m_xmlElementTypeSelectedFocused.CoreColor.CoreValue=Color.Empty;
-          m_xmlElementTypeSelectedFocused.CoreForeColor.ValueStn=m_theme.InstColors.WindowText.Value;
+          m_xmlElementTypeSelectedFocused.CoreForeColor.ValueCyreza=m_theme.InstColors.WindowText.Value;
           m_xmlElementTypeSelectedFocused.CoreForeColor.CoreValue=Color.Empty;
           m_xmlElementTypeSelectedFocused.VisualStyleStn=CXVisualControlStyle.Flat;
           m_xmlElementTypeSelectedFocused.VisualStyle=CXVisualControlStyle.None;
@@ -291,9 +291,9 @@ namespace Valrozo.CYREZA.Theme {
       get {
         if (m_xmlElementTypeEdit==null) {
           m_xmlElementTypeEdit=new CXStyledContent(m_theme);
-          m_xmlElementTypeEdit.CoreColor.ValueStn=m_theme.InstColors.WinMinControlMinHighlight;
+          m_xmlElementTypeEdit.CoreColor.ValueCyreza=m_theme.InstColors.WinMinControlMinHighlight;
           m_xmlElementTypeEdit.CoreColor.CoreValue=Color.Empty;
-          m_xmlElementTypeEdit.CoreForeColor.ValueStn=m_theme.InstColors.WindowText.Value;
+          m_xmlElementTypeEdit.CoreForeColor.ValueCyreza=m_theme.InstColors.WindowText.Value;
           m_xmlElementTypeEdit.CoreForeColor.CoreValue=Color.Empty;
           m_xmlElementTypeEdit.VisualStyleStn=CXVisualControlStyle.Flat;
           m_xmlElementTypeEdit.VisualStyle=CXVisualControlStyle.None;
@@ -309,9 +309,9 @@ namespace Valrozo.CYREZA.Theme {
           // Here the standard colours come from colour types rather than fixed values, so
           // ResetColorDeps has nothing to set for this style.
           m_genCtlSelected=new CXStyledBordered(m_theme,true);
-          m_genCtlSelected.CoreColor.StnType=StnColorType.GenCtlSelBack;
-          m_genCtlSelected.CoreBorderColor.StnType=StnColorType.GenCtlSelBorder;
-          m_genCtlSelected.CoreForeColor.StnType=StnColorType.GenCtlSelFore;
+          m_genCtlSelected.CoreColor.CyrezaType=StnColorType.GenCtlSelBack;
+          m_genCtlSelected.CoreBorderColor.CyrezaType=StnColorType.GenCtlSelBorder;
+          m_genCtlSelected.CoreForeColor.CyrezaType=StnColorType.GenCtlSelFore;
           m_genCtlSelected.RoundedTypeStn=CXStyledBordered.CXRoundedType.OnlyCornered;
         }
         return m_genCtlSelected;

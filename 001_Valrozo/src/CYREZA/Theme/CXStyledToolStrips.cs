@@ -140,8 +140,8 @@ namespace Valrozo.CYREZA.Theme
     void SetDepSubWinToolbarStn()
     {
       // ControlLittleWin is assigned as is, while ControlText is read through .Value.
-      this.m_subWinToolbar.TSStyle.CoreColor.ValueStn         =m_theme.InstColors.ControlLittleWin;
-      this.m_subWinToolbar.TSStyle.CoreForeColor.ValueStn     =m_theme.InstColors.ControlText.Value;
+      this.m_subWinToolbar.TSStyle.CoreColor.ValueCyreza         =m_theme.InstColors.ControlLittleWin;
+      this.m_subWinToolbar.TSStyle.CoreForeColor.ValueCyreza     =m_theme.InstColors.ControlText.Value;
     }
 
     internal void LoadFrom( CXThemeStorageItem aStrgItem )

@@ -141,7 +141,7 @@ namespace Valrozo.CYREZA.Theme {
     {
       m_tabCtlBorderColorStn		= m_theme.InstColors.ControlDark.Value;
       m_tabCtlBorderColorCurrStn= m_theme.InstColors.ControlDarkDark.Value;
-      m_labelMarkColor.ValueStn = Color.Empty;
+      m_labelMarkColor.ValueCyreza = Color.Empty;
     }
 
     // *******************   other stuff   *************************
@@ -413,8 +413,8 @@ namespace Valrozo.CYREZA.Theme {
     /// </summary>
     public CXUIColor LabelMarkColor {
       get { 
-        if (m_labelMarkColor.ValueStn.IsEmpty) {
-          m_labelMarkColor.ValueStn = m_theme.InstColors.Highlight.Value;
+        if (m_labelMarkColor.ValueCyreza.IsEmpty) {
+          m_labelMarkColor.ValueCyreza = m_theme.InstColors.Highlight.Value;
         }
         return m_labelMarkColor;
       }

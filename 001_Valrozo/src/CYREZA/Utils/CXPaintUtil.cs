@@ -220,9 +220,9 @@ namespace Valrozo.CYREZA.Utils
       float anAngle)
     {
       Brush rVal = null;
-      // Plain and Flat get a solid brush. Every other style gets a gradient whose colours come
+      // None (plain) and Flat get a solid brush. Every other style gets a gradient whose colours come
       // from the style's blend table.
-      if (aVisualStyle == CXVisualControlStyle.Plain ||
+      if (aVisualStyle == CXVisualControlStyle.None ||
         aVisualStyle == CXVisualControlStyle.Flat)
       {
         rVal = new SolidBrush(aColor);

@@ -35,6 +35,19 @@ namespace Valrozo.CYREZA.WinAPI {
     public int bottom;
   }//struct RECT
 
+  /// <summary>
+  /// Scroll bar parameters for Get/SetScrollInfo; field order and sizes follow the Win32 layout.
+  /// </summary>
+  public struct SCROLLINFO {
+    public uint cbSize;
+    public uint fMask;
+    public int nMin;
+    public int nMax;
+    public uint nPage;
+    public int nPos;
+    public int nTrackPos;
+  }//struct SCROLLINFO
+
   public enum ScrollBarDirection {
     SB_HORZ = 0,
     SB_VERT = 1,

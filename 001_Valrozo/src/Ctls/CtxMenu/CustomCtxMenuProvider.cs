@@ -13,7 +13,7 @@ namespace Valrozo.Ctls.CtxMenu
 	{
         /// <summary>
         /// Creates the provider with no state of its own; all menu content comes from
-        /// GetSTNEntries.
+        /// GetCYREZAEntries.
         /// </summary>
         public CustomCtxMenuProvider()
             : base()
@@ -41,13 +41,13 @@ namespace Valrozo.Ctls.CtxMenu
         /// Template Method Pattern: hook method
         /// </summary>
         /// <returns>List of the menu entries</returns>
-		protected override List<CXGenCustCtxMenuEntry> GetSTNEntries()
+		protected override List<CXGenCustCtxMenuEntry> GetCYREZAEntries()
         {
 			List<CXGenCustCtxMenuEntry> entryList;
 
             // The entries from the base class come first; each category built here is appended
             // after them, so the base entries keep their position at the top of the menu.
-            entryList = base.GetSTNEntries();
+            entryList = base.GetCYREZAEntries();
 
 			//Category Search
 
@@ -202,7 +202,7 @@ namespace Valrozo.Ctls.CtxMenu
 			//Eo translation
 			
 			return entryList;
-		} //GetSTNEntries()
+		} //GetCYREZAEntries()
 
         #endregion
     }

@@ -66,7 +66,7 @@ namespace Valrozo.Ctls.DesPage
 
 			// Captured once here; later project switches are not followed, and l_close
 			// unsubscribes from this same instance.
-			m_project = Main.ProjHandler.Inst.CurrentProject;
+			m_project = Valrozo.Main.ProjHandler.Inst.CurrentProject;
 
 			RegProjectComps();
 		}
@@ -95,7 +95,7 @@ namespace Valrozo.Ctls.DesPage
 		{
 			// Passes this page as the source of the replacement, so the global selection knows
 			// which page set it.
-			return Main.ProjHandler.Inst.SelectedComponents.ReplaceCompColl( SelectedComponents.getComponentArray(), this );
+			return Valrozo.Main.ProjHandler.Inst.SelectedComponents.ReplaceCompColl( SelectedComponents.getComponentArray(), this );
 		}
 
 		public virtual bool OpenNewComponentInEditor
@@ -174,7 +174,7 @@ namespace Valrozo.Ctls.DesPage
 			// Only the single component is added globally, not the whole local set, so other
 			// global entries stay.
 			if( ContainsFocus )
-				Main.ProjHandler.Inst.SelectedComponents.Add( aComp );
+				Valrozo.Main.ProjHandler.Inst.SelectedComponents.Add( aComp );
 		}
 
 		public void RemoveSelectedComponent( Component aComp )
@@ -182,7 +182,7 @@ namespace Valrozo.Ctls.DesPage
 			m_selectedComps.Remove( aComp );
 
 			if( ContainsFocus )
-				Main.ProjHandler.Inst.SelectedComponents.Remove( aComp );
+				Valrozo.Main.ProjHandler.Inst.SelectedComponents.Remove( aComp );
 		}
 
 		public bool IsSelectedInDesPage( Component aComp )

@@ -495,7 +495,7 @@ namespace Valrozo.Ctls.ImageDevice
 							}
 							else
 							{
-								CXPaperFormat.PaperFormat myPaperFormat = CXPaperFormat.GetPaperFormat(m_lastAdfFormatType);
+								CXPaperFormat myPaperFormat = CXPaperFormat.GetPaperFormat(m_lastAdfFormatType);
 								mycxscan.SetAdfParams(myPaperFormat, m_lastAdfFormatAlign, m_lastChaAdfAlignForDuplex);
 							}
 							//

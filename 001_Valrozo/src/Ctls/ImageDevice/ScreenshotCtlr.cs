@@ -257,7 +257,7 @@ namespace Valrozo.Ctls.ImageDevice
 					
 					if (AppConnector.Inst.CheckForExistingLinkFile())
 					{
-						m_imSaveCtlr.SaveNewImage(bmp, "dlgImDevScsSaveDlgTitle", "dlgImDevFileSaveDlgFlt");
+						m_imSaveCtlr.SaveNewImage(bmp, "dlgImDevScsSaveDlgTitle", "dlgImDevFileSaveDlgFlt", null);
 					}
 				}
 			}

@@ -8,9 +8,7 @@ using Valrozo.CYREZA;
 using Valrozo.CYREZA.Dialog.MessageBox;
 using Valrozo.CYREZA.Ctls.Table.Model;
 using Valrozo.CYREZA.PropStore;
-using STNConsts = Valrozo.CYREZA.CXSTNConsts;
 using SInst = Valrozo.Main.ProjHandler;
-using STNUtil = Valrozo.CYREZA.CXStnUtil;
 
 namespace Valrozo.Ctls.Property {
     /// <summary>

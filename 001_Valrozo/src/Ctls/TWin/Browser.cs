@@ -20,6 +20,7 @@ namespace Valrozo.Ctls.TWin
     using Valrozo.CYREZA.PropStore;
     using Valrozo.CYREZA.Theme;
     using Valrozo.CYREZA.Utils;
+    using CmdType = Valrozo.Ctls.Browser.CmdType;
 
     /// <summary>
     /// This is the internal World Wide Web Browser.

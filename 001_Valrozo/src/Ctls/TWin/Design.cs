@@ -118,9 +118,8 @@ namespace Valrozo.Ctls.TWin
             CXCommandGroup fixCommandGroup = new CXCommandGroup("FixCmds", false, false);
 
             cmdGrpDesWinTWin = new CXCommandGroup("TWinCmds", false, false);
-            cmdGrpDesWinTWin
-                .add(new Cmd.DesWinMove(this))
-                .add(new Cmd.DesWinClose(this));
+            cmdGrpDesWinTWin.add(new Cmd.DesWinMove(this));
+            cmdGrpDesWinTWin.add(new Cmd.DesWinClose(this));
             cmdGrpDesWinTWin.setEnabled(false); // tWin not visible
             fixCommandGroup.add(cmdGrpDesWinTWin);
             cmdDesWinSpltAlign = new Cmd.DesWinSpltAlign(this);

@@ -95,7 +95,7 @@ namespace Valrozo.Ctls.TWin
 			// handlers can still run after disposal.
 			CXWinApplication.CurrentApplication.HelpManager.HelpTopicChangedEvent += helpTopicChanged;
 			
-			Main.ProjHandler.Inst.SchemaChangedEvent += OnSchemaChanged_prjHndl;
+			Valrozo.Main.ProjHandler.Inst.SchemaChangedEvent += OnSchemaChanged_prjHndl;
 		}
 		
 		#region Preferences for LWinHandler
@@ -278,7 +278,7 @@ namespace Valrozo.Ctls.TWin
 		}
 		
 		
-		private void OnSchemaChanged_prjHndl(object sender, Main.SchemaChangedEventArgs pcea)
+		private void OnSchemaChanged_prjHndl(object sender, Valrozo.Main.SchemaChangedEventArgs pcea)
 		{
 			// A schema change clears the display, since the old topic may no longer apply.
 			DisplayHelpTopic(null);

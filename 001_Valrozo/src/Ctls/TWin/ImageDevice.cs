@@ -19,12 +19,11 @@ using Valrozo.CYREZA.Theme;
 using Valrozo.CYREZA.Undo;
 using Valrozo.CYREZA.Utils;
 using Valrozo.CYREZA.Utils.Screenshot;
-using TWinFrame = Valrozo.CYREZA.Ctls.TWin.CXFrame;
-using PropertyStorage = Valrozo.CYREZA.PropStore.CXIniFileStorage;
 using Valrozo.Main;
 using Valrozo.Model;
 using Valrozo.Ctls.ImageDevice;
 using Valrozo.Ctls.ImageDevice.Cmd;
+using CmdType = Valrozo.Ctls.ImageDevice.Cmd.CmdType;
 using Memento = Valrozo.Ctls.ImageDevice.Memento;
 
 namespace Valrozo.Ctls.TWin

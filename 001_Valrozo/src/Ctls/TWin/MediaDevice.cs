@@ -26,6 +26,7 @@ using Valrozo.CYREZA.Ctls.TWin;
 using Valrozo.CYREZA.PropStore;
 using Valrozo.CYREZA.WinAPI.MMedia;
 using Valrozo.CYREZA.Utils;
+using CmdType = Valrozo.Ctls.MediaDevice.CmdType;
 
 namespace Valrozo.Ctls.TWin {
   ///

@@ -115,8 +115,8 @@ namespace Valrozo.Dialog.Preferences
 
 			// CheckBox ShowSaveDialog
 			m_ckbxShowSaveDlg.Text     = CXResMan.RM.GetString("dlgPrefLinkWinShowSaveDlg");
-			m_ckbxShowSaveDlg.Size     = new Size(ClientRectangle.Width - Cyreza_GrpBxSpacing_Left - Cyreza_GrpBxSpacing_Right, 21);
-			m_ckbxShowSaveDlg.Location = new Point(Cyreza_GrpBxSpacing_Left, Cyreza_GrpBxSpacing_Top);
+			m_ckbxShowSaveDlg.Size     = new Size(ClientRectangle.Width - Stn_GrpBxSpacing_Left - Stn_GrpBxSpacing_Right, 21);
+			m_ckbxShowSaveDlg.Location = new Point(Stn_GrpBxSpacing_Left, Stn_GrpBxSpacing_Top);
 			m_ckbxShowSaveDlg.Anchor   = AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right;
 			m_ckbxShowSaveDlg.Checked  = MDevice.ShowSaveDialog;
 			m_ckbxShowSaveDlg.TabIndex = 0;
@@ -125,11 +125,11 @@ namespace Valrozo.Dialog.Preferences
 			String lblFmt = CXResMan.RM.GetString("dlgPrefImgViewerScsCyrezaFolder");
 			m_lblCyrezaFolder.Text     = String.Format(lblFmt, AppConnector.LINKFILES_DIR);
 			m_lblCyrezaFolder.Size     = new Size(300, 15);
-			m_lblCyrezaFolder.Location = new Point(Cyreza_GrpBxSpacing_Left, m_ckbxShowSaveDlg.Bottom + 12);
+			m_lblCyrezaFolder.Location = new Point(Stn_GrpBxSpacing_Left, m_ckbxShowSaveDlg.Bottom + 12);
 			m_lblCyrezaFolder.TabIndex = 1;
 			// Textbox LinkfileFolder
-			m_txbCyrezaFolder.Size     = new Size(ClientRectangle.Width - Cyreza_GrpBxSpacing_Left - Cyreza_GrpBxSpacing_Right, 22);
-			m_txbCyrezaFolder.Location = new Point(Cyreza_GrpBxSpacing_Left, m_lblCyrezaFolder.Bottom);
+			m_txbCyrezaFolder.Size     = new Size(ClientRectangle.Width - Stn_GrpBxSpacing_Left - Stn_GrpBxSpacing_Right, 22);
+			m_txbCyrezaFolder.Location = new Point(Stn_GrpBxSpacing_Left, m_lblCyrezaFolder.Bottom);
 			m_txbCyrezaFolder.Anchor   = AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right;
 			m_txbCyrezaFolder.TabIndex = 2;
 			// GroupBox GroupBox
@@ -137,7 +137,7 @@ namespace Valrozo.Dialog.Preferences
 			m_gbxStorage.Text       = CXResMan.RM.GetString("dlgPrefMediaWinAVRecStore");
 			// The group height follows the last child's Bottom, so it must be set after the text
 			// box is placed.
-			m_gbxStorage.Size       = new Size(ClientRectangle.Width, m_txbCyrezaFolder.Bottom + Cyreza_GrpBxSpacing_Bottom);
+			m_gbxStorage.Size       = new Size(ClientRectangle.Width, m_txbCyrezaFolder.Bottom + Stn_GrpBxSpacing_Bottom);
 			m_gbxStorage.Location   = new Point(0, 0);
 			m_gbxStorage.Anchor     = AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right;
 			m_gbxStorage.TabIndex   = 0;
@@ -151,7 +151,7 @@ namespace Valrozo.Dialog.Preferences
 			// Label AVAutoStartDelay
 			m_lblAVAutoStartDelay.Size      = new Size(40, 13);
 			m_lblAVAutoStartDelay.AutoSize  = true;
-			m_lblAVAutoStartDelay.Location  = new Point(Cyreza_GrpBxSpacing_Left, Cyreza_GrpBxSpacing_Top + 2);
+			m_lblAVAutoStartDelay.Location  = new Point(Stn_GrpBxSpacing_Left, Stn_GrpBxSpacing_Top + 2);
 			m_lblAVAutoStartDelay.TabIndex  = 0;
 			String labelFmt = CXResMan.RM.GetString("dlgPrefMediaWinAVStartDelay");
 			// The 100 and 5000 in the label must match Minimum and Maximum below, or the label
@@ -159,7 +159,7 @@ namespace Valrozo.Dialog.Preferences
 			m_lblAVAutoStartDelay.Text      = String.Format(labelFmt, 100, 5000);
 			// NumericUpDown AVAutoStartDelay
 			m_nudAVAutoStartDelay.Size      = new Size    (60, 20);
-			m_nudAVAutoStartDelay.Location  = new Point   (ClientRectangle.Right - Cyreza_GrpBxSpacing_Right - m_nudAVAutoStartDelay.Width, Cyreza_GrpBxSpacing_Top);
+			m_nudAVAutoStartDelay.Location  = new Point   (ClientRectangle.Right - Stn_GrpBxSpacing_Right - m_nudAVAutoStartDelay.Width, Stn_GrpBxSpacing_Top);
 			m_nudAVAutoStartDelay.Minimum   = new decimal (100);
 			m_nudAVAutoStartDelay.Maximum   = new decimal (5000);
 			m_nudAVAutoStartDelay.DecimalPlaces = 0;
@@ -172,7 +172,7 @@ namespace Valrozo.Dialog.Preferences
 			// Label AVAutoStartOffset
 			m_lblAVAutoStartOffset.Size     = new Size(40, 13);
 			m_lblAVAutoStartOffset.AutoSize = true;
-			m_lblAVAutoStartOffset.Location = new Point(Cyreza_GrpBxSpacing_Left, m_nudAVAutoStartDelay.Bottom + 5 + 2);
+			m_lblAVAutoStartOffset.Location = new Point(Stn_GrpBxSpacing_Left, m_nudAVAutoStartDelay.Bottom + 5 + 2);
 			m_lblAVAutoStartOffset.TabIndex = 2;
 			labelFmt = CXResMan.RM.GetString("dlgPrefMediaWinAVStartOffset");
 			// The 90 in the label must match the Maximum of the offset control.
@@ -191,7 +191,7 @@ namespace Valrozo.Dialog.Preferences
 			// GroupBox AutoStart
 			m_gbxAutoStart.ForeColor = ForeColor;
 			m_gbxAutoStart.Text      = CXResMan.RM.GetString("dlgPrefAVPlayerAutoStart");
-			m_gbxAutoStart.Size      = new Size(ClientRectangle.Width, m_nudAVAutoStartOffset.Bottom + Cyreza_GrpBxSpacing_Bottom);
+			m_gbxAutoStart.Size      = new Size(ClientRectangle.Width, m_nudAVAutoStartOffset.Bottom + Stn_GrpBxSpacing_Bottom);
 			m_gbxAutoStart.Location  = new Point(0, m_gbxStorage.Bottom + 12);
 			m_gbxAutoStart.Anchor    = AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right;
 			m_gbxAutoStart.TabIndex  = 1;
@@ -208,11 +208,11 @@ namespace Valrozo.Dialog.Preferences
 			#endregion
 
 			// The core value is taken from CoreAudioRecFolder, while the box shows
-			// CyrezaAudioRecFolder. The flag is cleared around the assignment so TextChanged
+			// StnAudioRecFolder. The flag is cleared around the assignment so TextChanged
 			// does not overwrite the core value with the shown text.
 			m_coreValCyrezaFolder = MDevice.CoreAudioRecFolder;
 			m_valChangeWithEventHandling = false;
-			m_txbCyrezaFolder.Text = MDevice.CyrezaAudioRecFolder;
+			m_txbCyrezaFolder.Text = MDevice.StnAudioRecFolder;
 			m_valChangeWithEventHandling = true;
 			// Runs after the core value is set, because the grey colour depends on
 			// m_coreValCyrezaFolder being empty, not on the box text.
@@ -232,7 +232,7 @@ namespace Valrozo.Dialog.Preferences
 		{
 			// Validates the core value, not the shown text, so the placeholder text is never
 			// checked or saved.
-			MDevice.EnsureValidCyrezaAudioRecFolder(m_coreValCyrezaFolder);
+			MDevice.EnsureValidStnAudioRecFolder(m_coreValCyrezaFolder);
 			base.CheckValues ();
 		}
 
@@ -242,7 +242,7 @@ namespace Valrozo.Dialog.Preferences
 			device.ShowSaveDialog        = m_ckbxShowSaveDlg.Checked;
 			// Saves the core value, which is empty when the user cleared the box even though the
 			// box shows the placeholder text.
-			device.CyrezaAudioRecFolder     = m_coreValCyrezaFolder;
+			device.StnAudioRecFolder     = m_coreValCyrezaFolder;
 
 			int val = (int)m_nudAVAutoStartDelay.Value;
 			device.MediaAutoStarter.Delay = val;
@@ -324,9 +324,9 @@ namespace Valrozo.Dialog.Preferences
 				try {
 					// Validation errors are shown on leave but not rethrown, so focus still moves
 					// on.
-					MDevice.EnsureValidCyrezaAudioRecFolder(m_coreValCyrezaFolder);
+					MDevice.EnsureValidStnAudioRecFolder(m_coreValCyrezaFolder);
 				}
-				catch (CXCyrezaException cyrezaEx) {
+				catch (CXStnException cyrezaEx) {
 					Valrozo.CYREZA.Dialog.MessageBox.CXMessageBox.ShowInputErrorMessage(cyrezaEx);
 				}
 			}

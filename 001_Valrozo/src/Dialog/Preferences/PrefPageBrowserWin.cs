@@ -9,6 +9,7 @@ using System.Drawing;
 using ContentMode = Valrozo.Ctls.TWin.Browser.ContentMode;
 
 namespace Valrozo.Dialog.Preferences {
+  using Browser = Valrozo.Ctls.TWin.Browser;
   /// <summary>
   ///  Preferences page for the internal web browser.
   /// </summary>

@@ -663,7 +663,7 @@ namespace Valrozo.Dialog.Preferences
             // The standard entries are cloned by this FillView overload, so editing them does not
             // change the provider's originals.
             this.FillView(
-                CXTextContextMenuController.Inst.CustomMenuProvider.STNMenuEntries);
+                CXTextContextMenuController.Inst.CustomMenuProvider.CYREZAMenuEntries);
         }
 
         /// <summary>

@@ -85,7 +85,7 @@ namespace Valrozo.Dialog.Preferences
 				// Label DateCalCount
 				m_lblDateCalCount.Size      = new Size(40, 13);
 				m_lblDateCalCount.AutoSize  = true;
-				m_lblDateCalCount.Location  = new Point(Cyreza_GrpBxSpacing_Left, Cyreza_GrpBxSpacing_Top + 2);
+				m_lblDateCalCount.Location  = new Point(Stn_GrpBxSpacing_Left, Stn_GrpBxSpacing_Top + 2);
 				String labelFmt = CXResMan.RM.GetString("dlgPrefDateCalCount");
 				// The 1 and 3 in the label must match Minimum and Maximum below.
 				m_lblDateCalCount.Text      = String.Format(labelFmt, 1, 3);
@@ -93,7 +93,7 @@ namespace Valrozo.Dialog.Preferences
 				m_nudDateCalCount.Size      = new Size    (40, 20);
 				// The 120 pixels keep the control left of the right edge so the wide label text
 				// fits beside it.
-				m_nudDateCalCount.Location  = new Point   (ClientRectangle.Right - Cyreza_GrpBxSpacing_Right - m_nudDateCalCount.Width - 120, Cyreza_GrpBxSpacing_Top);
+				m_nudDateCalCount.Location  = new Point   (ClientRectangle.Right - Stn_GrpBxSpacing_Right - m_nudDateCalCount.Width - 120, Stn_GrpBxSpacing_Top);
 				m_nudDateCalCount.Minimum   = new decimal(1);
 				m_nudDateCalCount.Maximum   = new decimal(3);
 				m_nudDateCalCount.DecimalPlaces = 0;
@@ -105,7 +105,7 @@ namespace Valrozo.Dialog.Preferences
 				// Label DateTimeCalCount
 				m_lblDateTimeCalCount.Size      = new Size(40, 13);
 				m_lblDateTimeCalCount.AutoSize  = true;
-				m_lblDateTimeCalCount.Location  = new Point(Cyreza_GrpBxSpacing_Left, m_nudDateCalCount.Bottom + 5 + 2);
+				m_lblDateTimeCalCount.Location  = new Point(Stn_GrpBxSpacing_Left, m_nudDateCalCount.Bottom + 5 + 2);
 				labelFmt = CXResMan.RM.GetString("dlgPrefDateTimeCalCount");
 				// The label range must match the limits of m_nudDateTimeCalCount.
 				m_lblDateTimeCalCount.Text      = String.Format(labelFmt, 1, 3);
@@ -124,7 +124,7 @@ namespace Valrozo.Dialog.Preferences
 				m_gbxCalCount.Text          = CXResMan.RM.GetString("dlgPrefCalCount");
 				// The group height follows the bottom of the second counter, so it is set after
 				// that counter is placed.
-				m_gbxCalCount.Size          = new Size(ClientRectangle.Width, m_nudDateTimeCalCount.Bottom + Cyreza_GrpBxSpacing_Bottom);
+				m_gbxCalCount.Size          = new Size(ClientRectangle.Width, m_nudDateTimeCalCount.Bottom + Stn_GrpBxSpacing_Bottom);
 				m_gbxCalCount.Location      = new Point(0, 0);
 				m_gbxCalCount.Anchor        = AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right;
 				m_gbxCalCount.TabIndex      = 0;

@@ -76,7 +76,7 @@ namespace Valrozo.Dialog.Preferences {
       base.Dispose(disposing);
     }
     public override void L_Dispose() {
-      if(!L_IsDisposed) {
+      if(!L_Disposed) {
         
         UnRegisterTxbCtl(m_txbStnFolder);
         UnRegisterNudCtl(m_nudJpgQuality);

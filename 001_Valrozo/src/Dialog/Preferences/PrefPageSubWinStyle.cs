@@ -64,12 +64,12 @@ namespace Valrozo.Dialog.Preferences
 		/// </summary>
 		protected override void InitStnColors()
 			{
-			CctlGenBorderActive.StandardColor = WorkingTheme.InstColors.TileWinBorderActive.ValueStn;
-			CctlGenBorderInactive.StandardColor = WorkingTheme.InstColors.TileWinBorderInactive.ValueStn;
-			CctlGenTabBackActive.StandardColor = this.WorkingTabControlStyle.ControlStyleHighlight.CoreColor.ValueStn;
-			CctlGenTabBackInactive.StandardColor = this.WorkingTabControlStyle.ControlStyle.CoreColor.ValueStn;
-			CctlGenTabForeActive.StandardColor = this.WorkingTabControlStyle.ControlStyleHighlight.CoreForeColor.ValueStn;
-			CctlGenTabForeInactive.StandardColor = this.WorkingTabControlStyle.ControlStyle.CoreForeColor.ValueStn;
+			CctlGenBorderActive.StandardColor = WorkingTheme.InstColors.TileWinBorderActive.ValueCyreza;
+			CctlGenBorderInactive.StandardColor = WorkingTheme.InstColors.TileWinBorderInactive.ValueCyreza;
+			CctlGenTabBackActive.StandardColor = this.WorkingTabControlStyle.ControlStyleHighlight.CoreColor.ValueCyreza;
+			CctlGenTabBackInactive.StandardColor = this.WorkingTabControlStyle.ControlStyle.CoreColor.ValueCyreza;
+			CctlGenTabForeActive.StandardColor = this.WorkingTabControlStyle.ControlStyleHighlight.CoreForeColor.ValueCyreza;
+			CctlGenTabForeInactive.StandardColor = this.WorkingTabControlStyle.ControlStyle.CoreForeColor.ValueCyreza;
 			}
 
 		/// <summary>

@@ -77,10 +77,10 @@ namespace Valrozo.Dialog.Preferences {
 		protected override void InitStnColors() {
 			CctlGenBorderActive.StandardColor = WorkingTabControlStyle.TabCtlBorderColorCurrStn;
 			CctlGenBorderInactive.StandardColor = WorkingTabControlStyle.TabCtlBorderColorStn;
-			CctlGenTabBackActive.StandardColor = WorkingTabControlStyle.TabLabelStyleCurr.CoreColor.ValueStn;
-			CctlGenTabBackInactive.StandardColor = WorkingTabControlStyle.TabLabelStyle.CoreColor.ValueStn;
-			CctlGenTabForeActive.StandardColor = WorkingTabControlStyle.TabLabelStyleCurr.CoreForeColor.ValueStn;
-			CctlGenTabForeInactive.StandardColor = WorkingTabControlStyle.TabLabelStyle.CoreForeColor.ValueStn;
+			CctlGenTabBackActive.StandardColor = WorkingTabControlStyle.TabLabelStyleCurr.CoreColor.ValueCyreza;
+			CctlGenTabBackInactive.StandardColor = WorkingTabControlStyle.TabLabelStyle.CoreColor.ValueCyreza;
+			CctlGenTabForeActive.StandardColor = WorkingTabControlStyle.TabLabelStyleCurr.CoreForeColor.ValueCyreza;
+			CctlGenTabForeInactive.StandardColor = WorkingTabControlStyle.TabLabelStyle.CoreForeColor.ValueCyreza;
 		}
 
 		/// <summary>

@@ -1,6 +1,5 @@
 using System;
 using System.Drawing;
-using System.ComponentModel;
 using System.Windows.Forms;
 using Valrozo.CYREZA;
 using Valrozo.CYREZA.Ctls.Table.Model;

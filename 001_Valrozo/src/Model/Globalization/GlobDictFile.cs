@@ -56,7 +56,7 @@ namespace Valrozo.Model.Globalization {
 		}
 
 		protected override void FillNewXmlDocument(XmlDocument anXDoc){
-			XmlElement root = anXDoc.CreateElement(null, "dict", CXTranslator.STN_CXGLOBALDICTNAMESPACE);
+			XmlElement root = anXDoc.CreateElement(null, "dict", CXTranslator.CYREZA_CXGLOBALDICTNAMESPACE);
 			anXDoc.AppendChild(root);
 		}
 
@@ -102,7 +102,7 @@ namespace Valrozo.Model.Globalization {
 		////////////////////////////////////////////////////////////////////////////////
 		// ProjectUnit overrides
 		////////////////////////////////////////////////////////////////////////////////
-		protected override string StnFullFileName { get { return Path.Combine("lang", CXTranslator.StnFullFileName); } }
+		protected override string StnFullFileName { get { return Path.Combine("lang", CXTranslator.CyrezaFullFileName); } }
 		internal override XMLSchema InnerSchema { get { return ProjHandler.Inst.SchemaForGlobDict; } }
 		protected override ProjectUnit GetProjectUnitCopy(XmlNode anXmlNode) {
 			GlobDictFile retVal = new GlobDictFile(anXmlNode, this.XMLSchema, this.TypeDict, true);

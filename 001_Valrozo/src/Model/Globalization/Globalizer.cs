@@ -99,7 +99,7 @@ namespace Valrozo.Model.Globalization {
     public string GetTranslation(string aValue) {
       string translation = null;
       StringBuilder xpStr = new StringBuilder();
-      xpStr.Append(CXTranslator.STN_CXGLOBALDICTPREFIX);
+      xpStr.Append(CXTranslator.CYREZA_CXGLOBALDICTPREFIX);
       xpStr.Append(":entry[@id=");
       // The id is quoted so that ids holding quotes still give a valid XPath expression.
       xpStr.Append(ToXPathLiteral(aValue));
@@ -253,7 +253,7 @@ namespace Valrozo.Model.Globalization {
     private string GetTranslationFromDoc(XmlDocument aDoc, string anXPathExpr) {
       string retVal = null;
       XmlNamespaceManager nsmgr = new XmlNamespaceManager(aDoc.NameTable);
-      nsmgr.AddNamespace(CXTranslator.STN_CXGLOBALDICTPREFIX, CXTranslator.STN_CXGLOBALDICTNAMESPACE);
+      nsmgr.AddNamespace(CXTranslator.CYREZA_CXGLOBALDICTPREFIX, CXTranslator.CYREZA_CXGLOBALDICTNAMESPACE);
       XmlNode retNode = aDoc.DocumentElement.SelectSingleNode(anXPathExpr,nsmgr);
       // The text of the first child is taken; an entry with no child nodes counts as missing, so
       // lookup falls through to the next document.

@@ -102,7 +102,7 @@ namespace Valrozo.Model.Query
                             // -- get processor
                             xpProc
                                 = new XPathProcessor(anXmlDataDoc, "cx",
-                                    "http://www.croadx.com/DataSchema.xsd", xpExpr);
+                                    SchemaFile.STN_CXDATANAMESPACE, xpExpr);
 
                             // -- process
                             xpProc.Perform();

@@ -2,7 +2,6 @@ using System;
 
 using Valrozo.IO;
 using Valrozo.Model.Text;
-using Valrozo.Properties;
 using Valrozo.CYREZA;
 using Valrozo.CYREZA.Utils;
 using Valrozo.TypeLib;

@@ -305,10 +305,10 @@ namespace Valrozo.Model.Transform
 		{
 			MemoryStream procStream = aSourceStream;
 
-			// AutoDetect also runs the pre-processing step but passes false, while Pre passes true
+			// Auto also runs the pre-processing step but passes false, while Pre passes true
 			// to the overload.
 			bool isPreProc = m_procMode == ProcessingMode.Pre;
-			if (m_procMode == ProcessingMode.AutoDetect || isPreProc)
+			if (m_procMode == ProcessingMode.Auto || isPreProc)
 			{
 				try
 				{
@@ -327,7 +327,7 @@ namespace Valrozo.Model.Transform
         private void HandlePostProcessing(string aTargetPath, string aProjectPath)
         {
             bool isPostProc = m_procMode == ProcessingMode.Post;
-            if (m_procMode == ProcessingMode.AutoDetect || isPostProc)
+            if (m_procMode == ProcessingMode.Auto || isPostProc)
             {
                 try 
 	            {	        

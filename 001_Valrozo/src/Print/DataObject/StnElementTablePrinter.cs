@@ -9,7 +9,7 @@ namespace Valrozo.Print.DataObject
 	/// <summary>
 	/// Tabellen Printer fï¿½r einen Knoten in einem XML Dokument.
 	/// </summary>
-	public class StnElementTablePrinter : StnTablePrinter
+	public class StnElementTablePrinter : CyrezaTablePrinter
 	{
 		/// <summary>
 		/// When true, the component column renderer draws each element indented by its depth in the

@@ -741,7 +741,7 @@ namespace Valrozo.TextEdit.Base
                 if (vsi.nPos != value)
                 {                    
                     vsi.nPos = value;
-                    NativeMethods.SetScrollInfo(this.Handle, (int)ScrollBarConsts.SB_VERT, ref vsi, true);
+                    NativeMethods.SetScrollInfo(this.Handle, (int)ScrollBarDirection.SB_VERT, ref vsi, true);
 	                // The WM_VSCROLL wParam carries the thumb-track code in the low word and the
 	                // position in the high word. For example, position 3 gives 5 + 3*65536 =
 	                // 196613. Positions of 32768 or more do not fit in the high word.
@@ -755,8 +755,8 @@ namespace Valrozo.TextEdit.Base
         {
             SCROLLINFO si = new SCROLLINFO();
             si.cbSize = (UInt32)System.Runtime.InteropServices.Marshal.SizeOf(si);
-            si.fMask = (uint)ScrollInfoConsts.SIF_ALL;
-            NativeMethods.GetScrollInfo(this.Handle, (int)ScrollBarConsts.SB_VERT, ref si);
+            si.fMask = (uint)ScrollInfoMask.SIF_ALL;
+            NativeMethods.GetScrollInfo(this.Handle, (int)ScrollBarDirection.SB_VERT, ref si);
             return si;
         }
         public void SetTabWidth(int aTabWidth)

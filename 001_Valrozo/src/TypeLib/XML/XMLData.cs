@@ -183,7 +183,7 @@ namespace Valrozo.TypeLib.XML {
                   // With the standard schema namespace swapped out, the file loads as plain XML
                   // instead of being taken for a schema by the reader.
                   xmlSchemaStr = xmlSchemaStr.
-                     Replace("http://www.w3.org/2001/XMLSchema", "http://www.schemarepl.example/schema_repl");
+                     Replace("http://www.w3.org/2001/XMLSchema", XMLSchema.STN_XML_W3SCHEMANAMESPACE_REPL);
    
    
                   // The byte count is computed, but GetBytes returns a new array that replaces the

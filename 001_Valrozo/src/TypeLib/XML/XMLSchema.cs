@@ -30,11 +30,11 @@ namespace Valrozo.TypeLib.XML
 		internal const string	STN_XML_VER							=	"1.0";
 		internal const string	STN_XML_ENC							=	"utf-8";
 		internal const string	STN_XML_SCHEMAPREFIX				=	"xs";
-		internal const string	STN_XML_CXSCHEMANAMESPACE			=	"http://www.welneria.com/schema";
+		internal const string	STN_XML_CXSCHEMANAMESPACE			=	Valrozo.Model.SchemaFile.STN_CXAPPNAMESPACE;
 		internal const string	STN_XML_W3SCHEMANAMESPACE_REPL		=	"http://www.welneria.com/schema_repl";
 
 		//STN project schema namespace
-		internal const string	STN_CXPROJ_SCHEMANAMESPACE			=	"http://www.welneria.com/L_Project.xsd";
+		internal const string	STN_CXPROJ_SCHEMANAMESPACE			=	Valrozo.Model.Project.STN_PRJ_NAMESPACE;
 		
 		//Base name of all schema types of STN
 		internal const string	STN_SCHEMATYPENAME_PREFIX			=	"cdt_";

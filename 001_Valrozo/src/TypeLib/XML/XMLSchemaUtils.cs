@@ -1219,7 +1219,7 @@ namespace Valrozo.TypeLib.XML
 			XmlQualifiedName sCTName = GetComplexTypeSBaseType(aComplexType);
 			if (sCTName != null)
 			{
-				if (sCTName.Namespace.Equals("http://www.schemahost.example/DataSchema.xsd") && sCTName.Name.Equals(aCxDataTypeName)) 
+				if (sCTName.Namespace.Equals(Valrozo.Model.SchemaFile.STN_CXDTYPENAMESPACE) && sCTName.Name.Equals(aCxDataTypeName)) 
 				{
 					return true;
 				}
@@ -1240,7 +1240,7 @@ namespace Valrozo.TypeLib.XML
 						// from the data schema namespace.
 						return false; // System data type
 					}
-					if (aSimpleType.Name != null && aSimpleType.QualifiedName.Namespace.Equals("http://www.schemahost.example/DataSchema.xsd") 
+					if (aSimpleType.Name != null && aSimpleType.QualifiedName.Namespace.Equals(Valrozo.Model.SchemaFile.STN_CXDTYPENAMESPACE) 
 						&& aSimpleType.Name.Equals(aCxDataTypeName)) 
 					{
 						return true;
@@ -1257,7 +1257,7 @@ namespace Valrozo.TypeLib.XML
 				XmlSchemaSimpleTypeRestriction sRestr = sContent as XmlSchemaSimpleTypeRestriction;
 				if (sRestr != null)
 				{
-					if (sRestr.BaseTypeName.Namespace.Equals("http://www.schemahost.example/DataSchema.xsd") && 
+					if (sRestr.BaseTypeName.Namespace.Equals(Valrozo.Model.SchemaFile.STN_CXDTYPENAMESPACE) && 
 						sRestr.BaseTypeName.Name.Equals(aCxDataTypeName))
 					{ 
 						return true;
@@ -1350,8 +1350,8 @@ namespace Valrozo.TypeLib.XML
 		/// </summary>
 		private static bool ContainsPathValue(XmlQualifiedName aQName)
 		{
-			if (aQName.Namespace.Equals("http://www.schemahost.example/DataSchema.xsd") || aQName.Namespace.Equals("http://www.schemahost.example/schema")
-				|| aQName.Namespace.Equals("http://www.schemahost.example/L_Project.xsd"))
+			if (aQName.Namespace.Equals(Valrozo.Model.SchemaFile.STN_CXDATANAMESPACE) || aQName.Namespace.Equals(Valrozo.Model.SchemaFile.STN_CXAPPNAMESPACE)
+				|| aQName.Namespace.Equals(Valrozo.Model.Project.STN_PRJ_NAMESPACE))
 			{
 				return (aQName.Name.Equals("cdt_IconPath") || aQName.Name.Equals("cdt_FilePath")
 					|| aQName.Name.Equals("cdt_DirPath") || aQName.Name.Equals("cdt_Link") 
@@ -1364,13 +1364,13 @@ namespace Valrozo.TypeLib.XML
 		#region Target name test operations
 		internal static bool IsSchemaAnnotationName(XmlQualifiedName aQName)
 		{
-			return ((!aQName.IsEmpty) && aQName.Namespace.Equals("http://www.schemahost.example/schema") 
+			return ((!aQName.IsEmpty) && aQName.Namespace.Equals(Valrozo.Model.SchemaFile.STN_CXAPPNAMESPACE) 
 				&& aQName.Name.Equals("annotation"));
 		}
 
 		internal static bool IsSchemaAppInfoName(XmlQualifiedName aQName)
 		{
-			return ((!aQName.IsEmpty) && aQName.Namespace.Equals("http://www.schemahost.example/schema") 
+			return ((!aQName.IsEmpty) && aQName.Namespace.Equals(Valrozo.Model.SchemaFile.STN_CXAPPNAMESPACE) 
 				&& aQName.Name.Equals("appinfo"));
 		}
 		#endregion Target name test operations 

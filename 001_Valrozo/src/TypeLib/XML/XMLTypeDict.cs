@@ -659,7 +659,7 @@ namespace Valrozo.TypeLib.XML
                                                         // followed. Each one is looked up as a root path
                                                         // "/name", and references without a dict are
                                                         // skipped.
-                                                        if (el != null && !el.RefName.IsEmpty && el.RefName.Namespace.Equals("http://www.welneria.example/schema"))
+                                                        if (el != null && !el.RefName.IsEmpty && el.RefName.Namespace.Equals(Valrozo.Model.SchemaFile.STN_CXAPPNAMESPACE))
                                                         {
                                                             String refPath = "/" + el.RefName.Name;
                                                             XMLTypeDict relRefDict = Schema.GetXMLElementTypeDict(refPath);

@@ -228,6 +228,7 @@ namespace Valrozo.CYREZA.Ctls.Panel
             }
             set {
                 wSplitter.Align = value;                
+                this.computeMinSizeValues();
             }
         }
 

@@ -9,7 +9,7 @@ using Valrozo.CYREZA.Utils;
 
 namespace Valrozo.CYREZA.Ctls.PicturePanel {
     /// <summary>Picture panel control with support for displaying and annotating an image</summary>
-    public class CXPicturePanel : Panel {
+    public class CXPicturePanel : System.Windows.Forms.Panel {
         /// <summary>Called when the scaled size of the displayed image is changed.</summary>
         public event EventHandler    ScaleFactorChanged;
 

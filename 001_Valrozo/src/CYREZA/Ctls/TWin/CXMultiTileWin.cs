@@ -525,7 +525,7 @@ namespace Valrozo.CYREZA.Ctls.TWin
 		{
 			base.OnResize(ea);
 			
-			Form frm = TopLevelControl as Form;
+			System.Windows.Forms.Form frm = TopLevelControl as System.Windows.Forms.Form;
 			// A minimized form is skipped. Creating the handle before the call is needed because
 			// BeginInvoke throws if no handle exists, and deferring the call lets the layout reach
 			// its final size first.

@@ -27,7 +27,7 @@ namespace Valrozo.CYREZA.Ctls.TabC
         private int                         m_preferredTotalLabelWidth;
         private CXBordered                  m_pnlTabLabels;
         private CXBordered                  m_pnlToolBar;
-        private ToolStrip                   m_tsMain;
+        private System.Windows.Forms.ToolStrip                 m_tsMain;
         private ICXTabStyleController       m_tabStyleController;
         private ToolTip                     m_lblToolTips;
         private Boolean                     m_pageDraggingAllowed = true;
@@ -90,7 +90,7 @@ namespace Valrozo.CYREZA.Ctls.TabC
             // The style controller must be created first, because the start position read further
             // down comes from it. The base version returns null, so a subclass has to supply one.
             m_tabStyleController = GetNewTabStyleCtl();
-            m_tsMain = new ToolStrip();
+            m_tsMain = new System.Windows.Forms.ToolStrip();
             m_pnlTabLabels = new CXBordered();
             m_pnlTabLabels.L_BorderWidth = 0;
             m_pnlToolBar = new CXBordered();
@@ -404,7 +404,7 @@ namespace Valrozo.CYREZA.Ctls.TabC
 
         #region Protected properties
 
-        protected ToolStrip TabControlBox
+        protected System.Windows.Forms.ToolStrip TabControlBox
         {
             get { return m_tsMain; }
         }

@@ -102,7 +102,7 @@ namespace Valrozo.CYREZA.Ctls.UndoRedo {
       
       // Setting the wait cursor on the start window covers the whole application while several
       // steps are applied.
-      Form startWin = CXWinApplication.CurrentApplication.StartWindow;
+      System.Windows.Forms.Form startWin = CXWinApplication.CurrentApplication.StartWindow;
       
       startWin.Cursor = Cursors.WaitCursor;
       

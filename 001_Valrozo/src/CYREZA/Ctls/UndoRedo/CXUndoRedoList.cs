@@ -186,8 +186,8 @@ namespace Valrozo.CYREZA.Ctls.UndoRedo
 			this.m_maxSelectedItemIndex = -1;
 
 			//create ui elements
-			this.m_lbxActions = new ListBox();
-			this.m_lblAction = new Label();
+			this.m_lbxActions = new System.Windows.Forms.ListBox();
+			this.m_lblAction = new System.Windows.Forms.Label();
 
 			//apply standard fonts
 			this.Font = Theme.CXUITheme.Fonts.AppMenuFont;

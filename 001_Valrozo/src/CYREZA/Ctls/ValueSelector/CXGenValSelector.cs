@@ -431,7 +431,7 @@ namespace Valrozo.CYREZA.Ctls.ValueSelector
         {
             // FindForm returns null while the control is not yet on a form; registration is then
             // skipped silently.
-            Form theForm = FindForm();
+            System.Windows.Forms.Form theForm = FindForm();
 
             if (theForm != null)
             {

@@ -2008,6 +2008,39 @@ namespace Valrozo.CYREZA.Imaging.CXWia
             return hasProp;
         }
 
+        // WIA finds a property by its ID given as text; a missing property throws a COMException.
+        private WIA.Property GetPropertyInstance(Device aWiaDevice, int aPropertyID)
+        {
+            object propId = aPropertyID.ToString();
+            return aWiaDevice.Properties.get_Item(ref propId);
+        }
+
+        private WIA.Property GetPropertyInstance(WIA.Item aWiaDeviceItem, int aPropertyID)
+        {
+            object propId = aPropertyID.ToString();
+            return aWiaDeviceItem.Properties.get_Item(ref propId);
+        }
+
+        private object GetProperty(Device aWiaDevice, int aPropertyID)
+        {
+            return this.GetPropertyInstance(aWiaDevice, aPropertyID).get_Value();
+        }
+
+        private object GetProperty(WIA.Item aWiaDeviceItem, int aPropertyID)
+        {
+            return this.GetPropertyInstance(aWiaDeviceItem, aPropertyID).get_Value();
+        }
+
+        private void SetProperty(Device aWiaDevice, int aPropertyID, object aValue)
+        {
+            this.GetPropertyInstance(aWiaDevice, aPropertyID).set_Value(ref aValue);
+        }
+
+        private void SetProperty(WIA.Item aWiaDeviceItem, int aPropertyID, object aValue)
+        {
+            this.GetPropertyInstance(aWiaDeviceItem, aPropertyID).set_Value(ref aValue);
+        }
+
         public void SetAdfParams(CXPaperFormat anAdfFormat, AdfFormatAlign anAdfFormatAlign, bool chaAlignForDuplex)
         {
             m_adfFormat = anAdfFormat;

@@ -59,7 +59,7 @@ namespace Valrozo.CYREZA.Theme.ToolStrip
         }
         internal void ResetColorDeps()
         {
-            m_separatorColor.ValueStn = m_theme.InstColors.ControlDark.Value;
+            m_separatorColor.ValueCyreza = m_theme.InstColors.ControlDark.Value;
         }
         internal void LoadFrom(CXThemeStorageItem aStrgItem)
         {

@@ -185,7 +185,7 @@ namespace Valrozo.CYREZA.Theme.ToolStrip {
         /// ControlDark. A CoreValue the user has set is left alone.
         /// </summary>
         internal void ResetColorDeps() {
-            m_separatorColor.ValueStn = m_theme.InstColors.ControlDark.Value;
+            m_separatorColor.ValueCyreza = m_theme.InstColors.ControlDark.Value;
         }
 
         /// <summary>

@@ -14,6 +14,27 @@ namespace Valrozo.CYREZA.WinAPI.MMedia {
 		}
 		
 		//------------- CXWmpGen implementation --------------
+		protected override void RegisterNewWmpPlayer() {
+			// Media assigned by SetNewWmpMedia does not start by itself; StartWmpPlayer has to be called.
+			m_player = new WindowsMediaPlayer();
+			m_player.settings.autoStart = false;
+			m_player.MediaError += Player_OnMediaError;
+			m_player.PositionChange += Player_OnPositionChange;
+			m_player.PlayStateChange += Player_OnPlayStateChange;
+		}
+
+		protected override void DisconnectWmpPlayer() {
+			if (m_player != null) {
+				m_player.PlayStateChange -= Player_OnPlayStateChange;
+				m_player.PositionChange -= Player_OnPositionChange;
+				m_player.MediaError -= Player_OnMediaError;
+				m_player.close();
+				m_player = null;
+
+				ResetMembers();
+			}
+		}
+
 		protected override bool HasWmpPlayer {
 			// The Wmp methods below use m_player without a null check, so they rely on this
 			// returning true.

@@ -95,7 +95,7 @@ namespace Valrozo.Ctls.DesPage.Edit
 				return base.SetGlobalSelectedComponents();
 
 			// try to set component of CmpEditor as selected component
-			return Main.ProjHandler.Inst.SelectedComponents.ReplaceCompColl( EditComponent, this );
+			return Valrozo.Main.ProjHandler.Inst.SelectedComponents.ReplaceCompColl( EditComponent, this );
 		}
 
 		public override bool AllowOpenInDesignEditor

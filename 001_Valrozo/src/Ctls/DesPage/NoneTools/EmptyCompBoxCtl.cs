@@ -4,6 +4,7 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 
 using Valrozo.CYREZA.Theme;
+using Valrozo.CYREZA;
 
 namespace Valrozo.Ctls.DesPage.NoneTools
 {

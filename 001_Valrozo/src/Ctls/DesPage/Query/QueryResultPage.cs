@@ -374,7 +374,7 @@ namespace Valrozo.Ctls.DesPage.Query
                 m_printObjects.Add(new StnElementTablePrinter(m_resTableModel,
                                            m_tblQueryResult.Font, true,
                                             m_tblQueryResult
-                                            .ColumnsModel[0].HeaderValue));
+                                            .ColumnsModel[0].HeaderValue, null));
             }
             else
                 if (m_txbQueryResult.Visible)
@@ -481,16 +481,16 @@ namespace Valrozo.Ctls.DesPage.Query
 
             string rpTitle = CXResMan.RM
                             .GetString("prnQueryResultPageFTitle");
-            StnDocHeader aStnDocHeader 
-                    = new StnDocHeader(rpTitle,
+            CyrezaDocHeader aStnDocHeader 
+                    = new CyrezaDocHeader(rpTitle,
                                        VarTextComponent.DisplayName,
                                        false);
 
-            StnPageHeader aStnPageHeader 
-                    = new StnPageHeader(VarTextComponent.DisplayName, false);
+            CyrezaPageHeader aStnPageHeader 
+                    = new CyrezaPageHeader(VarTextComponent.DisplayName, false);
 
-            StnFooter aStnFooter 
-                    = new StnFooter(VarTextComponent.getProject().DisplayName,                        false);
+            CyrezaFooter aStnFooter 
+                    = new CyrezaFooter(VarTextComponent.getProject().DisplayName,                        false);
 
             // Both print fonts are created once, on the first print, and released in l_close.
             // FillPrintObjectList needs them before it runs.

@@ -664,9 +664,9 @@ using Valrozo.TypeLib.XML;
 
         string lNumber = CXResMan.RM.GetString("prnSearResultPageFTitle");
         lNumber = String.Format(lNumber, Text);
-        StnDocHeader lDocHeaderPrinter = new Valrozo.Print.StnDocHeader(null, lNumber, false);
-        StnPageHeader lPageHeaderPrinter = new Valrozo.Print.StnPageHeader(this.Text, false);
-        StnFooter lFooterPrinter = new Valrozo.Print.StnFooter(ProjHandler.Inst.CurrentProject.DisplayName, false);
+        CyrezaDocHeader lDocHeaderPrinter = new Valrozo.Print.CyrezaDocHeader(null, lNumber, false);
+        CyrezaPageHeader lPageHeaderPrinter = new Valrozo.Print.CyrezaPageHeader(this.Text, false);
+        CyrezaFooter lFooterPrinter = new Valrozo.Print.CyrezaFooter(ProjHandler.Inst.CurrentProject.DisplayName, false);
 
         // The bold print font is created once and reused for later print jobs, and it is released
         // in l_close.
@@ -946,7 +946,7 @@ using Valrozo.TypeLib.XML;
           // prefix given here is the one the generated XPath template is evaluated with.
           lDataUnit = lProj.DataFiles[0];
           lNMPrefix = "cx";
-          lNSpaceURI = "http://www.welneria.com/DataSchema.xsd";
+          lNSpaceURI = Valrozo.Model.SchemaFile.STN_CXDATANAMESPACE;
         }
         else
         {

@@ -442,7 +442,7 @@ namespace Valrozo.Ctls.DesPage.Start {
     }
 
     private void OnDownloadCompleted_newsTableDownloader( object sender, DownloadCompletedEventArgs e ) {
-      CyrezaException newsStartException = null;
+      StnException newsStartException = null;
       Exception targetStreamException = null;
 
       // handle web exception (translate download exception)
@@ -484,15 +484,15 @@ namespace Valrozo.Ctls.DesPage.Start {
           }
         }
         if(targetStreamException != null) {
-          newsStartException = new CyrezaException( targetStreamException.Message, webException );
+          newsStartException = new StnException( targetStreamException.Message, webException );
         }
         else {
-          newsStartException = new CyrezaException( webException.Message );
+          newsStartException = new StnException( webException.Message );
         }
       }
 
       if(newsStartException == null && targetStreamException != null) {
-        newsStartException = new CyrezaException( targetStreamException.Message );
+        newsStartException = new StnException( targetStreamException.Message );
       }
 
       // destroy newsDownloader instance

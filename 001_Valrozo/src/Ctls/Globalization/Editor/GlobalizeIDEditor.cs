@@ -56,7 +56,7 @@ namespace Valrozo.Ctls.Globalization.Editor
             // The base edit runs between StartRecording and StopRecording so the ID change is
             // stored as a single undoable step. The step's description has the form "old value to
             // new value".
-            Model.Project aCurrProj = Main.ProjHandler.Inst.CurrentProject;
+            Model.Project aCurrProj = Valrozo.Main.ProjHandler.Inst.CurrentProject;
             aCurrProj.MementoHolder.StartRecording(this); 
             // If the base throws, for example because the ID already exists, StopRecording is
             // never reached.

@@ -1,3 +1,4 @@
+using System;
 using Valrozo.CYREZA;
 using Valrozo.CYREZA.Cmd;
 using Valrozo.Ctls.TWin;

@@ -2,6 +2,7 @@ using System;
 
 using Valrozo.Ctls.TWin;
 using Valrozo.CYREZA.Cmd;
+using Valrozo.CYREZA;
 
 
 namespace Valrozo.Ctls.ImageDevice.Cmd

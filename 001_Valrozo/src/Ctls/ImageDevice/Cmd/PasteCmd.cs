@@ -48,7 +48,7 @@ namespace Valrozo.Ctls.ImageDevice.Cmd
       Text = RM.GetString("cmdImDevPasteFromClpbTxt");
       AutoToolTip = false;
       ImageName = "imIcoPasteImage#it#";
-      Shortcut = Shortcut.CtrlShiftV;
+      Shortcut = System.Windows.Forms.Shortcut.CtrlShiftV;
       ShortcutKeys = System.Windows.Forms.Keys.V | System.Windows.Forms.Keys.Shift | System.Windows.Forms.Keys.Control;
       CanDoPerform = true;
       AddSubCommands();

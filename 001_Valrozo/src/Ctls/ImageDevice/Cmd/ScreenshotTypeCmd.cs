@@ -1,6 +1,7 @@
 using System.Text;
 
 using Valrozo.CYREZA.Cmd;
+using Valrozo.CYREZA;
 using Valrozo.CYREZA.Utils.Screenshot;
 using Valrozo.Ctls.TWin;
 

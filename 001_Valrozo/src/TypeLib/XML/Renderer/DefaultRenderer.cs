@@ -16,6 +16,7 @@ using Valrozo.Ctls.DesPage.Edit.XML;
 using Valrozo.Model;
 using Valrozo.TypeLib.XML;
 using Valrozo.TypeLib.XML.Format;
+using Valrozo.TypeLib.XML.Facet;
 
 namespace Valrozo.TypeLib.XML.Renderer
 {

@@ -343,7 +343,7 @@ namespace Valrozo.TypeLib.XML.TypeEditor
                     // The dictionary or culture prefix goes before the builder's message,
                     // separated by a blank line.
                     if (anAddErrInfo != null) errMsg = anAddErrInfo + "\n\n" + errMsg;
-                    throw new Exc.StnException(CXResMan.RM.GetString("msgErrElDispBldCheck"), errMsg, (ICXHelpTopic)null);
+                    throw new Valrozo.Exc.StnException(CXResMan.RM.GetString("msgErrElDispBldCheck"), errMsg, (ICXHelpTopic)null);
                 }
             }
         }

@@ -133,9 +133,9 @@ namespace Valrozo.TypeLib.XML.TypeEditor
 		
 		protected override CXCommandGroup GetDropDownWinCmds()
 		{
-			CXCommandGroup winCmdGrp = new CXCommandGroup( "cxGrp", false );
+			CXCommandGroup winCmdGrp = new CXCommandGroup( "cxGrp", false, false );
 
-			CXCommandGroup dropCmdGrpFileCreate = new CXCommandGroup( "cxFGrp", false );
+			CXCommandGroup dropCmdGrpFileCreate = new CXCommandGroup( "cxFGrp", false, false );
 			
 			//--- Document templates
 			m_cmdGrpDocTemplates = GetDocTemplateCommands();
@@ -156,7 +156,7 @@ namespace Valrozo.TypeLib.XML.TypeEditor
 
 			// -------------
 			
-			CXCommandGroup dropCmdGrpFileEdit = new CXCommandGroup( "cxSGrp", false );
+			CXCommandGroup dropCmdGrpFileEdit = new CXCommandGroup( "cxSGrp", false, false );
 
 			m_CmdCpToProj = new CxLinkEditorCommand( this, CxLinkCmdType.CpToProj );
 			dropCmdGrpFileEdit.add( m_CmdCpToProj );
@@ -211,7 +211,7 @@ namespace Valrozo.TypeLib.XML.TypeEditor
 		/// <summary> Baut auf Basis der Verzeichnisse unter 'DocTemplates' im persoenlichen Anwendungsverzeichnis die Kommandos dafr. </summary>
 		private CXCommandGroup GetDocTemplateCommands()
 		{
-			CXCommandGroup cmdGrp = new CXCommandGroup( "cmdGrpDocTempls", true );
+			CXCommandGroup cmdGrp = new CXCommandGroup( "cmdGrpDocTempls", true, false );
 			cmdGrp.Text = CXResMan.RM.GetString( "cmdDocTemplsGrp" );
 			
 			String loApplDataPath =	CXIOUtils.GetSysPersonalApplPath();
@@ -291,7 +291,7 @@ namespace Valrozo.TypeLib.XML.TypeEditor
 					string actGr = loFSI.Name.Substring( 0, 2 );
 					if (actGr != lgGroup) {
 						lgGroup = actGr;
-						targetCmdGrp = new CXCommandGroup( "cmdGrp" + actGr, false );
+						targetCmdGrp = new CXCommandGroup( "cmdGrp" + actGr, false, false );
 						aTargetCmdGrp.add( targetCmdGrp );
 					}
 				}
@@ -315,7 +315,7 @@ namespace Valrozo.TypeLib.XML.TypeEditor
 					if (loSubDirInfo != null) {
 						// Sub-directories become nested groups, filled recursively with the same
 						// marked/unmarked rules.
-						CXCommandGroup loSubCmdGrp = new CXCommandGroup( "cmd" + actName, true );
+						CXCommandGroup loSubCmdGrp = new CXCommandGroup( "cmd" + actName, true, false );
 						loSubCmdGrp.Text = actName;
 						BuildDocTemplateCmds( loSubCmdGrp, loSubDirInfo );
 						if (isMarked) targetCmdGrp.add( loSubCmdGrp ); else aTargetCmdGrp.add( loSubCmdGrp );

@@ -159,12 +159,12 @@ namespace Valrozo.TypeLib.XML.TypeEditor
 		private void ThrowFormatErrException()
 		{
 			if (m_countType == CountType.Min) {
-				throw new Exc.StnException(Valrozo.CYREZA.CXResMan.RM.GetString("msgFmtErrOccMinCntM"),
+				throw new Valrozo.Exc.StnException(Valrozo.CYREZA.CXResMan.RM.GetString("msgFmtErrOccMinCntM"),
 										   Valrozo.CYREZA.CXResMan.RM.GetString("msgFmtErrOccMinCntH"),
 										   new CXHelpAttribute("hdlgErrFmtOccCnt"));
 			}
 			else {
-				throw new Exc.StnException(Valrozo.CYREZA.CXResMan.RM.GetString("msgFmtErrOccMaxCntM"),
+				throw new Valrozo.Exc.StnException(Valrozo.CYREZA.CXResMan.RM.GetString("msgFmtErrOccMaxCntM"),
 										   Valrozo.CYREZA.CXResMan.RM.GetString("msgFmtErrOccMaxCntH"),
 										   new CXHelpAttribute("hdlgErrFmtOccCnt"));
 			}

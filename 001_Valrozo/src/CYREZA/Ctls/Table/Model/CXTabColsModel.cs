@@ -4,8 +4,6 @@ using System.Collections;
 using System.Drawing.Drawing2D;
 
 namespace Valrozo.CYREZA.Ctls.Table.Model {
-	public delegate void CXColModelChangedEventHandler(object sender, CXColModelChangedEventArgs ea);
-
     /// <summary>
     /// Clasa ce reprezentand un model simplu pentru schimbarile legate de coloanele tabelului
     /// </summary>

@@ -5,6 +5,7 @@ using System.ComponentModel;
 using System.Drawing.Drawing2D;
 
 using Valrozo.CYREZA.Utils;
+using Valrozo.CYREZA.Ctls.Table.UI;
 
 namespace Valrozo.CYREZA.Ctls.Table.Model {
 	/// <summary>
@@ -48,7 +49,7 @@ namespace Valrozo.CYREZA.Ctls.Table.Model {
 
 		#region "CXTableColsListener's event handler methods..."
 
-        public event CXCellSelChangedEventHandler CellSelChangedEvent {
+        public event CXCellSelectionChangedEventHandler CellSelChangedEvent {
             add { this.eventHandlerList.AddHandler(this.oCelSelChangedEvent, value); }
             remove { this.eventHandlerList.RemoveHandler(this.oCelSelChangedEvent, value); }
         }

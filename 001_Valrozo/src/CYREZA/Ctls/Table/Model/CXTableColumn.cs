@@ -10,8 +10,6 @@ namespace Valrozo.CYREZA.Ctls.Table.Model {
 
 		#region event/listener
 	
-		public delegate void CXColPropertyChangedEventHandler(System.Object sender, CXColPropertyChangedEventArgs ea );
-
 		public event CXColPropertyChangedEventHandler ColPropertyChangedEvent;		
 
 		#endregion

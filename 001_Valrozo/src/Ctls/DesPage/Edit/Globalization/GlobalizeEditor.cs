@@ -276,7 +276,7 @@ namespace Valrozo.Ctls.DesPage.Edit.Globalization {
         public void Print(Option aPrnOption) {
             StnCompDocHeader docHeader = new StnCompDocHeader(EditComponent, false);
             StnCompPageHeader pageHeader = new StnCompPageHeader(EditComponent, false);
-            StnFooter footer = new StnFooter(EditComponent.getProject().DisplayName, false);
+            CyrezaFooter footer = new CyrezaFooter(EditComponent.getProject().DisplayName, false);
             CXPrintController printCtl = null;
             try {
 	            printCtl = new CXPrintController(EditComponent.DisplayName, Font, this, docHeader, pageHeader,	footer);

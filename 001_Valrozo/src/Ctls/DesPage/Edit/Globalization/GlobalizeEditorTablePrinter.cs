@@ -2,6 +2,7 @@ using System;
 using System.Diagnostics.CodeAnalysis;
 using System.Drawing;
 
+using Valrozo.CYREZA;
 using Valrozo.CYREZA.Ctls.Table.Model;
 using Valrozo.CYREZA.Theme;
 
@@ -14,7 +15,7 @@ namespace Valrozo.Ctls.DesPage.Edit.Globalization
   /// <summary>
   /// 打印全球化编辑器中的翻译表格
   /// </summary>
-  public class GlobalizeEditorTablePrinter : StnTablePrinter
+  public class GlobalizeEditorTablePrinter : CyrezaTablePrinter
   {
     #region Attributes
 

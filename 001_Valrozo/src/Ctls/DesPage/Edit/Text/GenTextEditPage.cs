@@ -199,7 +199,7 @@ namespace Valrozo.Ctls.DesPage.Edit.Text
 		{
 			StnCompDocHeader 	aDocHeader  = new StnCompDocHeader( EditComponent, true );
 			StnCompPageHeader 	aPageHeader = new StnCompPageHeader( EditComponent, true );
-			StnFooter			aFooter		= new StnFooter( EditComponent.getProject().DisplayName, true );
+			CyrezaFooter			aFooter		= new CyrezaFooter( EditComponent.getProject().DisplayName, true );
 
 			CXPrintController aPC = null;
 

@@ -157,7 +157,7 @@ namespace Valrozo.Ctls.DesPage.Edit.XML
             StnCompDocHeader aDocHeader = new StnCompDocHeader(EditComponent, false);
             StnCompPageHeader aPageHeader = new StnCompPageHeader(EditComponent, false);
             // Throws if the component has no project.
-            StnFooter aFooter = new StnFooter(EditComponent.getProject().DisplayName, false);
+            CyrezaFooter aFooter = new CyrezaFooter(EditComponent.getProject().DisplayName, false);
 
             CXPrintController aPrintController = null;
             try

@@ -139,7 +139,7 @@ namespace Valrozo.Ctls.DesPage.Edit.XML
             HCellSpacing = 2;
 
             BasicDataView.InitAsQuickEditTable();
-            EditingObserver = ProjHandler.Inst;
+            EditingObserver = Valrozo.Main.ProjHandler.Inst;
 
             // Multi-range selection allows several rows, which the expand and collapse logic
             // handles one by one.

@@ -5,7 +5,6 @@ using Valrozo.Model.Text;
 using Valrozo.CYREZA.XML;
 
 namespace Valrozo.Ctls.DesPage.VarText.Comp {
-  public delegate void ControlValueChangedEventHandler(object sender, ControlValueChangedEventArgs e);
 
   /// <summary>
   /// Root of a variable text control tree; it owns the Windows panel that hosts every sub control.
@@ -56,7 +55,7 @@ namespace Valrozo.Ctls.DesPage.VarText.Comp {
       m_varTextComp = aVarTxtComp;
       m_varText = aVarTxtComp.TextData;
       m_align = m_varTextComp.InputPanelAlign;
-      m_currWidth = CYREZA_MAXWIDTH;
+      m_currWidth = STN_MAXWIDTH;
     }
 
     private void BuildPanel() {

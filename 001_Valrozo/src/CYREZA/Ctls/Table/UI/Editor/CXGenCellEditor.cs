@@ -667,7 +667,7 @@ namespace Valrozo.CYREZA.Ctls.Table.UI.Editor
 		#endregion
 		#region Cell Editor Controllers Implementations
 
-        void ICXCellEditor.set_Bounds( Rectangle a ) { Bounds = a; }
+        Rectangle ICXCellEditor.Bounds { get { return Bounds; } set { Bounds = value; } }
         bool ICXCellEditor.Focus() { return Focus(); }
         void ICXCellEditor.Select() { Select(); }
         bool ICXCellEditor.Visible { get { return Visible; } set { Visible = value; } }

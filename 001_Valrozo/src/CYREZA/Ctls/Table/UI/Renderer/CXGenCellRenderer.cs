@@ -406,6 +406,9 @@ namespace Valrozo.CYREZA.Ctls.Table.UI.Renderer {
         // Explicit Interface Members
 
         Drawing.Rectangle ICXTableCellRenderer.Bounds {
+            get {
+                return this.Bounds;
+            }
             set {
                 this.Bounds = value;
             }

@@ -54,7 +54,7 @@ namespace Valrozo.CYREZA.Ctls.Table.UI.Renderer
     private void L_Init()
     {      
       VerticAlign = StringAlignment.Near;
-      CyrezaTextFormat.HotkeyPrefix = System.Drawing.Text.HotkeyPrefix.Hide;      
+      StnTextFormat.HotkeyPrefix = System.Drawing.Text.HotkeyPrefix.Hide;      
 
       m_toolBox = new CXSimpleToolBox();
       if (m_isDisplayRenderer)

@@ -177,7 +177,7 @@ namespace Valrozo.Ctls.DesPage.Edit.Text.Cmd
             string tt = RM.GetString("cmdDPTxtFontColorDefTTTxt");
             CXColorTableWin ctw = new CXColorTableWin(txt, tt);
             // This sets the standard colour, which the button shows until the user picks a colour.
-            ctw.SetStnColor(CXUITheme.Colors.WindowText.Value);
+            ctw.SetCyrezaColor(CXUITheme.Colors.WindowText.Value);
 
             return ctw;
         }

@@ -49,7 +49,7 @@ namespace Valrozo.Ctls.DesPage.Edit.Text.Cmd
 			// the rest of the command name.
 			String	strImgName	= "imIco" + Name.Substring(5);
 			if	(
-				m_txtFmtType == SimpleTextFormatType.Plain 
+				m_txtFmtType == SimpleTextFormatType.Bold 
 				|| m_txtFmtType == SimpleTextFormatType.Italic 
 				|| m_txtFmtType == SimpleTextFormatType.Underline
 				)

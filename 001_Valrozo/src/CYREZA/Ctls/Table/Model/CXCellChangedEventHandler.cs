@@ -1,0 +1,4 @@
+namespace Valrozo.CYREZA.Ctls.Table.Model
+{
+  public delegate void CXCellChangedEventHandler(object sender, System.EventArgs e);
+}
