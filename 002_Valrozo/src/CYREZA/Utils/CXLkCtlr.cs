@@ -460,11 +460,11 @@ namespace Valrozo.CYREZA.Utils
             for (int i = 0; i < da.Length; i++) {
                 switch (i) {
                     case 2:
-                        retVal[ridx] = Clcckdigidx(da, 12, 3);
+                        retVal[ridx] = Clcckdigidx(da, 15, 3);
                         ridx++;
                         break;
                     case 5:
-                        retVal[ridx] = Clcckdigidx(da, 15, 3);
+                        retVal[ridx] = Clcckdigidx(da, 12, 3);
                         ridx++;
                         break;
                     case 11:

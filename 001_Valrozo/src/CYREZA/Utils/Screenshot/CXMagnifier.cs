@@ -218,6 +218,8 @@ namespace Valrozo.CYREZA.Utils.Screenshot
                 y = scrPos.Y - CURSOR_DISTANCE - Height;
             }
             Location = new Point(x, y);
+            // stays above the chooser it belongs to
+            BringToFront();
         }
 
         protected override void OnPaint(PaintEventArgs e)
