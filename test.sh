@@ -5,9 +5,12 @@ set -eu
 cd "$(dirname "$0")"
 dotnet build tests/Valrozo.Tests/Valrozo.Tests.csproj -nologo -v q
 export MONO_IOMAP=all
-runner=$(ls ~/.nuget/packages/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe)
+# The runner stands beside the program in bin/tests, so that Application.StartupPath is the
+# program's folder (schemas, templates, CXReg.exe); HOME is a fresh folder for the user's
+# registry and settings.
+cp ~/.nuget/packages/xunit.runner.console/2.9.3/tools/net48/xunit.* bin/tests/
 set +e
-mono "$runner" bin/tests/Valrozo.Tests.dll -noshadow -parallel none | tee bin/tests/result.txt
+HOME=$(mktemp -d) mono bin/tests/xunit.console.exe bin/tests/Valrozo.Tests.dll -noshadow -parallel none | tee bin/tests/result.txt
 rc=${PIPESTATUS[0]}
 set -e
 line=$(grep -E "Total: [0-9]+, Errors: [0-9]+, Failed: [0-9]+" bin/tests/result.txt | tail -1)
