@@ -43,11 +43,13 @@ namespace Valrozo.CYREZA
         {
             // Get the type declaring the entry point of the
             // entry assembly and create its resource manager
-            Type delegator = Assembly.GetEntryAssembly().EntryPoint.DeclaringType;
+            // Hosted without a managed entry assembly (unmanaged host, other AppDomain), the
+            // assembly holding this class, which is the application's own, stands for it.
+            Assembly entryAssembly = Assembly.GetEntryAssembly() ?? typeof(CXResMan).Assembly;
+            Type delegator = entryAssembly.EntryPoint.DeclaringType;
             // Resources of the host application are looked up under the full name of the type
-            // holding the entry point; GetEntryAssembly is null when hosted from unmanaged code,
-            // making this throw.
-            appManager = new CXResManager(delegator.FullName, Assembly.GetEntryAssembly(), true);
+            // holding the entry point.
+            appManager = new CXResManager(delegator.FullName, entryAssembly, true);
 
             // Library resources are looked up under this class's full name in its own assembly.
             rtManager = new CXResManager(typeof(CXResMan).FullName, Assembly.GetAssembly(typeof(CXResMan)), false);

@@ -42,6 +42,9 @@ namespace Valrozo.Cmd.ProjEdit
 
 			// Needs Name to be set first, since the tool strip item's name is derived from it.
 			ToolStripTextBox tsItem = new ToolStripTextBox( "ts_" + Name);
+			// A fixed size as the browser's address box has; an auto-sized box gets no width.
+			tsItem.AutoSize = false;
+			tsItem.Size = new System.Drawing.Size( 100, 21);
 			tsItem.KeyDown += new KeyEventHandler( OnKeyDown_tsItem);
 			SetToolStripItem( tsItem);
 		}

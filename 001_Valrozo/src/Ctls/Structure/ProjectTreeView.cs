@@ -259,8 +259,9 @@ namespace Valrozo.Ctls.Structure {
         aNewProjectModel.DirtyStateChangedEvent += new DirtyStateChangedEventHandler(OnCmpDirtyStateCha_projectModel);
       }
 
-      // Selects the project root so the tree is never left without a selection after a load.
-      if (Nodes.Count > 0 && SelectedNode == null) SelectedNode = Nodes[0];
+      // Selects the project root so the tree is never left without a selection after a load; a
+      // selected node left over from the cleared nodes counts as none.
+      if (Nodes.Count > 0 && (SelectedNode == null || FindNode(SelectedNode.Tag) != SelectedNode)) SelectedNode = Nodes[0];
     }
 
     void RefreshFullApplView(Project aProjectModel) {

@@ -114,7 +114,7 @@ namespace Valrozo.CYREZA.Imaging.CXWia
         {
             if (m_wiaDevManager != null)
             {
-                Marshal.ReleaseComObject(m_wiaDevManager);
+                ReleaseWiaObject(m_wiaDevManager);
                 m_wiaDevManager = null;
             }
         }
@@ -123,8 +123,20 @@ namespace Valrozo.CYREZA.Imaging.CXWia
         {
             if (m_wiaComDialog != null)
             {
-                Marshal.ReleaseComObject(m_wiaComDialog);
+                ReleaseWiaObject(m_wiaComDialog);
                 m_wiaComDialog = null;
+            }
+        }
+
+        /// <summary>
+        /// Gibt ein WIA-Objekt frei; nur COM-Objekte tragen einen Referenzzähler, andere
+        /// Instanzen (ohne COM-Wrapper) überläßt man dem Garbage-Collector.
+        /// </summary>
+        private static void ReleaseWiaObject(object aWiaObject)
+        {
+            if (Marshal.IsComObject(aWiaObject))
+            {
+                Marshal.ReleaseComObject(aWiaObject);
             }
         }
 
@@ -163,7 +175,7 @@ namespace Valrozo.CYREZA.Imaging.CXWia
                 {
                     // The test instance is released right away; instances keep their own lazily
                     // created manager.
-                    Marshal.ReleaseComObject(dm);
+                    ReleaseWiaObject(dm);
                     dm = null;
                 }
             }
@@ -532,7 +544,7 @@ namespace Valrozo.CYREZA.Imaging.CXWia
             {
                 if (wiaDev != null)
                 {
-                    Marshal.ReleaseComObject(wiaDev);
+                    ReleaseWiaObject(wiaDev);
                     wiaDev = null;
                 }
             }
@@ -554,7 +566,7 @@ namespace Valrozo.CYREZA.Imaging.CXWia
             {
                 if (wiaImage != null)
                 {
-                    Marshal.ReleaseComObject(wiaImage);
+                    ReleaseWiaObject(wiaImage);
                     wiaImage = null;
                 }
             }
@@ -582,7 +594,7 @@ namespace Valrozo.CYREZA.Imaging.CXWia
             {
                 if (wiaImage != null)
                 {
-                    Marshal.ReleaseComObject(wiaImage);
+                    ReleaseWiaObject(wiaImage);
                     wiaImage = null;
                 }
             }
@@ -609,7 +621,7 @@ namespace Valrozo.CYREZA.Imaging.CXWia
             {
                 if (wiaDev != null)
                 {
-                    Marshal.ReleaseComObject(wiaDev);
+                    ReleaseWiaObject(wiaDev);
                     wiaDev = null;
                 }
             }
@@ -673,7 +685,7 @@ namespace Valrozo.CYREZA.Imaging.CXWia
                 }
                 if (wiaDevItem != null)
                 {
-                    Marshal.ReleaseComObject(wiaDevItem);
+                    ReleaseWiaObject(wiaDevItem);
                     wiaDevItem = null;
                 }
             }
@@ -737,7 +749,7 @@ namespace Valrozo.CYREZA.Imaging.CXWia
                 m_lastItemProperties = null;
                 if (wiaImage != null)
                 {
-                    Marshal.ReleaseComObject(wiaImage);
+                    ReleaseWiaObject(wiaImage);
                     wiaImage = null;
                 }
             }
@@ -784,7 +796,7 @@ namespace Valrozo.CYREZA.Imaging.CXWia
                 m_lastItemProperties = null;
                 if (wiaImage != null)
                 {
-                    Marshal.ReleaseComObject(wiaImage);
+                    ReleaseWiaObject(wiaImage);
                     wiaImage = null;
                 }
             }
@@ -862,7 +874,7 @@ namespace Valrozo.CYREZA.Imaging.CXWia
                 {
                     if (tmpVec != null)
                     {
-                        Marshal.ReleaseComObject(tmpVec);
+                        ReleaseWiaObject(tmpVec);
                         tmpVec = null;
                     }
                 }
@@ -1043,7 +1055,7 @@ namespace Valrozo.CYREZA.Imaging.CXWia
                         {
                             if (tmpVec2 != null)
                             {
-                                Marshal.ReleaseComObject(tmpVec2);
+                                ReleaseWiaObject(tmpVec2);
                                 tmpVec2 = null;
                             }
                         }
@@ -1053,12 +1065,12 @@ namespace Valrozo.CYREZA.Imaging.CXWia
                 {
                     if (tmpVec != null)
                     {
-                        Marshal.ReleaseComObject(tmpVec);
+                        ReleaseWiaObject(tmpVec);
                         tmpVec = null;
                     }
                     if (curWiaImage != null)
                     {
-                        Marshal.ReleaseComObject(curWiaImage);
+                        ReleaseWiaObject(curWiaImage);
                         curWiaImage = null;
                     }
                 }
@@ -1186,17 +1198,17 @@ namespace Valrozo.CYREZA.Imaging.CXWia
                 {
                     if (wiaDevItem != null)
                     {
-                        Marshal.ReleaseComObject(wiaDevItem);
+                        ReleaseWiaObject(wiaDevItem);
                         wiaDevItem = null;
                     }
                     if (propDLum != null)
                     {
-                        Marshal.ReleaseComObject(propDLum);
+                        ReleaseWiaObject(propDLum);
                         propDLum = null;
                     }
                     if (wiaDev != null)
                     {
-                        Marshal.ReleaseComObject(wiaDev);
+                        ReleaseWiaObject(wiaDev);
                         wiaDev = null;
                     }
                 }
@@ -1285,7 +1297,7 @@ namespace Valrozo.CYREZA.Imaging.CXWia
                 finally
                 {
                     // freigeben wenn nicht mehr benötigt
-                    Marshal.ReleaseComObject(wiaDev);
+                    ReleaseWiaObject(wiaDev);
                     wiaDev = null;
                 }
             }
@@ -1338,7 +1350,7 @@ namespace Valrozo.CYREZA.Imaging.CXWia
                     {
                         if (needRelease)
                         {
-                            Marshal.ReleaseComObject(wiaDevItem);
+                            ReleaseWiaObject(wiaDevItem);
                         }
                         wiaDevItem = null;
                     }
@@ -1503,7 +1515,7 @@ namespace Valrozo.CYREZA.Imaging.CXWia
                 }
                 finally
                 {
-                    Marshal.ReleaseComObject(wiaDev);
+                    ReleaseWiaObject(wiaDev);
                     wiaDev = null;
                 }
             }
@@ -1643,7 +1655,7 @@ namespace Valrozo.CYREZA.Imaging.CXWia
                         {
                             if (propIt != null)
                             {
-                                Marshal.ReleaseComObject(propIt);
+                                ReleaseWiaObject(propIt);
                                 propIt = null;
                             }
                         }
@@ -1653,11 +1665,11 @@ namespace Valrozo.CYREZA.Imaging.CXWia
                 {
                     if (wiaDevItem != null)
                     {
-                        Marshal.ReleaseComObject(wiaDevItem);
+                        ReleaseWiaObject(wiaDevItem);
                         wiaDevItem = null;
                     }
                     // freigeben wenn nicht mehr benötigt
-                    Marshal.ReleaseComObject(wiaDev);
+                    ReleaseWiaObject(wiaDev);
                     wiaDev = null;
                 }
             }
@@ -1681,10 +1693,10 @@ namespace Valrozo.CYREZA.Imaging.CXWia
                 {
                     if (wiaDevItem != null)
                     {
-                        Marshal.ReleaseComObject(wiaDevItem);
+                        ReleaseWiaObject(wiaDevItem);
                         wiaDevItem = null;
                     }
-                    Marshal.ReleaseComObject(wiaDev);
+                    ReleaseWiaObject(wiaDev);
                     wiaDev = null;
                 }
             }
@@ -1777,11 +1789,11 @@ namespace Valrozo.CYREZA.Imaging.CXWia
                 {
                     if (wiaDevItem != null)
                     {
-                        Marshal.ReleaseComObject(wiaDevItem);
+                        ReleaseWiaObject(wiaDevItem);
                         wiaDevItem = null;
                     }
                     // freigeben wenn nicht mehr benötigt
-                    Marshal.ReleaseComObject(wiaDev);
+                    ReleaseWiaObject(wiaDev);
                     wiaDev = null;
                 }
             }
@@ -1865,11 +1877,11 @@ namespace Valrozo.CYREZA.Imaging.CXWia
                 {
                     if (wiaDevItem != null)
                     {
-                        Marshal.ReleaseComObject(wiaDevItem);
+                        ReleaseWiaObject(wiaDevItem);
                         wiaDevItem = null;
                     }
                     // freigeben wenn nicht mehr benötigt
-                    Marshal.ReleaseComObject(wiaDev);
+                    ReleaseWiaObject(wiaDev);
                     wiaDev = null;
                 }
             }
@@ -1947,7 +1959,7 @@ namespace Valrozo.CYREZA.Imaging.CXWia
             {
                 if (propReso != null)
                 {
-                    Marshal.ReleaseComObject(propReso);
+                    ReleaseWiaObject(propReso);
                     propReso = null;
                 }
             }
@@ -1975,7 +1987,7 @@ namespace Valrozo.CYREZA.Imaging.CXWia
             {
                 if (checkProp != null)
                 {
-                    Marshal.ReleaseComObject(checkProp);
+                    ReleaseWiaObject(checkProp);
                     checkProp = null;
                 }
             }
@@ -2000,7 +2012,7 @@ namespace Valrozo.CYREZA.Imaging.CXWia
             {
                 if (checkProp != null)
                 {
-                    Marshal.ReleaseComObject(checkProp);
+                    ReleaseWiaObject(checkProp);
                     checkProp = null;
                 }
             }
@@ -2437,12 +2449,12 @@ namespace Valrozo.CYREZA.Imaging.CXWia
             {
                 if (itDev != null)
                 {
-                    Marshal.ReleaseComObject(itDev);
+                    ReleaseWiaObject(itDev);
                     itDev = null;
                 }
                 if (wiaDev != null)
                 {
-                    Marshal.ReleaseComObject(wiaDev);
+                    ReleaseWiaObject(wiaDev);
                     wiaDev = null;
                 }
             }

@@ -3513,7 +3513,8 @@ namespace Valrozo.CYREZA.Ctls.Table.UI
 	
 		protected override void OnMouseMove(MouseEventArgs mea)
 		{
-			if (this.CanExecuteMouseMoveReaction()) {
+			// A move still queued for a view released by L_Dispose (its page closed) is not acted on.
+			if (defaultRenderersByType != null && this.CanExecuteMouseMoveReaction()) {
 				if (inResizingMode) {
 					Point newMousePosition = new Point(mea.X, mea.Y);
 					// The drag is clamped to the control's right edge minus one grid line.
