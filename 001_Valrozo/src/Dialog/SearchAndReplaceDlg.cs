@@ -531,6 +531,9 @@ namespace Valrozo.Dialog
                 nStart,
                 nEnd,
                 this.m_searchOptions);
+            // Mono's RichTextBox.Find returns the match without selecting it; Replace and the
+            // next search work on the selection, so the match is selected here.
+            if ( out_nFound >= 0 ) this.m_cRichTextCtl.Select( out_nFound, this.m_cbxSearchFor.Text.Length );
 
             // The saved selection length applies to the first search only. Setting it back to -1
             // lets the next InitNewSearch capture the selection again.

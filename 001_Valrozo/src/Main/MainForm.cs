@@ -302,8 +302,9 @@ namespace Valrozo.Main
 
          // put toolstripcontainer and menu strip onto form
          m_tsStSMain.Dock = DockStyle.Bottom;
-         // A null renderer makes the status strip fall back to its default renderer.
-         m_tsStSMain.Renderer = null;
+         // The status strip draws with the application's tool strip renderer (what a null
+         // renderer gives under .NET; under Mono a null renderer fails to paint).
+         m_tsStSMain.RenderMode = ToolStripRenderMode.ManagerRenderMode;
          // Fill is added before the Top and Bottom docked strips. Windows Forms docks in reverse
          // z-order, so the container fills whatever space the menu and status bar leave.
          this.Controls.Add(this.m_tsCntMain);

@@ -2419,8 +2419,8 @@ namespace Valrozo.Main
 		}
 
 		/// <summary>
-		/// The project's own directory is checked for the control file, and DirectoryInfo is built
-		/// from aFullPath itself.
+		/// The project's own directory is checked for the control file; aFullPath is that directory
+		/// or the project file in it.
 		/// </summary>
 		private Project innerOpenProject(string aFullPath)
 		{
@@ -2500,7 +2500,7 @@ namespace Valrozo.Main
 		private bool CheckProjectSaveErr(string aFullPath)
 		{
 			bool canOpenProject =false;
-			DirectoryInfo projDirInfo = new DirectoryInfo(aFullPath);
+			DirectoryInfo projDirInfo = new DirectoryInfo(aFullPath.EndsWith(Project.PROJECT_EXT) ? Path.GetDirectoryName(aFullPath) : aFullPath);
 			FileInfo saveCtlInfo = GetSaveCtlFileInfo(projDirInfo);
 			if (saveCtlInfo.Exists)
 			{

@@ -317,11 +317,13 @@ namespace Valrozo.CYREZA.IO {
                 throw new System.ArgumentException("Path is null or empty");
 
             // Any volume separator anywhere makes a path absolute, so "C:dir" also counts as not
-            // relative.
+            // relative; where the volume separator is the directory separator ('/' on Unix) the
+            // first character alone decides.
             bool leftPartWithoutRelationToRoot =
                 aPath[0] != System.IO.Path.DirectorySeparatorChar
                      && aPath[0] != System.IO.Path.AltDirectorySeparatorChar
-                     && !aPath.Contains(System.IO.Path.VolumeSeparatorChar.ToString());
+                     && (System.IO.Path.VolumeSeparatorChar == System.IO.Path.DirectorySeparatorChar
+                         || !aPath.Contains(System.IO.Path.VolumeSeparatorChar.ToString()));
 
             // Start with no root => relative
             if (!leftPartWithoutRelationToRoot) {

@@ -12,9 +12,10 @@ namespace Valrozo.CYREZA.Print {
 	public class CXPrintManager: ICXStatePersistComp {
 		/// <summary>
 		/// When set, the page setup dialog receives margins converted from display units to tenths
-		/// of a millimeter before it is shown.
+		/// of a millimeter before it is shown. That works around the Windows dialog; Mono's dialog
+		/// converts the margins itself, so there it stays off (else each OK grows them 2.54 times).
 		/// </summary>
-		private static bool sWAConvertFlag=true;
+		private static bool sWAConvertFlag=(Type.GetType("Mono.Runtime") == null);
 		private static CXPrintManager sInstance;
 		private CXPageSettingsCmd m_pageSettingsCmd;
 		private PageSettings m_pageSettings;

@@ -153,6 +153,8 @@ namespace Valrozo.Ctls.Output
         protected override void L_PaintContent(Graphics aGrfx, Rectangle aRect)
         {
             MessagesTableRow msgRow = MessageRow;
+            // A cell of a row that Output.Clear has just removed may still get a paint message.
+            if (msgRow == null) return;
             String pDateTimeStr = msgRow.PostedOn.ToString();
             // Messages posted today show only the long time; older ones show full date and time.
             // This must match GetDTSize so the column width fits the text.

@@ -1050,8 +1050,8 @@ namespace Valrozo.Ctls.TWin
             // Copy
             m_cmdTextEditCopy.setEnabled(getNotEmpty);
             // Paste
-            IDataObject clpBrdObj = Clipboard.GetDataObject();
-            bool dataPresent = clpBrdObj.GetDataPresent(DataFormats.Text);
+            // Mono gives no data object for an empty clipboard; ContainsData answers false then.
+            bool dataPresent = Clipboard.ContainsData(DataFormats.Text);
             m_cmdTextEditPaste.setEnabled(dataPresent);
         }
 

@@ -21,7 +21,7 @@ namespace Valrozo.Model.Transform
     #region Class members
     // Names for special XML-Elements and Attributes 
     private const string STN_TEMPLATE_FILE = "STN_XSLT.xslt";
-    internal const string STN_TARGETDIR_NAME = "user\\transform";    
+    internal static readonly string STN_TARGETDIR_NAME = Path.Combine("user", "transform");    
     #endregion Class members
 
     #region Constructors

@@ -333,7 +333,7 @@ namespace Valrozo.Model.Transform
 	            {	        
                     // Post-processing stylesheets are looked up in the user\transform folder below
                     // the project.
-                    string userTransformPath = Path.Combine(aProjectPath, @"user\transform");
+                    string userTransformPath = Path.Combine(aProjectPath, TransformDefFile.STN_TARGETDIR_NAME);
                     HandlePostProcessing(aTargetPath, userTransformPath, isPostProc);
                 }
                 catch (Exception e)

@@ -644,14 +644,15 @@ namespace Valrozo.CYREZA.Ctls.TabC
 
 		internal void Remove(CXTabPage tp, int newCurrIndex)
 		{
+			// The index is updated first: the page list is already shortened, and the focus move
+			// below runs Enter handlers that read CurrentPage. It also precedes the label removal,
+			// so the tab control redistributes its tabs around the new current page.
+			m_currPageIndex = newCurrIndex;
 			// Focus moves to the tab control first so it does not vanish with the removed page.
 			if ( tp.ContainsFocus )
 				L_Focus();
 			Controls.Remove(tp);
 
-			// The index is updated before the label goes, so the tab control redistributes its
-			// tabs around the new current page.
-			m_currPageIndex = newCurrIndex;
 			m_tabCtl.RemoveTabLabel( tp );
 		}
 		#endregion

@@ -193,7 +193,7 @@ namespace Valrozo.CYREZA.XML.PI {
             if(string.IsNullOrEmpty(docDivBasePath)) {
                 //set default base path
                 docDivBasePath = 
-                    Path.Combine(currProj.Path, "user\\transform");
+                    Path.Combine(currProj.Path, "user", "transform");
             } else {
                 //add base path set in execution environment
                 docDivBasePath = 
@@ -240,7 +240,7 @@ namespace Valrozo.CYREZA.XML.PI {
 				// user\transform or the Personal folder, and that the file itself is allowed.
 				// Errors are rethrown with their explanation joined to the message.
 				Valrozo.IO.IOHelper.IsAdmittedTargetDirPath(
-					destFileInfo.DirectoryName, currProj, "user\\transform", sm_allowedSpecialFoldersForSave
+					destFileInfo.DirectoryName, currProj, Path.Combine("user", "transform"), sm_allowedSpecialFoldersForSave
 				);
                 Valrozo.IO.IOHelper.IsAdmittedTargetFile(destFileInfo);
             } catch(CXStnException excReported) {

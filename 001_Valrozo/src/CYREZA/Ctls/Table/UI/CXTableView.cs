@@ -2445,6 +2445,7 @@ namespace Valrozo.CYREZA.Ctls.Table.UI
 			{
 				if (m_lastMousePosition.IsEmpty)
 				{
+					m_lastMousePosition = p;
 					canExec = true;
 				}
 				else
