@@ -1,0 +1,220 @@
+namespace Valrozo.Tests
+{
+    using System;
+    using System.Collections;
+    using System.IO;
+    using System.Windows.Forms;
+    using Valrozo.Ctls.Browser;
+    using Valrozo.Ctls.DesPage.Cmd;
+    using Valrozo.Ctls.DesPage.Help;
+    using Valrozo.CYREZA;
+    using Valrozo.CYREZA.Help;
+    using Valrozo.CYREZA.Print;
+    using Valrozo.Dialog.Preferences;
+    using Valrozo.Main;
+    using Xunit;
+
+    // Issue 15: preferences, printing and help, through the started application.
+    public class PrefsPrintHelpTests
+    {
+        private static MainForm StartApp()
+        {
+            if (CXWinApplication.CurrentApplication == null)
+            {
+                Assert.True(SplashScreen.ValVer("CRoadX"));
+                MainApp app = new MainApp("CRoadX");
+                app.StartWindow = new MainForm(false);
+                app.StartWindow.Show();
+                Application.DoEvents();
+            }
+            return (MainForm)CXWinApplication.CurrentApplication.StartWindow;
+        }
+
+        // Answers every modal window (ShowDialog, message boxes) the code opens meanwhile.
+        private static Timer OnDialog(Action<Form> anAnswer)
+        {
+            Timer t = new Timer();
+            t.Interval = 700;
+            t.Tick += delegate {
+                foreach (Form f in new ArrayList(Application.OpenForms))
+                    if (f.Modal) anAnswer(f);
+            };
+            t.Start();
+            return t;
+        }
+
+        private static T Find<T>(Control aParent) where T : Control
+        {
+            foreach (Control c in aParent.Controls)
+            {
+                T t = (c as T) ?? Find<T>(c);
+                if (t != null) return t;
+            }
+            return null;
+        }
+
+        private static object Field(object anObj, string aName)
+        {
+            return anObj.GetType().GetField(aName, System.Reflection.BindingFlags.NonPublic
+                | System.Reflection.BindingFlags.Instance).GetValue(anObj);
+        }
+
+        // Opens Extras > Preferences on a page, lets aChange edit it and presses OK.
+        private static DialogResult PrefsOk(string aPage, Action<Control> aChange)
+        {
+            PreferencesDlg dlg = new PreferencesDlg();
+            try
+            {
+                dlg.Show();
+                dlg.ShowPage(aPage);
+                Application.DoEvents();
+                aChange(dlg.Controls.Find(aPage, true)[0]);
+                ((Button)dlg.Controls.Find("m_btnOk", true)[0]).PerformClick();
+                Application.DoEvents();
+                return dlg.DialogResult;
+            }
+            finally
+            {
+                dlg.Close();
+                dlg.L_Dispose();
+                dlg.Dispose();
+            }
+        }
+
+        [Fact]
+        public void NewsAddressFromPreferencesReachesStartPage()
+        {
+            MainForm form = StartApp();
+            Valrozo.Ctls.DesPage.Start.StartPageController spc = form.TWDesign.StartPageCtl;
+            string url = "http://127.0.0.1:9/j15/news.rss";
+            int msgs = 0;
+            using (OnDialog(f => { msgs++; f.Close(); }))
+            {
+                // only http is taken: the check refuses the page with a message and keeps the dialog
+                Assert.Equal(DialogResult.None, PrefsOk("PgStartPg", p => ((TextBox)Field(p, "m_txbNewsURL")).Text = "ftp://127.0.0.1/n.rss"));
+                Assert.Equal(1, msgs);
+                Assert.NotEqual("ftp://127.0.0.1/n.rss", spc.NewsUrl);
+                Assert.Equal(DialogResult.OK, PrefsOk("PgStartPg", p => ((TextBox)Field(p, "m_txbNewsURL")).Text = url));
+            }
+            Assert.Equal(url, spc.NewsUrl);
+            string shown = null;
+            PrefsOk("PgStartPg", p => shown = ((TextBox)Field(p, "m_txbNewsURL")).Text);
+            Assert.Equal(url, shown);
+            // stored with the preferences and read back by the start page
+            ArrayList path = new ArrayList(new object[] { "j15" });
+            spc.SaveState(path, CXWinApplication.CurrentApplication.AppPreferences);
+            spc.NewsUrl = "http://127.0.0.1:9/other.rss";
+            spc.RestoreState(path, CXWinApplication.CurrentApplication.AppPreferences);
+            Assert.Equal(url, spc.NewsUrl);
+
+            // a window toolbar opens the preferences on its own page
+            string page = null;
+            using (OnDialog(f => { PreferencesDlg d = f as PreferencesDlg; if (d != null) { page = d.Controls.Find("PgBrowserWin", true)[0].Visible + ""; d.Close(); } }))
+                new PreferencesPageCmd("PgBrowserWin").perform();
+            Assert.Equal("True", page);
+        }
+
+        [Fact]
+        public void HelpTopicFoundInIndexShowsInDesignAndHelpWindow()
+        {
+            MainForm form = StartApp();
+            CXHelpManager hm = CXWinApplication.CurrentApplication.HelpManager;
+            string idx = hm.ConvertToFullAppHelpUrl(new CXHelpAttribute("htHelpindex"));
+            Assert.True(File.Exists(idx));
+            Assert.EndsWith("index.html", idx);
+
+            hm.Topic = new CXHelpAttribute("htGetStarted");
+            Valrozo.Ctls.TWin.Help hw = Find<Valrozo.Ctls.TWin.Help>(form);
+            Assert.Equal(CXResMan.RM.GetString("htGetStarted"), hw.Controls.Find("lblTopic", true)[0].Text);
+            Assert.DoesNotContain("noRes", hw.Controls.Find("lblShortDesc", true)[0].Text);
+
+            // Help > Index shows the page in the Design window
+            new Valrozo.CYREZA.Help.Cmd.CXShowHelpTopic(new CXHelpAttribute("htHelpindex"), "ShowHlpIdxPg").perform();
+            IEHelpCtl page = Find<IEHelpCtl>(form.TWDesign);
+            Assert.False(page.DisplaysError);
+
+            // permanent display follows the topic; a topic missing from the index is named
+            hm.ContinuousHelpDisplay = true;
+            hm.Topic = new CXHelpAttribute("htNoSuchTopic");
+            hm.ContinuousHelpDisplay = false;
+            Assert.True(page.DisplaysError);
+            Assert.Contains("htNoSuchTopic", page.Controls.Find("rtbError", true)[0].Text);
+        }
+
+        [Fact]
+        public void ExternalBrowserFromPreferencesShowsHelp()
+        {
+            MainForm form = StartApp();
+            string dir = Path.Combine(Path.GetTempPath(), "j15_" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            string browser = Path.Combine(dir, "browser.sh"), got = Path.Combine(dir, "url.txt");
+            File.WriteAllText(browser, "#!/bin/sh\necho \"$1\" > " + got + "\n");
+            System.Diagnostics.Process.Start("chmod", "+x " + browser).WaitForExit();
+            try
+            {
+                Assert.Equal(DialogResult.OK, PrefsOk("PgEnvGen", p => {
+                    ((CheckBox)Field(p, "m_ckbxUseExtBrowser")).Checked = true;
+                    ((TextBox)Field(p, "m_txbExtBrowserPath")).Text = browser;
+                }));
+                Assert.True(form.UseExternalBrowser);
+                Assert.False(CXWinApplication.CurrentApplication.HelpManager.ContinuousHelpDisplayEnabled);
+                CXWinApplication.CurrentApplication.HelpManager.DisplayTopicHelp(new CXHelpAttribute("htGetStarted"), true);
+                for (int i = 0; i < 50 && !File.Exists(got); i++) System.Threading.Thread.Sleep(100);
+                System.Threading.Thread.Sleep(200);
+                Assert.Equal("file://" + Application.StartupPath + "/help/default/html/index.html", File.ReadAllText(got).Trim());
+            }
+            finally
+            {
+                form.UseExternalBrowser = false;
+                form.ExternalBrowserPath = "";
+            }
+        }
+
+        [Fact]
+        public void PreviewOfXmlEditorPageCountsPages()
+        {
+            MainForm form = StartApp();
+            string dir = Path.Combine(Path.GetTempPath(), "j15_" + Guid.NewGuid().ToString("N"));
+            CopyDir(Path.Combine(Application.StartupPath, "Templates", "Examples", "Contacts"), dir);
+            ProjHandler.Inst.OpenProject(Path.Combine(dir, "ProjectConf.cxp"), true);
+            form.TWDesign.ShowCmpDefaultEditorPage(ProjHandler.Inst.CurrentProject.GetDefaultDataFile());
+            Application.DoEvents();
+            int pages = -1;
+            using (OnDialog(f => {
+                PrintPreviewDialog d = f as PrintPreviewDialog;
+                if (d != null && pages < 0)
+                {
+                    System.Drawing.Printing.PreviewPrintController ppc = new System.Drawing.Printing.PreviewPrintController();
+                    d.Document.PrintController = ppc;
+                    try { d.Document.Print(); pages = ppc.GetPreviewPageInfo().Length; } catch (Exception) { pages = 0; }
+                }
+                f.Close();
+            }))
+                new PrintCmd(form.TWDesign, Option.Preview).perform();
+            Assert.Equal(1, pages);
+
+            // File > Page settings: OK without a change keeps the margins
+            string before = CXPrintManager.Inst.CurrentPageSettings.Margins.ToString();
+            using (OnDialog(f => f.DialogResult = DialogResult.OK))
+                new Valrozo.CYREZA.Print.Cmd.CXPageSettingsCmd().perform();
+            Assert.Equal(before, CXPrintManager.Inst.CurrentPageSettings.Margins.ToString());
+        }
+
+        [Fact]
+        public void HelpOnlineOpensItsAddressInBrowserWindow()
+        {
+            MainForm form = StartApp();
+            form.ApplicationOnlineCommand.perform();
+            Application.DoEvents();
+            Assert.True(form.TWBrowser.Visible);
+            Assert.Equal(CXResMan.RTM.GetString("wliApplicUrl"), Find<BrowserView>(form.TWBrowser).ReadableTargetAddress);
+        }
+
+        private static void CopyDir(string aSrc, string aDst)
+        {
+            Directory.CreateDirectory(aDst);
+            foreach (string f in Directory.GetFiles(aSrc)) File.Copy(f, Path.Combine(aDst, Path.GetFileName(f)));
+            foreach (string d in Directory.GetDirectories(aSrc)) CopyDir(d, Path.Combine(aDst, Path.GetFileName(d)));
+        }
+    }
+}

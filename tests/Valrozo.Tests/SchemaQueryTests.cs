@@ -1,0 +1,310 @@
+namespace Valrozo.Tests
+{
+    using System;
+    using System.IO;
+    using System.Reflection;
+    using System.Text;
+    using System.Windows.Forms;
+    using Valrozo.CYREZA;
+    using Valrozo.Ctls.DesPage.Edit.Globalization;
+    using Valrozo.Ctls.DesPage.Edit.Text;
+    using Valrozo.Ctls.DesPage.Query;
+    using Valrozo.Ctls.DesPage.Transform;
+    using Valrozo.Main;
+    using Valrozo.Model;
+    using Valrozo.Model.Text;
+    using Xunit;
+    using static Valrozo.CYREZA.CXResMan;
+
+    /// <summary>
+    /// Issue 12 jobs on a copy of the Contacts example, through the started program (evaluation
+    /// start in a fresh HOME). Message boxes the jobs open are read and closed by a timer.
+    /// </summary>
+    public class SchemaQueryTests
+    {
+        private static MainForm App
+        {
+            get
+            {
+                if (CXWinApplication.CurrentApplication == null)
+                {
+                    Assert.True(SplashScreen.ValVer("CRoadX"));
+                    MainApp app = new MainApp("CRoadX");
+                    app.StartWindow = new MainForm(false);
+                    app.StartWindow.Show();
+                    Application.DoEvents();
+                }
+                return (MainForm)CXWinApplication.CurrentApplication.StartWindow;
+            }
+        }
+
+        private static Project OpenCopy()
+        {
+            MainForm mf = App;
+            string dir = Path.Combine(Path.GetTempPath(), "j12_" + Guid.NewGuid().ToString("N"));
+            CopyDir(Path.Combine(Application.StartupPath, "Templates", "Examples", "Contacts"), dir);
+            // an unsaved project of an earlier test is closed without saving
+            string msg = Answered(delegate { ProjHandler.Inst.OpenProject(Path.Combine(dir, "ProjectConf.cxp"), true); });
+            Assert.True(dir == ProjHandler.Inst.CurrentProject.Path.TrimEnd('/'), msg);
+            return ProjHandler.Inst.CurrentProject;
+        }
+
+        private static void CopyDir(string aSrc, string aDst)
+        {
+            Directory.CreateDirectory(aDst);
+            foreach (string f in Directory.GetFiles(aSrc)) File.Copy(f, Path.Combine(aDst, Path.GetFileName(f)));
+            foreach (string d in Directory.GetDirectories(aSrc)) CopyDir(d, Path.Combine(aDst, Path.GetFileName(d)));
+        }
+
+        /// <summary>Runs anAction; every CXMessageBox it opens is read, then answered No or closed.</summary>
+        private static string Answered(Action anAction)
+        {
+            StringBuilder seen = new StringBuilder();
+            using (Timer t = new Timer())
+            {
+                t.Interval = 200;
+                t.Tick += delegate {
+                    foreach (Form f in Application.OpenForms)
+                    {
+                        if (!(f is Valrozo.CYREZA.Dialog.MessageBox.CXMessageBox)) continue;
+                        seen.Append(Field(f, "m_mainText")).Append(" / ").Append(Field(f, "m_explText")).Append('\n');
+                        Control no = Array.Find(AllControls(f), b => b is Button && b.Visible && b.Text == RTM.GetString("dlgMsgBtnNoTxt"));
+                        if (no != null) f.DialogResult = DialogResult.No; else f.Close();
+                        break;
+                    }
+                };
+                t.Start();
+                anAction();
+            }
+            return seen.ToString();
+        }
+
+        private static Control[] AllControls(Control aCtl)
+        {
+            System.Collections.Generic.List<Control> l = new System.Collections.Generic.List<Control>();
+            foreach (Control c in aCtl.Controls) { l.Add(c); l.AddRange(AllControls(c)); }
+            return l.ToArray();
+        }
+
+        private static object Field(object anObj, string aName)
+        {
+            return anObj.GetType().GetField(aName, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(anObj);
+        }
+
+        private static int ResultRows(object aPage)
+        {
+            return ((Valrozo.CYREZA.Ctls.Table.Model.CXGenTableModel)Field(aPage, "m_resTableModel")).RowCount;
+        }
+
+        private static T Unit<T>(Project aProj) where T : Component
+        {
+            foreach (Component c in aProj.L_Components) if (c is T) return (T)c;
+            return null;
+        }
+
+        private static SchemaFile Schema { get { return (SchemaFile)ProjHandler.Inst.GetSchemaComponent("Schema"); } }
+
+        /// <summary>data/contact: the contact element, and a new element appended to its sequence.</summary>
+        private static Component Contact { get { return Schema.L_Components[0].L_Components[0].L_Components[0].L_Components[0]; } }
+
+        private static Component NewContactChild(string aName, string aType)
+        {
+            Component el = Contact.L_Components[0].L_Components[0].AppendNewComponent("element");
+            el.setXmlAttributeValue("name", aName);
+            if (aType != null) el.setXmlAttributeValue("type", aType);
+            return el;
+        }
+
+        private static void StartProcess(Component aUnit)
+        {
+            ProjHandler.Inst.SelectedComponents.ReplaceCompColl(new Component[] { aUnit });
+            ProjHandler.Inst.GetStartCompProcessCmd().perform();
+        }
+
+        private static Component NewUnit(Project aProj, string anElement, string aText)
+        {
+            Component unit = aProj.AppendNewComponent(anElement);
+            GenTextFile tf = (GenTextFile)unit;
+            if (aText != null) tf.ReplaceText(new TextReplacedEventArgs(null, 0, tf.TextData, aText));
+            return unit;
+        }
+
+        private static Component NewTransform(Project aProj)
+        {
+            Component tr = NewUnit(aProj, "transform", null);
+            Assert.True(tr.setXmlAttributeValue("targetPath", "user/transform/out.html"));
+            Assert.True(tr.setXmlAttributeValue("showResult", "Internal"));
+            return tr;
+        }
+
+        [Fact]
+        public void SchemaEditStaysUnappliedAndVerifies()
+        {
+            OpenCopy();
+            NewContactChild("note", "xs:string").setXmlAttributeValue("minOccurs", "0");
+            Assert.True(Schema.HasUnAppliedChanges);
+            Assert.Null(Contact.GetNewCompCmd("note"));
+            string msg = Answered(ProjHandler.Inst.VerifySchema);
+            Assert.StartsWith(RM.GetString("msgSValSchemaValid"), msg);
+            Assert.True(Schema.HasUnAppliedChanges);
+        }
+
+        [Fact]
+        public void ApplySchemaReassignsDataInOneUndoStep()
+        {
+            Project p = OpenCopy();
+            NewContactChild("note", "xs:string").setXmlAttributeValue("minOccurs", "0");
+            Assert.StartsWith(RM.GetString("msgSValSchemaApplied"), Answered(ProjHandler.Inst.ApplySchema));
+            Assert.False(Schema.HasUnAppliedChanges);
+            Component dataContact = Unit<DataFile>(p);
+            while (dataContact.XmlElementName != "contact") dataContact = dataContact.L_Components[0];
+            Assert.NotNull(dataContact.GetNewCompCmd("note"));
+            ProjHandler.Inst.Undo();
+            Assert.True(Schema.HasUnAppliedChanges);
+        }
+
+        [Fact]
+        public void InvalidSchemaOrDataThatNoLongerFitsIsReported()
+        {
+            OpenCopy();
+            Component el = NewContactChild("note", null);
+            Assert.StartsWith(RM.GetString("msgErrSValNoTypeOrDefForEl"), Answered(ProjHandler.Inst.VerifySchema).Split('/')[1].Trim());
+            // a required element the data files lack
+            el.setXmlAttributeValue("type", "xs:string");
+            string msg = Answered(ProjHandler.Inst.ApplySchema);
+            Assert.Contains("'contact'", msg);
+            Assert.True(Schema.HasUnAppliedChanges);
+            Assert.Null(Contact.GetNewCompCmd("note"));
+        }
+
+        [Fact]
+        public void XPathQueryShowsResultsOrNoMatch()
+        {
+            Project p = OpenCopy();
+            Component xp = NewUnit(p, "xpath", null);
+            Assert.Equal(File.ReadAllText(Path.Combine(Application.StartupPath, "STN_XPATH.xpath")).Trim(), ((GenTextFile)xp).TextData.Trim());
+            ProjHandler.Inst.EditObject(xp);
+            Assert.IsType<XPathEditPage>(App.TWDesign.ActiveDesPage);
+            StartProcess(xp);
+            QueryResultPage page = Assert.IsType<QueryResultPage>(App.TWDesign.ActiveDesPage);
+            Assert.Equal(2, ResultRows(page));
+            Component none = NewUnit(p, "xpath", "/cx:data/cx:contact[@name='Nobody']");
+            StartProcess(none);
+            page = Assert.IsType<QueryResultPage>(App.TWDesign.ActiveDesPage);
+            Assert.Equal(0, ResultRows(page));
+            Assert.True(((Control)Field(page, "m_lblNoResults")).Visible);
+        }
+
+        [Fact]
+        public void ParametrisedQueryAsksItsInputFirst()
+        {
+            Project p = OpenCopy();
+            Component xp = NewUnit(p, "xpath", "<?xml version=\"1.0\" encoding=\"utf-8\"?><xpath xmlns=\"http://www.croadx.com/XP/XPQuery.xsd\" xmlns:ip=\"http://www.croadx.com/PI/IactProc\">"
+                + "/cx:data/cx:contact[contains(@name, '<ip:textbox id=\"who\" label=\"Name\" default-value=\"Ben\"/>')]</xpath>");
+            Assert.Equal("", Answered(delegate { StartProcess(xp); }));
+            QueryResultPage page = Assert.IsType<QueryResultPage>(App.TWDesign.ActiveDesPage);
+            Assert.Equal(0, ResultRows(page));
+            Assert.True(((VariableTextFile)xp).HasVariables);
+            Assert.Contains(AllControls(page), c => c is TextBoxBase && c.Text == "Ben");
+            Button start = (Button)typeof(Valrozo.Ctls.DesPage.VarText.VariableResultPage)
+                .GetField("m_btnStartProcess", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(page);
+            Assert.Equal("", Answered(start.PerformClick));
+            Assert.Equal(1, ResultRows(page));
+        }
+
+        [Fact]
+        public void TransformWritesTargetAndShowsIt()
+        {
+            Project p = OpenCopy();
+            Component tr = NewTransform(p);
+            ProjHandler.Inst.EditObject(tr);
+            Assert.IsType<XsltEditPage>(App.TWDesign.ActiveDesPage);
+            Assert.Equal(File.ReadAllText(Path.Combine(Application.StartupPath, "STN_XSLT.xslt")).Trim(), ((GenTextFile)tr).TextData.Trim());
+            Assert.Equal("", Answered(delegate { StartProcess(tr); }));
+            Assert.IsType<TransformResultPage>(App.TWDesign.ActiveDesPage);
+            Assert.Contains("Ben Sample", File.ReadAllText(Path.Combine(p.Path, "user", "transform", "out.html")));
+        }
+
+        [Fact]
+        public void UntrustedXsltDocumentFunctionIsRefused()
+        {
+            Project p = OpenCopy();
+            Component tr = NewTransform(p);
+            GenTextFile tf = (GenTextFile)tr;
+            string at = "<xsl:for-each select=\"*\">";
+            tf.ReplaceText(new TextReplacedEventArgs(null, tf.TextData.IndexOf(at), at, "<i><xsl:value-of select=\"count(document('Data.xml')//*)\"/></i>" + at));
+            string target = Path.Combine(p.Path, "user", "transform", "out.html");
+            MainApp.SecurityController.TrustedXSLT = false;
+            try
+            {
+                Assert.StartsWith(RM.GetString("msgXsltTransfNotExecM"), Answered(delegate { StartProcess(tr); }));
+                Assert.DoesNotContain("<i>6</i>", File.ReadAllText(target));
+            }
+            finally { MainApp.SecurityController.TrustedXSLT = true; }
+            Assert.Equal("", Answered(delegate { StartProcess(tr); }));
+            Assert.Contains("<i>6</i>", File.ReadAllText(target));
+        }
+
+        [Fact]
+        public void RichTextReplaceAllCountsReplacements()
+        {
+            Project p = OpenCopy();
+            SimpleTextFile rtx = Unit<SimpleTextFile>(p);
+            ProjHandler.Inst.EditObject(rtx);
+            SimpleTextEditPage page = Assert.IsType<SimpleTextEditPage>(App.TWDesign.ActiveDesPage);
+            Valrozo.Dialog.SearchAndReplaceDlg dlg = new Valrozo.Dialog.SearchAndReplaceDlg(
+                (Valrozo.TextEdit.Base.CustomRichTextCtl)page.TextEditingControl, Valrozo.Dialog.SearchAndReplaceDlg.Mode.Replace);
+            string msg = null;
+            using (Timer t = new Timer())
+            {
+                t.Interval = 300;
+                t.Tick += delegate {
+                    t.Stop();
+                    ((Control)Field(dlg, "m_cbxSearchFor")).Text = "contact";
+                    ((Control)Field(dlg, "m_cbxReplaceWith")).Text = "person";
+                    msg = Answered(((Button)Field(dlg, "m_btnReplaceAll")).PerformClick);
+                    dlg.Close();
+                };
+                t.Start();
+                dlg.ShowDialog(App);
+            }
+            dlg.L_Dispose();
+            dlg.Dispose();
+            Assert.Contains(string.Format(RM.GetString("msgTxtSearchReplCnt"), 2), msg);
+            Assert.Contains("persons", rtx.TextData);
+            Assert.Contains("the person list", rtx.TextData);
+            Assert.DoesNotContain("contact", rtx.TextData.ToLower());
+        }
+
+        [Fact]
+        public void SearchListsMatchingElements()
+        {
+            OpenCopy();
+            ProjHandler.Inst.GetSearchReplaceCmd().perform();
+            SearchReplacePage page = Assert.IsType<SearchReplacePage>(App.TWDesign.ActiveDesPage);
+            page.RunSearch("555");
+            Assert.Equal(2, ResultRows(page));
+            page.RunSearch("0101");
+            Assert.Equal(1, ResultRows(page));
+            page.RunSearch("Nobody");
+            Assert.Equal(0, ResultRows(page));
+        }
+
+        [Fact]
+        public void TranslationLanguageAndEntryAreWritten()
+        {
+            Project p = OpenCopy();
+            ProjHandler.Inst.EditObject(Unit<Valrozo.Model.Globalization.Globalizer>(p));
+            GlobalizeEditor ge = Assert.IsType<GlobalizeEditor>(App.TWDesign.ActiveDesPage);
+            Answered(new Valrozo.Ctls.DesPage.Edit.Globalization.Cmd.CreateTranslLangCmd(App.TWDesign, new System.Globalization.CultureInfo("de-DE")).perform);
+            Assert.Equal("de-DE", ge.TranslColumnDict.Culture.Name);
+            Answered(delegate { Assert.NotNull(ge.CreateNewTranslation()); });
+            Answered(delegate { Assert.True(ProjHandler.Inst.CheckedSaveProject()); });
+            Assert.True(File.Exists(Path.Combine(p.Path, "lang", "de-DE", "dict.xml")));
+            Assert.Contains("de-DE", File.ReadAllText(Path.Combine(p.Path, "ProjectConf.cxp")));
+            System.Xml.XmlDocument baseDict = new System.Xml.XmlDocument();
+            baseDict.Load(Path.Combine(p.Path, "lang", "dict.xml"));
+            Assert.Equal(2, baseDict.DocumentElement.GetElementsByTagName("entry").Count);
+        }
+    }
+}
