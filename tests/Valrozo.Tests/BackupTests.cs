@@ -323,5 +323,15 @@ namespace Valrozo.Tests
             Assert.False(File.Exists(Path.Combine(proj, "stray.txt")));
             Assert.True(Directory.Exists(Path.Combine(proj, "backup", "man", "BUM_1_Gen")));
         }
+
+        [Fact]
+        public void OutputKeepsTheNewestMessagesPastItsCap()
+        {
+            MessagesTableModel model = new MessagesTableModel();
+            for (int i = 1; i <= 25; i++)
+                model.AddMessage("message " + i, MessagesTableModel.MessageType.Info);
+            Assert.Equal(20, model.RowCount);
+            Assert.Equal("message 25", ((MessagesTableRow)model.l_getRowObject(19)).Message);
+        }
     }
 }

@@ -96,13 +96,13 @@ namespace Valrozo.Ctls.Output
 			MessagesTableRow    newRow  = new MessagesTableRow(aMessage, aMsgType);
 
 			m_rows.Add(newRow);
-			// Past the cap, every row at index STN_MAXMESSAGES or higher is removed. A structure
-			// change is then fired, because a single row-inserted event would not describe the
-			// result.
+			// Past the cap, the oldest rows are removed, so the newest STN_MAXMESSAGES stay. A
+			// structure change is then fired, because a single row-inserted event would not
+			// describe the result.
 			if (m_rows.Count > STN_MAXMESSAGES)
 			{
-				for (int i = m_rows.Count - 1 ; i >= STN_MAXMESSAGES ; i--)
-					m_rows.RemoveAt(i);
+				while (m_rows.Count > STN_MAXMESSAGES)
+					m_rows.RemoveAt(0);
 
 				fireTableStructureChanged();
 			}
