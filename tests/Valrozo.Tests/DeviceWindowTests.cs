@@ -218,5 +218,39 @@ namespace Valrozo.Tests
             Assert.True(File.Exists(link));
             Assert.Equal(link, Ui(() => imd.CurrentLinkName));
         }
+        [Fact]
+        public void CreateLinkStoresBrowserAddressInComponent()
+        {
+            const string url = "http://127.0.0.1:8714/c.html";
+            Project p = OpenLinkProject();
+            SelectLinkComponent(p);
+            Ctls.TWin.Browser br = Ui(() => Form.TWBrowser);
+            Ctls.Browser.UrlCmd urlCmd = (Ctls.Browser.UrlCmd)typeof(Ctls.TWin.Browser).GetField("m_cmdUrl", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(br);
+            Assert.Empty(Run(() => br.ShowUrl(url, false)));
+            // no page is rendered here, so no navigation event fills the address bar: typed in
+            Assert.Empty(Run(() => {
+                urlCmd.ToolStripItem.Text = url;
+                br.Perform(Ctls.Browser.CmdType.CreateLink);
+            }));
+            // a web address is stored as it is, not as a path in the project folder
+            Assert.Equal(url, LinkOf());
+        }
+
+        [Fact]
+        public void CopiedImagePastedAsNewImageIsSavedAndLinked()
+        {
+            Project p = OpenLinkProject();
+            SelectLinkComponent(p);
+            Ctls.TWin.ImageDevice imd = Ui(() => Form.TWImageDevice);
+            Assert.Empty(Run(() => imd.ScreenshotController.Perform(CYREZA.Utils.Screenshot.ScreenshotMode.PrimaryScreen, false)));
+            Assert.Empty(Run(() => imd.Perform(Ctls.ImageDevice.Cmd.CopyType.Unscaled)));
+            // the screenshot still linked is kept (No), its link replaced by the pasted image
+            Assert.Single(Run(() => imd.ClipboardController.Perform(Ctls.ImageDevice.Cmd.PasteType.NewImage), DialogResult.No));
+            string link = LinkOf();
+            Assert.StartsWith(Path.Combine(ProjHandler.Inst.LinkFileDir, "clipboard", "clp"), link);
+            using (System.Drawing.Image img = System.Drawing.Image.FromFile(link)) {
+                Assert.Equal(Screen.PrimaryScreen.Bounds.Size, img.Size);
+            }
+        }
     }
 }

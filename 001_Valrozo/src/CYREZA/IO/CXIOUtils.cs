@@ -317,13 +317,13 @@ namespace Valrozo.CYREZA.IO {
                 throw new System.ArgumentException("Path is null or empty");
 
             // Any volume separator anywhere makes a path absolute, so "C:dir" also counts as not
-            // relative; where the volume separator is the directory separator ('/' on Unix) the
-            // first character alone decides.
+            // relative; where the volume separator is the directory separator ('/' on Unix) a ':'
+            // still does, so "http://host/x" stays absolute as on Windows.
             bool leftPartWithoutRelationToRoot =
                 aPath[0] != System.IO.Path.DirectorySeparatorChar
                      && aPath[0] != System.IO.Path.AltDirectorySeparatorChar
-                     && (System.IO.Path.VolumeSeparatorChar == System.IO.Path.DirectorySeparatorChar
-                         || !aPath.Contains(System.IO.Path.VolumeSeparatorChar.ToString()));
+                     && !aPath.Contains(System.IO.Path.VolumeSeparatorChar == System.IO.Path.DirectorySeparatorChar
+                                        ? ":" : System.IO.Path.VolumeSeparatorChar.ToString());
 
             // Start with no root => relative
             if (!leftPartWithoutRelationToRoot) {

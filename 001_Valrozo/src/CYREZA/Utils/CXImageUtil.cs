@@ -542,8 +542,10 @@ namespace Valrozo.CYREZA.Utils
           // Two formats are offered: the PNG bytes keep transparency for readers of this format,
           // and SetImage gives other programs a plain bitmap.
           anImage.Save(stream, ImageFormat.Png);
-          DataObject dataObject = new DataObject(CYREZA_CLPB_FORMAT, stream);
-          dataObject.SetImage(anImage);
+          // Own copies: Mono's clipboard keeps the objects and reads them only when asked, after
+          // the stream and the caller's image are disposed.
+          DataObject dataObject = new DataObject(CYREZA_CLPB_FORMAT, new MemoryStream(stream.ToArray()));
+          dataObject.SetImage(new Bitmap(anImage));
           // true keeps the data on the clipboard after the application exits.
           Clipboard.SetDataObject(dataObject, true);
         }
@@ -558,7 +560,8 @@ namespace Valrozo.CYREZA.Utils
     {
       bool rtn = false;
       IDataObject dataObject = Clipboard.GetDataObject();
-      string[] formats = dataObject.GetFormats();
+      // Mono gives no data object for an empty clipboard.
+      string[] formats = dataObject != null ? dataObject.GetFormats() : new string[0];
       foreach (string s in formats)
       {
         if (s == CYREZA_CLPB_FORMAT)
