@@ -5,6 +5,8 @@ set -eu
 cd "$(dirname "$0")"
 dotnet build tests/Valrozo.Tests/Valrozo.Tests.csproj -nologo -v q
 export MONO_IOMAP=all
+# Mono's WebBrowser loads the browser engine stand-in (bin/mono-webkit.dll) with this setting.
+export MONO_BROWSER_ENGINE=webkit
 # The runner stands beside the program in bin/tests, so that Application.StartupPath is the
 # program's folder (schemas, templates, CXReg.exe). Each test class runs in a process of its own
 # (the program keeps one application per process), with a fresh HOME for the user's registry and

@@ -162,6 +162,35 @@ namespace Valrozo.Tests
         }
 
         [Fact]
+        public void FlipsReachTheSavedFileAndAreUndone()
+        {
+            Project p = OpenLinkProject();
+            SelectLinkComponent(p);
+            Ctls.TWin.ImageDevice imd = Ui(() => Form.TWImageDevice);
+            Assert.Empty(Run(() => imd.ScreenshotController.Perform(CYREZA.Utils.Screenshot.ScreenshotMode.PrimaryScreen, false)));
+            string link = LinkOf();
+            System.Drawing.Bitmap Load() => new System.Drawing.Bitmap(new MemoryStream(File.ReadAllBytes(link)));
+            System.Drawing.Bitmap Turned(System.Drawing.Bitmap b, System.Drawing.RotateFlipType t) { b = (System.Drawing.Bitmap)b.Clone(); b.RotateFlip(t); return b; }
+            bool Same(System.Drawing.Bitmap a, System.Drawing.Bitmap b) {
+                if (a.Size != b.Size) return false;
+                for (int x = 0; x < a.Width; x += 7) for (int y = 0; y < a.Height; y += 7) if (a.GetPixel(x, y) != b.GetPixel(x, y)) return false;
+                return true;
+            }
+            System.Drawing.Bitmap shot = Load();
+            // the screen is no mirror image of itself, so unflipped pixels fail the checks below
+            Assert.False(Same(shot, Turned(shot, System.Drawing.RotateFlipType.Rotate180FlipX)));
+            // HorFlip mirrors top and bottom, VerFlip left and right; the second is undone, then redone
+            Run(() => imd.Perform(Ctls.ImageDevice.Cmd.CmdType.HorFlip));
+            Run(() => imd.Perform(Ctls.ImageDevice.Cmd.CmdType.VerFlip));
+            Run(() => imd.MementoHolder.goBackward());
+            Assert.True(Ui(() => Same(Turned(shot, System.Drawing.RotateFlipType.Rotate180FlipX), (System.Drawing.Bitmap)imd.CurrentImage)));
+            Run(() => imd.MementoHolder.goForward());
+            // both flips are in the saved file (Replace reloads it, which ends the undo history)
+            Assert.Empty(Run(() => imd.GeneralSaveController.Perform(Ctls.ImageDevice.Cmd.SaveType.Replace)));
+            Assert.True(Same(Turned(shot, System.Drawing.RotateFlipType.Rotate180FlipNone), Load()));
+        }
+
+        [Fact]
         public void TypedAddressIsAddedToFavourites()
         {
             const string url = "http://127.0.0.1:8714/index.html";
@@ -195,7 +224,9 @@ namespace Valrozo.Tests
                 }
             });
             Assert.Empty(msgs);
-            List<string> views = Ui(() => {
+            List<string> views = null;
+            // the page loads asynchronously: between its start and its arrival the view shows no address
+            for (int i = 0; i < 100 && (views == null || !views.Contains("http://127.0.0.1:8714/lookup?q=red+apple")); i++, Thread.Sleep(100)) views = Ui(() => {
                 List<string> l = new List<string>();
                 foreach (object tw in br.WinTileManager.getAllTileWins()) {
                     if (tw is Ctls.Browser.BrowserView) l.Add(((Ctls.Browser.BrowserView)tw).ReadableTargetAddress);
@@ -227,13 +258,40 @@ namespace Valrozo.Tests
             Ctls.TWin.Browser br = Ui(() => Form.TWBrowser);
             Ctls.Browser.UrlCmd urlCmd = (Ctls.Browser.UrlCmd)typeof(Ctls.TWin.Browser).GetField("m_cmdUrl", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(br);
             Assert.Empty(Run(() => br.ShowUrl(url, false)));
-            // no page is rendered here, so no navigation event fills the address bar: typed in
-            Assert.Empty(Run(() => {
-                urlCmd.ToolStripItem.Text = url;
-                br.Perform(Ctls.Browser.CmdType.CreateLink);
-            }));
+            // the address bar shows the address once the page (here an error page) has arrived
+            for (int i = 0; i < 100 && Ui(() => urlCmd.ToolStripItem.Text) != url; i++) Thread.Sleep(100);
+            Assert.Empty(Run(() => br.Perform(Ctls.Browser.CmdType.CreateLink)));
             // a web address is stored as it is, not as a path in the project folder
             Assert.Equal(url, LinkOf());
+        }
+
+        [Fact]
+        public void BrowserGoesToSecondPageAndBackWithTitlesAndNavigationState()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "j14br_" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            File.WriteAllText(Path.Combine(dir, "a.html"), "<html><head><title>Page A</title></head><body><a href=\"b.html\">B</a></body></html>");
+            File.WriteAllText(Path.Combine(dir, "b.html"), "<html><head><title>Page B</title></head><body><a href=\"a.html\">A</a></body></html>");
+            string urlA = new Uri(Path.Combine(dir, "a.html")).AbsoluteUri, urlB = new Uri(Path.Combine(dir, "b.html")).AbsoluteUri;
+            Ctls.TWin.Browser br = Ui(() => Form.TWBrowser);
+            Ctls.Browser.UrlCmd urlCmd = (Ctls.Browser.UrlCmd)typeof(Ctls.TWin.Browser).GetField("m_cmdUrl", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(br);
+            // the page loads asynchronously: wait for its title on the tab
+            Action<string> waitFor = aTitle => {
+                for (int i = 0; i < 100 && Ui(() => br.CurrentDocumentTitle) != aTitle; i++) Thread.Sleep(100);
+                Assert.Equal(aTitle, Ui(() => br.CurrentDocumentTitle));
+            };
+            Assert.Empty(Run(() => { br.Visible = true; br.Perform(Ctls.Browser.CmdType.EmptyTab); }));
+            foreach (string url in new string[] { urlA, urlB }) {
+                Assert.Empty(Run(() => { urlCmd.ToolStripItem.Text = url; br.Perform(Ctls.Browser.CmdType.NavigateTo); }));
+                waitFor(url == urlA ? "Page A" : "Page B");
+            }
+            Assert.True(Ui(() => br.CanGoBackward));
+            Assert.False(Ui(() => br.CanGoForward));
+            Assert.Empty(Run(() => br.Perform(Ctls.Browser.CmdType.Backward)));
+            waitFor("Page A");
+            Assert.Equal(urlA, Ui(() => br.CurrentAddressText));
+            Assert.Equal(urlA, Ui(() => br.ReadableCurrentAbsoluteUrl));
+            Assert.True(Ui(() => br.CanGoForward));
         }
 
         [Fact]

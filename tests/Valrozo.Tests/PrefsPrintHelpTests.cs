@@ -207,7 +207,10 @@ namespace Valrozo.Tests
             form.ApplicationOnlineCommand.perform();
             Application.DoEvents();
             Assert.True(form.TWBrowser.Visible);
-            Assert.Equal(CXResMan.RTM.GetString("wliApplicUrl"), Find<BrowserView>(form.TWBrowser).ReadableTargetAddress);
+            string url = new Uri(CXResMan.RTM.GetString("wliApplicUrl")).AbsoluteUri;
+            // the page loads asynchronously: the view shows its address once it has arrived
+            for (int i = 0; i < 100 && Find<BrowserView>(form.TWBrowser).ReadableTargetAddress != url; i++) { System.Threading.Thread.Sleep(100); Application.DoEvents(); }
+            Assert.Equal(url, Find<BrowserView>(form.TWBrowser).ReadableTargetAddress);
         }
 
         private static void CopyDir(string aSrc, string aDst)

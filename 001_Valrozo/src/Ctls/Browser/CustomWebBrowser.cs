@@ -177,6 +177,10 @@ namespace Valrozo.Ctls.Browser
 				this.Document.ContextMenuShowing += new HtmlElementEventHandler(OnContextMenuShowing_doc);
 			}
 			SetCXBusy(false);
+			// Mono's WebBrowser raises none of these itself: a completed document may change all three.
+			OnDocumentTitleChanged(EventArgs.Empty);
+			OnCanGoBackChanged(EventArgs.Empty);
+			OnCanGoForwardChanged(EventArgs.Empty);
 			base.OnDocumentCompleted(e);
 		}
 

@@ -356,7 +356,15 @@ namespace Valrozo.CYREZA.Ctls.PicturePanel
             Image image = Image;
             if (image != null && !ReferenceEquals(image, NULL_IMAGE))
             {
+                // A turned clone takes the image's place: libgdiplus (Mono) leaves the pixels of a
+                // 32bppArgb bitmap that has been drawn unflipped (its rotations do work).
+                image = (Image)image.Clone();
                 image.RotateFlip(aRotFlipType);
+                if (ReferenceEquals(m_oriImage, Image))
+                {
+                    m_oriImage = (Bitmap)image;
+                }
+                CoreSetImage(image);
                 // After a 90° or 270° turn, width and height swap. Toggling SizeMode out of
                 // AutoSize and back makes the control take the new size.
                 if (ClientRectangle.Size != image.Size)
@@ -372,7 +380,10 @@ namespace Valrozo.CYREZA.Ctls.PicturePanel
             // displayed image. Otherwise it would be rotated twice.
             if ((!ReferenceEquals(m_oriImage, image)) && (m_oriImage != null) && (!ReferenceEquals(m_oriImage, NULL_IMAGE)))
             {
+                Bitmap oldOriImage = m_oriImage;
+                m_oriImage = (Bitmap)oldOriImage.Clone();
                 m_oriImage.RotateFlip(aRotFlipType);
+                oldOriImage.Dispose();
             }
 
 

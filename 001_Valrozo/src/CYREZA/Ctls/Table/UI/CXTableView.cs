@@ -3107,11 +3107,12 @@ namespace Valrozo.CYREZA.Ctls.Table.UI
 					this.currEditorCol = aColumnIndex;
 					candEd.L_Prepare(this, aRowIndex, aColumnIndex, startArg);
 					candEd.SetCtlBounds(r);
-                    if (this.m_editObserver != null && this.currEditor.PerformsRealEditing)
-                        m_editObserver.SetActiveTextEditor(this.currEditor);
-                    // Immediate-execution editors act on preparation and are never shown. Only the
-                    // hot cell is refreshed when it is visible.
-                    if (this.currEditor.ImmediateExec) 
+                    if (this.m_editObserver != null && candEd.PerformsRealEditing)
+                        m_editObserver.SetActiveTextEditor(candEd);
+                    // Immediate-execution editors act on preparation and are never shown (their
+                    // StopEditing in L_Prepare already removed them: currEditor is null then). Only
+                    // the hot cell is refreshed when it is visible.
+                    if (candEd.ImmediateExec) 
                     {
                         if (this.m_hotCellRenderer != null && this.m_hotCellRenderer.L_Visible) {
                             this.DisplayHotCellRenderer(aRowIndex, aColumnIndex);
