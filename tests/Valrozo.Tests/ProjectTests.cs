@@ -250,6 +250,27 @@ namespace Valrozo.Tests
             return all;
         }
 
+        private static Valrozo.CYREZA.Ctls.Table.UI.CXTableView ViewOf(Control aParent, object aModel)
+        {
+            foreach (Control c in aParent.Controls) {
+                Valrozo.CYREZA.Ctls.Table.UI.CXTableView v = c as Valrozo.CYREZA.Ctls.Table.UI.CXTableView;
+                if (v != null && v.TableModel == aModel) return v;
+                v = ViewOf(c, aModel);
+                if (v != null) return v;
+            }
+            return null;
+        }
+
+        [Fact]
+        public void StartPageRecentProjectOpensWhenItsCellIsEdited()
+        {
+            string p = CopyTemplate("R2");
+            Ui(() => { ProjHandler.Inst.OpenProject(p, false); ProjHandler.Inst.CloseProject(); });
+            // A click on the entry edits its cell: the command editor runs OpenProj and removes itself.
+            Ui(() => ViewOf(sm_main, ((MainForm)sm_main).TWDesign.StartPageCtl.ProjTableModel).StartEditing(0, 0));
+            Assert.Equal(p, Ui(() => ProjHandler.Inst.CurrentProject.Path.TrimEnd('/')));
+        }
+
         [Fact]
         public void StartPageListsOpenedProjectAndShowsNewsOfTheNewsUrl()
         {

@@ -226,6 +226,19 @@ namespace Valrozo.Tests
         }
 
         [Fact]
+        public void TransformRunUsesTargetPathSetAfterARunWithoutOne()
+        {
+            Project p = OpenCopy();
+            Component tr = NewUnit(p, "transform", null);
+            ProjHandler.Inst.EditObject(tr);
+            // No result shown (the default): the transform runs on the processor it keeps.
+            Assert.Contains(RM.GetString("msgXsltNoTargetPathError"), Answered(delegate { StartProcess(tr); }));
+            Assert.True(tr.setXmlAttributeValue("targetPath", "user/transform/out.html"));
+            Assert.Equal("", Answered(delegate { StartProcess(tr); }));
+            Assert.Contains("Ben Sample", File.ReadAllText(Path.Combine(p.Path, "user", "transform", "out.html")));
+        }
+
+        [Fact]
         public void UntrustedXsltDocumentFunctionIsRefused()
         {
             Project p = OpenCopy();

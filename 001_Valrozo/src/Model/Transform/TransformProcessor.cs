@@ -77,6 +77,9 @@ namespace Valrozo.Model.Transform
 
 		private string IntDoProcessing(string aProjectPath, XmlDocument anXmlDataDoc)
 		{
+            // The transform keeps this processor between runs: its attributes are read again, so a
+            // target path, command or mode set after the processor was made applies to this run.
+            L_Init((TransformDefFile)VarTextComp);
             string targetPath = m_targetPath;
             // Checked before the security prompt and variable replacement so a missing target
             // fails without asking the user anything.
