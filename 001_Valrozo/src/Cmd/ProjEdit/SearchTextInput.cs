@@ -42,9 +42,11 @@ namespace Valrozo.Cmd.ProjEdit
 
 			// Needs Name to be set first, since the tool strip item's name is derived from it.
 			ToolStripTextBox tsItem = new ToolStripTextBox( "ts_" + Name);
-			// A fixed size as the browser's address box has; an auto-sized box gets no width.
+			// A fixed size as the browser's address box has; Mono lays a hosted text box out at the
+			// width of its text (none when empty), so its minimum size keeps the width.
 			tsItem.AutoSize = false;
 			tsItem.Size = new System.Drawing.Size( 100, 21);
+			tsItem.Control.MinimumSize = tsItem.Size;
 			tsItem.KeyDown += new KeyEventHandler( OnKeyDown_tsItem);
 			SetToolStripItem( tsItem);
 		}

@@ -1698,6 +1698,10 @@ namespace Valrozo.Ctls.TWin
             }
             maxW = Math.Max(100, maxW);
             m_cmdUrl.ToolStripItem.Width = maxW;
+            // Mono lays a hosted text box out at the width of its text (none when empty): its size
+            // limits keep the width given here.
+            Control urlBox = ((ToolStripControlHost)m_cmdUrl.ToolStripItem).Control;
+            urlBox.MinimumSize = urlBox.MaximumSize = new Size(maxW, 0);
         }
 
         #region private ctx menu stuff
