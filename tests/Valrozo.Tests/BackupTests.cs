@@ -85,7 +85,7 @@ namespace Valrozo.Tests
         private string MakeProject(string aName, int aMaxGens)
         {
             string proj = Path.Combine(m_root, aName);
-            CopyDir(Path.Combine(Application.StartupPath, "Templates/Examples/Contacts"), proj);
+            TestFolders.CopyDir(Path.Combine(Application.StartupPath, "Templates/Examples/Contacts"), proj);
             string conf = Path.Combine(proj, "ProjectConf.cxp");
             string atts = string.Format("<project buDoAutoBackup=\"true\" buAutoMainTargetDir=\"backup/main\" "
                 + "buMaxMainGenerations=\"{0}\" buAutoSubTargetDir=\"backup/sub\" buMaxSubGenerations=\"{0}\" "
@@ -94,13 +94,6 @@ namespace Valrozo.Tests
             foreach (string d in new[] { "main", "sub", "man" })
                 Directory.CreateDirectory(Path.Combine(proj, "backup", d));
             return proj;
-        }
-
-        private static void CopyDir(string aSrc, string aDst)
-        {
-            Directory.CreateDirectory(aDst);
-            foreach (string f in Directory.GetFiles(aSrc)) File.Copy(f, Path.Combine(aDst, Path.GetFileName(f)));
-            foreach (string d in Directory.GetDirectories(aSrc)) CopyDir(d, Path.Combine(aDst, Path.GetFileName(d)));
         }
 
         private static string Gen(string aProj, string aDir, string aGen)

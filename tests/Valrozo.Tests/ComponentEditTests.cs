@@ -97,7 +97,7 @@ namespace Valrozo.Tests
         static Project OpenContacts(bool withLink = false)
         {
             string dir = Path.Combine(Path.GetTempPath(), "j11ce_" + Guid.NewGuid().ToString("N"));
-            CopyDir(Path.Combine(Application.StartupPath, "Templates", "Examples", "Contacts"), dir);
+            TestFolders.CopyDir(Path.Combine(Application.StartupPath, "Templates", "Examples", "Contacts"), dir);
             if (withLink)
             {
                 // a link attribute "doc" on contact, typed by the schema's own cdt_Link
@@ -109,13 +109,6 @@ namespace Valrozo.Tests
             }
             Run(() => ProjHandler.Inst.OpenProject(Path.Combine(dir, "ProjectConf.cxp"), true), DialogResult.No);
             return ProjHandler.Inst.CurrentProject;
-        }
-
-        static void CopyDir(string aSrc, string aDst)
-        {
-            Directory.CreateDirectory(aDst);
-            foreach (string f in Directory.GetFiles(aSrc)) File.Copy(f, Path.Combine(aDst, Path.GetFileName(f)));
-            foreach (string d in Directory.GetDirectories(aSrc)) CopyDir(d, Path.Combine(aDst, Path.GetFileName(d)));
         }
 
         static DataFile Data(Project aProj)

@@ -80,7 +80,7 @@ namespace Valrozo.Tests
         private static Project OpenLinkProject()
         {
             string dir = Path.Combine(Path.GetTempPath(), "j14dw_" + Guid.NewGuid().ToString("N"));
-            CopyDir(Path.Combine(Application.StartupPath, "Templates", "Examples", "Contacts"), dir);
+            TestFolders.CopyDir(Path.Combine(Application.StartupPath, "Templates", "Examples", "Contacts"), dir);
             string xsd = Path.Combine(dir, "DataSchema.xsd");
             string s = File.ReadAllText(xsd);
             s = s.Replace("<xs:attribute name=\"birthday\" type=\"xs:date\" />",
@@ -89,13 +89,6 @@ namespace Valrozo.Tests
             File.WriteAllText(xsd, s);
             Run(() => ProjHandler.Inst.OpenProject(Path.Combine(dir, "ProjectConf.cxp"), true), DialogResult.No);
             return ProjHandler.Inst.CurrentProject;
-        }
-
-        private static void CopyDir(string aSrc, string aDst)
-        {
-            Directory.CreateDirectory(aDst);
-            foreach (string f in Directory.GetFiles(aSrc)) File.Copy(f, Path.Combine(aDst, Path.GetFileName(f)));
-            foreach (string d in Directory.GetDirectories(aSrc)) CopyDir(d, Path.Combine(aDst, Path.GetFileName(d)));
         }
 
         /// <summary>Selects the first contact (its "file" attribute is the link) and connects the link windows.</summary>

@@ -175,7 +175,7 @@ namespace Valrozo.Tests
         {
             MainForm form = StartApp();
             string dir = Path.Combine(Path.GetTempPath(), "j15_" + Guid.NewGuid().ToString("N"));
-            CopyDir(Path.Combine(Application.StartupPath, "Templates", "Examples", "Contacts"), dir);
+            TestFolders.CopyDir(Path.Combine(Application.StartupPath, "Templates", "Examples", "Contacts"), dir);
             ProjHandler.Inst.OpenProject(Path.Combine(dir, "ProjectConf.cxp"), true);
             form.TWDesign.ShowCmpDefaultEditorPage(ProjHandler.Inst.CurrentProject.GetDefaultDataFile());
             Application.DoEvents();
@@ -211,13 +211,6 @@ namespace Valrozo.Tests
             // the page loads asynchronously: the view shows its address once it has arrived
             for (int i = 0; i < 100 && Find<BrowserView>(form.TWBrowser).ReadableTargetAddress != url; i++) { System.Threading.Thread.Sleep(100); Application.DoEvents(); }
             Assert.Equal(url, Find<BrowserView>(form.TWBrowser).ReadableTargetAddress);
-        }
-
-        private static void CopyDir(string aSrc, string aDst)
-        {
-            Directory.CreateDirectory(aDst);
-            foreach (string f in Directory.GetFiles(aSrc)) File.Copy(f, Path.Combine(aDst, Path.GetFileName(f)));
-            foreach (string d in Directory.GetDirectories(aSrc)) CopyDir(d, Path.Combine(aDst, Path.GetFileName(d)));
         }
     }
 }

@@ -42,18 +42,11 @@ namespace Valrozo.Tests
         {
             MainForm mf = App;
             string dir = Path.Combine(Path.GetTempPath(), "j12_" + Guid.NewGuid().ToString("N"));
-            CopyDir(Path.Combine(Application.StartupPath, "Templates", "Examples", "Contacts"), dir);
+            TestFolders.CopyDir(Path.Combine(Application.StartupPath, "Templates", "Examples", "Contacts"), dir);
             // an unsaved project of an earlier test is closed without saving
             string msg = Answered(delegate { ProjHandler.Inst.OpenProject(Path.Combine(dir, "ProjectConf.cxp"), true); });
             Assert.True(dir == ProjHandler.Inst.CurrentProject.Path.TrimEnd('/'), msg);
             return ProjHandler.Inst.CurrentProject;
-        }
-
-        private static void CopyDir(string aSrc, string aDst)
-        {
-            Directory.CreateDirectory(aDst);
-            foreach (string f in Directory.GetFiles(aSrc)) File.Copy(f, Path.Combine(aDst, Path.GetFileName(f)));
-            foreach (string d in Directory.GetDirectories(aSrc)) CopyDir(d, Path.Combine(aDst, Path.GetFileName(d)));
         }
 
         /// <summary>Runs anAction; every CXMessageBox it opens is read, then answered No or closed.</summary>

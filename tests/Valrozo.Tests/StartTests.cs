@@ -127,7 +127,7 @@ namespace Valrozo.Tests
         public void StartShowsMainWindowOpensProjectAndSavesLayoutOnExit()
         {
             string dir = Path.Combine(Path.GetTempPath(), "start_" + Guid.NewGuid().ToString("N"));
-            CopyDir(Path.Combine(Application.StartupPath, "Templates", "Examples", "Contacts"), dir);
+            TestFolders.CopyDir(Path.Combine(Application.StartupPath, "Templates", "Examples", "Contacts"), dir);
             Thread t;
             MainForm form = Start(new string[] { Path.Combine(dir, "ProjectConf.cxp") }, out t);
             // The project named on the command line is opened in OnLoad.
@@ -170,15 +170,6 @@ namespace Valrozo.Tests
             Assert.True(prefs.getPropertyValue(path, "TSMainStBarVis", false));
             prefs.setPropertyValue(path, "TSMainMnuVis", !menuVis);
             prefs.save("CRoadX");
-        }
-
-        private static void CopyDir(string aSrc, string aDest)
-        {
-            Directory.CreateDirectory(aDest);
-            foreach (string f in Directory.GetFiles(aSrc))
-                File.Copy(f, Path.Combine(aDest, Path.GetFileName(f)));
-            foreach (string d in Directory.GetDirectories(aSrc))
-                CopyDir(d, Path.Combine(aDest, Path.GetFileName(d)));
         }
     }
 }

@@ -43,10 +43,10 @@ namespace Valrozo.Cmd.ProjEdit
 			// Needs Name to be set first, since the tool strip item's name is derived from it.
 			ToolStripTextBox tsItem = new ToolStripTextBox( "ts_" + Name);
 			// A fixed size as the browser's address box has; Mono lays a hosted text box out at the
-			// width of its text (none when empty), so its minimum size keeps the width.
+			// width of its text (none when empty), so its size limits keep the width.
 			tsItem.AutoSize = false;
 			tsItem.Size = new System.Drawing.Size( 100, 21);
-			tsItem.Control.MinimumSize = tsItem.Size;
+			tsItem.Control.MinimumSize = tsItem.Control.MaximumSize = new System.Drawing.Size( tsItem.Width, 0);
 			tsItem.KeyDown += new KeyEventHandler( OnKeyDown_tsItem);
 			SetToolStripItem( tsItem);
 		}
