@@ -164,29 +164,28 @@ namespace Valrozo.Tests
         }
 
         /// File > Backup > Restore: the dialog is answered like a user: generation type Manual,
-        /// the newest generation, a target folder, OK and Yes.
-        private static void Restore(string aTarget)
+        /// the newest generation, a target folder, OK and Yes; after a refused target, the next one.
+        private static void Restore(params string[] aTargets)
         {
-            bool sent = false, refused = false;
+            int sent = 0, refused = 0;
             Answering(f => {
                 if (f is CXMessageBox) {
                     string yes = CXResMan.RTM.GetString("dlgMsgBtnYesTxt");
                     Button btn = All(f).OfType<Button>().FirstOrDefault(b => b.Visible && b.Text == yes);
-                    if (btn != null) btn.BeginInvoke((Action) btn.PerformClick); else { refused = true; f.Close(); }
+                    if (btn != null) btn.BeginInvoke((Action) btn.PerformClick); else { refused++; f.Close(); }
                     return true;
                 }
-                if (!(f is DlgRestore) || (sent && !refused)) return false;
-                if (!refused) {
+                if (!(f is DlgRestore) || sent > refused) return false;
+                if (sent < aTargets.Length) {
                     f.Controls.Find("cbxGenType", true).OfType<ComboBox>().First().SelectedIndex = 2;
-                    f.Controls.Find("txbTargDir", true)[0].Text = aTarget;
+                    f.Controls.Find("txbTargDir", true)[0].Text = aTargets[sent++];
                     Find<CXTable>(f).BasicDataView.RowSelectionModel.SetRange(0, 0);
-                    sent = true;
                     Button ok = f.Controls.Find("m_btnOk", true).OfType<Button>().First();
                     ok.BeginInvoke((Action) ok.PerformClick);
                 } else f.Close();
                 return true;
             }, () => new RestoreCmd(ProjHandler.Inst).perform());
-            Assert.False(refused);
+            Assert.Equal(aTargets.Length - 1, refused);
         }
 
         [Fact]
@@ -199,7 +198,8 @@ namespace Valrozo.Tests
             OnUi(() => {
                 ProjHandler.Inst.OpenProject(proj, false);
                 new ManualBackupCmd(ProjHandler.Inst).perform();
-                Restore(target);
+                // a target that is no project folder is refused; the dialog stays open for the correction
+                Restore(m_root, target);
                 outLines = OutputLines();
                 opened = ProjHandler.Inst.CurrentProject.Path;
             });

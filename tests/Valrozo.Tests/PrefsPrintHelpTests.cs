@@ -30,14 +30,16 @@ namespace Valrozo.Tests
             return (MainForm)CXWinApplication.CurrentApplication.StartWindow;
         }
 
-        // Answers every modal window (ShowDialog, message boxes) the code opens meanwhile.
+        // Answers the topmost modal window (ShowDialog, message boxes) the code opens meanwhile.
         private static Timer OnDialog(Action<Form> anAnswer)
         {
             Timer t = new Timer();
             t.Interval = 700;
             t.Tick += delegate {
-                foreach (Form f in new ArrayList(Application.OpenForms))
-                    if (f.Modal) anAnswer(f);
+                Form top = null;
+                foreach (Form f in Application.OpenForms)
+                    if (f.Modal) top = f;
+                if (top != null) anAnswer(top);
             };
             t.Start();
             return t;
@@ -59,26 +61,24 @@ namespace Valrozo.Tests
                 | System.Reflection.BindingFlags.Instance).GetValue(anObj);
         }
 
-        // Opens Extras > Preferences on a page, lets aChange edit it and presses OK.
-        private static DialogResult PrefsOk(string aPage, Action<Control> aChange)
+        private static int sm_msgs;
+
+        // Opens Extras > Preferences on a page modally, as the program does, and presses OK after each
+        // change while the dialog stays open (then Cancel); counts and closes the message boxes meanwhile.
+        private static DialogResult PrefsOk(string aPage, params Action<Control>[] aChanges)
         {
-            PreferencesDlg dlg = new PreferencesDlg();
-            try
-            {
-                dlg.Show();
-                dlg.ShowPage(aPage);
-                Application.DoEvents();
-                aChange(dlg.Controls.Find(aPage, true)[0]);
-                ((Button)dlg.Controls.Find("m_btnOk", true)[0]).PerformClick();
-                Application.DoEvents();
-                return dlg.DialogResult;
-            }
-            finally
-            {
-                dlg.Close();
-                dlg.L_Dispose();
-                dlg.Dispose();
-            }
+            PreferencesDlg dlg = null;
+            int step = 0;
+            sm_msgs = 0;
+            using (OnDialog(f => {
+                dlg = (f as PreferencesDlg) ?? dlg;
+                if (f != dlg) { sm_msgs++; f.Close(); return; }
+                Button btn = (Button)f.Controls.Find(step < aChanges.Length ? "m_btnOk" : "m_btnCancel", true)[0];
+                if (step < aChanges.Length) aChanges[step++](f.Controls.Find(aPage, true)[0]);
+                btn.BeginInvoke((Action)btn.PerformClick);
+            }))
+                new PreferencesPageCmd(aPage).perform();
+            return dlg.DialogResult;
         }
 
         [Fact]
@@ -87,15 +87,14 @@ namespace Valrozo.Tests
             MainForm form = StartApp();
             Valrozo.Ctls.DesPage.Start.StartPageController spc = form.TWDesign.StartPageCtl;
             string url = "http://127.0.0.1:9/j15/news.rss";
-            int msgs = 0;
-            using (OnDialog(f => { msgs++; f.Close(); }))
-            {
-                // only http is taken: the check refuses the page with a message and keeps the dialog
-                Assert.Equal(DialogResult.None, PrefsOk("PgStartPg", p => ((TextBox)Field(p, "m_txbNewsURL")).Text = "ftp://127.0.0.1/n.rss"));
-                Assert.Equal(1, msgs);
-                Assert.NotEqual("ftp://127.0.0.1/n.rss", spc.NewsUrl);
-                Assert.Equal(DialogResult.OK, PrefsOk("PgStartPg", p => ((TextBox)Field(p, "m_txbNewsURL")).Text = url));
-            }
+            string kept = null, taken = null;
+            // only http is taken: the check refuses ftp with a message and the dialog stays open with the entry
+            Assert.Equal(DialogResult.OK, PrefsOk("PgStartPg",
+                p => ((TextBox)Field(p, "m_txbNewsURL")).Text = "ftp://127.0.0.1/n.rss",
+                p => { kept = ((TextBox)Field(p, "m_txbNewsURL")).Text; taken = spc.NewsUrl; ((TextBox)Field(p, "m_txbNewsURL")).Text = url; }));
+            Assert.Equal(1, sm_msgs);
+            Assert.Equal("ftp://127.0.0.1/n.rss", kept);
+            Assert.NotEqual(kept, taken);
             Assert.Equal(url, spc.NewsUrl);
             string shown = null;
             PrefsOk("PgStartPg", p => shown = ((TextBox)Field(p, "m_txbNewsURL")).Text);

@@ -159,17 +159,27 @@ namespace Valrozo.Tests
         public void NewFromTemplateIsStampedSavedAndKeepsChangesOverReopen()
         {
             string path = Path.Combine(m_dir, "N1");
+            Directory.CreateDirectory(Path.Combine(m_dir, "N0"));
+            int refused = 0;
+            string closedAt = null;
             Answering(() => { ProjHandler.Inst.NewProject(null); return 0; }, dlg => {
-                Valrozo.Dialog.NewProject np = Assert.IsType<Valrozo.Dialog.NewProject>(dlg);
+                if (!(dlg is Valrozo.Dialog.NewProject)) { refused++; Click(dlg, Btn("dlgMsgBtnCloseTxt")); return; }
+                Valrozo.Dialog.NewProject np = (Valrozo.Dialog.NewProject)dlg;
+                np.FormClosing += delegate { closedAt = closedAt ?? np.Controls.Find("txbName", true)[0].Text; };
                 np.Controls.Find("txbPath", true)[0].Text = m_dir;
-                np.Controls.Find("txbName", true)[0].Text = "N1";
                 TreeView tv = (TreeView)np.Controls.Find("trvTemplates", true)[0];
                 foreach (TreeNode cat in tv.Nodes)
                     foreach (TreeNode n in cat.Nodes)
                         if (n.Text == "Contacts") tv.SelectedNode = n;
-                np.Controls.Find("m_btnOk", true)[0].Select();
-                ((Button)np.Controls.Find("m_btnOk", true)[0]).PerformClick();
+                // an existing project's name is refused with a message, and the dialog stays open for the correction
+                foreach (string name in new[] { "N0", "N1" }) {
+                    np.Controls.Find("txbName", true)[0].Text = name;
+                    np.Controls.Find("m_btnOk", true)[0].Select();
+                    ((Button)np.Controls.Find("m_btnOk", true)[0]).PerformClick();
+                }
             });
+            Assert.Equal(1, refused);
+            Assert.Equal("N1", closedAt);
             Project prj = Ui(() => ProjHandler.Inst.CurrentProject);
             Assert.Equal(path, prj.Path);
             Assert.False(prj.Dirty);

@@ -493,12 +493,12 @@ namespace Valrozo.Backup
           CXMessageType.YesNo,
           new CXHelpAttribute("hdlgRestoreFromErrBU"));
         if (result.DlgResult != DialogResult.Yes)
-          this.DialogResult = DialogResult.None;
+          RefuseOK();
       }
       catch (CXStnException stnExp)
       {
         CXMessageBox.ShowInputErrorMessage(stnExp);
-        this.DialogResult = DialogResult.None;
+        RefuseOK();
       }
     }
 

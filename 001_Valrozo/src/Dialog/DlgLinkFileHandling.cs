@@ -174,9 +174,8 @@ namespace Valrozo.Dialog
 			{
 				CXMessageBox.ShowInputErrorMessage(CXResMan.RM.GetString("msgDlgFileHdlNoTarDirM"),
 				                                     CXResMan.RM.GetString("msgDlgFileHdlNoTarDirH"));
-				// DialogResult None keeps the dialog open; every rejecting branch below relies on
-				// it.
-				DialogResult = System.Windows.Forms.DialogResult.None;
+				// RefuseOK keeps the dialog open; every rejecting branch below relies on it.
+				RefuseOK();
 			}
 			else
 			{
@@ -200,7 +199,7 @@ namespace Valrozo.Dialog
 				
 				if( !lTMP_isOK )
 				{
-					DialogResult = DialogResult.None;
+					RefuseOK();
 				}
 				else
 				{
@@ -214,7 +213,7 @@ namespace Valrozo.Dialog
 					{
 						CXMessageBox.ShowInputErrorMessage(CXResMan.RM.GetString("msgDlgFileHdlSameFilesM"),
 						                                     CXResMan.RM.GetString("msgDlgFileHdlSameFilesH"));
-						DialogResult = System.Windows.Forms.DialogResult.None;
+						RefuseOK();
 					}
 					else
 					{
@@ -259,12 +258,12 @@ namespace Valrozo.Dialog
                         		// Only an explicit No keeps the dialog open; any other answer goes
                         		// ahead with the overwrite.
                         		if( lTMP_QResult.DlgResult==System.Windows.Forms.DialogResult.No )
-                        			DialogResult = System.Windows.Forms.DialogResult.None;
+                        			RefuseOK();
                         	}
                         }
                         catch(Exception me)
                         {
-                        	DialogResult = System.Windows.Forms.DialogResult.None;
+                        	RefuseOK();
                         	CXWAUtil.L_Ignore(me);
                         }
 					}

@@ -124,9 +124,9 @@ namespace Valrozo.Dialog
 				string stxt  = RM.GetString("msgDlgFileHdlSouNExH") + "\n\n" + SourceFileName;
 				CXMessageBox.ShowInputErrorMessage(RM.GetString("msgDlgFileHdlSouNExM"), stxt, new CXHelpAttribute("hdlgFileHdlSouNEx"));
 
-				// DialogResult.None keeps the dialog open, so the user can correct the source
+				// RefuseOK keeps the dialog open, so the user can correct the source
 				// after the error message.
-				this.DialogResult    = DialogResult.None;
+				RefuseOK();
 			}
 		}
 

@@ -449,7 +449,7 @@ namespace Valrozo.Dialog
 
 		protected override void OK_Clicked() {
 			// Create the project and keep the dialog open if that fails
-			if (!CreateProject()) DialogResult = DialogResult.None;
+			if (!CreateProject()) RefuseOK();
 		}// end of OK_Clicked
 
 		protected override Size GetMaskSize() {

@@ -25,9 +25,12 @@ namespace Valrozo.CYREZA.Dialog
 		#endregion
 		
 		/// <summary>
-		/// Derived dialogs put their OK handling here. It runs from the OK button's click handler.
+		/// Derived dialogs put their OK handling here. It runs from the OK button's click handler;
+		/// RefuseOK keeps the dialog open.
 		/// </summary>
 		protected abstract void OK_Clicked();
+		
+		private bool m_okRefused;
 		
 		public CXGenStnDialog()
 			: this(true, null)
@@ -117,7 +120,6 @@ namespace Valrozo.CYREZA.Dialog
 			// m_btnOk
 			// 
 			
-			m_btnOk.DialogResult = DialogResult.OK;
 			CXUITheme.StyledElements.SetWinStyle(m_btnOk);
 			m_btnOk.Location = new System.Drawing.Point(x, StnDlgMargin);
 			m_btnOk.Anchor = (AnchorStyles.Right | AnchorStyles.Top);
@@ -127,7 +129,7 @@ namespace Valrozo.CYREZA.Dialog
 			// This placeholder is replaced by the localized caption in L_Init, which runs after
 			// construction.
 			m_btnOk.Text = "m_btnOk";
-			// OK sets DialogResult.OK and also calls the derived OK_Clicked.
+			// OK calls the derived OK_Clicked and then sets DialogResult.OK unless it was refused.
 			m_btnOk.Click += new System.EventHandler(btnOk_Click);
 		
 			// Cancel starts one button width plus one spacing to the right of OK.
@@ -225,6 +227,14 @@ namespace Valrozo.CYREZA.Dialog
 			m_btnCancel.PerformClick();
 		}
 		
+		/// <summary>
+		/// OK_Clicked calls this when a check fails, so the dialog stays open for correction.
+		/// </summary>
+		protected void RefuseOK()
+		{
+			m_okRefused = true;
+		}
+		
 		
 		
 		protected virtual void HelpCalled()
@@ -235,7 +245,10 @@ namespace Valrozo.CYREZA.Dialog
 		 
 		private void btnOk_Click(object sender, System.EventArgs e)
 		{
+			m_okRefused = false;
 			OK_Clicked();
+			// Mono closes a modal form as soon as DialogResult is set, so it is set after the checks.
+			if (!m_okRefused) DialogResult = DialogResult.OK;
 		}
 		
 		

@@ -159,15 +159,14 @@ namespace Valrozo.Dialog.Browser
                 strUrl = strUrl.Trim();
             }
 
-            // An empty or blank title or address keeps the dialog open, because DialogResult is
-            // set to None.
+            // An empty or blank title or address keeps the dialog open, because OK is refused.
             if (string.IsNullOrEmpty( title) || string.IsNullOrEmpty( strUrl))
             {
                 CXMessageBox.ShowInputErrorMessage( 
                     RM.GetString("msgBrwsAddrEditorTextNotEmptyM"),
                     RM.GetString("msgBrwsAddrEditorTextNotEmptyH")); 
 
-                DialogResult = System.Windows.Forms.DialogResult.None;
+                RefuseOK();
             }
             else
             {
@@ -225,7 +224,7 @@ namespace Valrozo.Dialog.Browser
                         exceptionMsg,
                         hintForException);
 
-                    DialogResult = System.Windows.Forms.DialogResult.None;
+                    RefuseOK();
                 }
             }
         }

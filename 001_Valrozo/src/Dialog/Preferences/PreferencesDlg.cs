@@ -528,8 +528,8 @@ namespace Valrozo.Dialog.Preferences
                     }
                 }
                 CXMessageBox.ShowInputErrorMessage(e);
-                // None keeps the dialog open so the user can correct the input.
-                this.DialogResult = DialogResult.None;
+                // Refused, the dialog stays open so the user can correct the input.
+                RefuseOK();
             }
         }
 
@@ -713,8 +713,7 @@ namespace Valrozo.Dialog.Preferences
         }
 
         /// <summary>
-        /// Enter runs the same checks as OK. The dialog closes only if they passed; a failed check
-        /// has set DialogResult to None.
+        /// Enter runs the same checks as OK. The dialog closes only if they passed.
         /// </summary>
         protected override void OnKeyPress(KeyPressEventArgs ke)
         {
@@ -724,9 +723,7 @@ namespace Valrozo.Dialog.Preferences
             if (ke.KeyChar == '\r')
             {    // strangely, need to stop being seen as close as well
                 ke.Handled = true;
-                this.OK_Clicked();
-                if (this.DialogResult != DialogResult.None)
-                    this.Close();
+                DoOKClick();
             }
         }
         #region Control Event handling
