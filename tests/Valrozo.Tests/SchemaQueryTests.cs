@@ -38,11 +38,12 @@ namespace Valrozo.Tests
             }
         }
 
-        private static Project OpenCopy()
+        private static Project OpenCopy(Action<string> aPrepare = null)
         {
             MainForm mf = App;
             string dir = Path.Combine(Path.GetTempPath(), "j12_" + Guid.NewGuid().ToString("N"));
             TestFolders.CopyDir(Path.Combine(Application.StartupPath, "Templates", "Examples", "Contacts"), dir);
+            if (aPrepare != null) aPrepare(dir);
             // an unsaved project of an earlier test is closed without saving
             string msg = Answered(delegate { ProjHandler.Inst.OpenProject(Path.Combine(dir, "ProjectConf.cxp"), true); });
             Assert.True(dir == ProjHandler.Inst.CurrentProject.Path.TrimEnd('/'), msg);
@@ -128,6 +129,56 @@ namespace Valrozo.Tests
             Assert.True(tr.setXmlAttributeValue("targetPath", "user/transform/out.html"));
             Assert.True(tr.setXmlAttributeValue("showResult", "Internal"));
             return tr;
+        }
+
+        [Fact]
+        public void StructuralDataElementsOpenAsTreeNodes()
+        {
+            Project p = OpenCopy(delegate(string aDir) {
+                string f = Path.Combine(aDir, "DataSchema.xsd");
+                File.WriteAllText(f, File.ReadAllText(f).Replace("maxOccurs=\"unbounded\">", "maxOccurs=\"unbounded\"><xs:annotation>"
+                    + "<xs:appinfo><lapp:lp_elm struct=\"true\" descatt=\"name\"/></xs:appinfo></xs:annotation>"));
+            });
+            Valrozo.Ctls.Structure.ProjectTreeView tree = Array.Find(AllControls(App.TWStructure), c => c is Valrozo.Ctls.Structure.ProjectTreeView) as Valrozo.Ctls.Structure.ProjectTreeView;
+            TreeNode data = Array.Find(AllNodes(tree.Nodes), n => n.Text == "Data.xml");
+            Assert.Equal(new[] { "Anna Example", "Ben Sample" }, Array.ConvertAll(AllNodes(data.Nodes), n => n.Text));
+        }
+
+        private static TreeNode[] AllNodes(TreeNodeCollection aNodes)
+        {
+            System.Collections.Generic.List<TreeNode> l = new System.Collections.Generic.List<TreeNode>();
+            foreach (TreeNode n in aNodes) { l.Add(n); l.AddRange(AllNodes(n.Nodes)); }
+            return l.ToArray();
+        }
+
+        /// <summary>Selects aComp in the schema's design page and starts editing its property aName.</summary>
+        private static Valrozo.CYREZA.Ctls.Table.UI.CXTableView EditProperty(Component aComp, string aName)
+        {
+            ProjHandler.Inst.EditObject(Schema);
+            ProjHandler.Inst.SelectedComponents.ReplaceCompColl(aComp, (Valrozo.Ctls.DesPage.GenDesPageWithSelection)App.TWDesign.ActiveDesPage);
+            Application.DoEvents();
+            object props = Field(App, "twnProps");
+            Valrozo.CYREZA.Ctls.Table.UI.CXTableView view = ((Valrozo.CYREZA.Ctls.Table.UI.CXTable)Field(props, "m_tblCompProperties")).BasicDataView;
+            view.StartEditing(((Valrozo.Ctls.Property.MemberSpecTableModel)Field(props, "m_tblModelMemberSpecs")).FindPropertyIndex(aName), 1);
+            return view;
+        }
+
+        [Fact]
+        public void DuplicateElementNameIsRefusedAndTypeCellOffersDataTypes()
+        {
+            OpenCopy();
+            Component el = NewContactChild("note", "xs:string");
+            Valrozo.CYREZA.Ctls.Table.UI.CXTableView view = EditProperty(el, "name");
+            Control box = (Control)typeof(Valrozo.CYREZA.Ctls.Table.UI.Editor.CXGenCellEditor).GetProperty("EditingControl", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Field(view, "currEditor"));
+            box.Text = "phone";
+            Assert.StartsWith(RM.GetString("msgEdElmNameInvalidNameM"), Answered(delegate { Assert.False(view.StopEditing()); }));
+            view.CancelEditing();
+            Assert.Equal("note", el.getXmlAttributeValue("name"));
+            view = EditProperty(el, "type");
+            System.Collections.Generic.List<Valrozo.TypeLib.XML.TypeEditor.DataTypeEditorCommand> types =
+                (System.Collections.Generic.List<Valrozo.TypeLib.XML.TypeEditor.DataTypeEditorCommand>)Field(Field(view, "currEditor"), "m_dataTypeCmdList");
+            Assert.Equal("", Answered(types.Find(t => t.XmlDataTypeName == "xs:date").perform));
+            Assert.Equal("xs:date", el.getXmlAttributeValue("type"));
         }
 
         [Fact]
