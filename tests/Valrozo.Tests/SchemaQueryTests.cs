@@ -163,14 +163,18 @@ namespace Valrozo.Tests
             return view;
         }
 
+        private static Control EditingBox(Valrozo.CYREZA.Ctls.Table.UI.CXTableView aView)
+        {
+            return (Control)typeof(Valrozo.CYREZA.Ctls.Table.UI.Editor.CXGenCellEditor).GetProperty("EditingControl", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Field(aView, "currEditor"));
+        }
+
         [Fact]
         public void DuplicateElementNameIsRefusedAndTypeCellOffersDataTypes()
         {
             OpenCopy();
             Component el = NewContactChild("note", "xs:string");
             Valrozo.CYREZA.Ctls.Table.UI.CXTableView view = EditProperty(el, "name");
-            Control box = (Control)typeof(Valrozo.CYREZA.Ctls.Table.UI.Editor.CXGenCellEditor).GetProperty("EditingControl", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Field(view, "currEditor"));
-            box.Text = "phone";
+            EditingBox(view).Text = "phone";
             Assert.StartsWith(RM.GetString("msgEdElmNameInvalidNameM"), Answered(delegate { Assert.False(view.StopEditing()); }));
             view.CancelEditing();
             Assert.Equal("note", el.getXmlAttributeValue("name"));
@@ -362,6 +366,31 @@ namespace Valrozo.Tests
             System.Xml.XmlDocument baseDict = new System.Xml.XmlDocument();
             baseDict.Load(Path.Combine(p.Path, "lang", "dict.xml"));
             Assert.Equal(2, baseDict.DocumentElement.GetElementsByTagName("entry").Count);
+        }
+
+        [Fact]
+        public void DuplicateTranslationIdIsRefusedAndRenameKeepsTranslations()
+        {
+            Project p = OpenCopy(delegate(string aDir) {
+                string lang = Path.Combine(aDir, "lang"), conf = Path.Combine(aDir, "ProjectConf.cxp");
+                File.WriteAllText(Path.Combine(lang, "dict.xml"), File.ReadAllText(Path.Combine(lang, "dict.xml")).Replace("</dict>", "<entry id=\"greeting\">Hello</entry></dict>"));
+                Directory.CreateDirectory(Path.Combine(lang, "de-DE"));
+                File.WriteAllText(Path.Combine(lang, "de-DE", "dict.xml"), "<?xml version=\"1.0\" encoding=\"utf-8\"?>"
+                    + "<dict xmlns=\"http://schemas.globdict.example/L_GlobDict.xsd\"><entry id=\"greeting\">Hallo</entry></dict>");
+                File.WriteAllText(conf, File.ReadAllText(conf).Replace("<dictFile dataPath=\"lang/dict.xml\" />", "<dictFile dataPath=\"lang/dict.xml\" /><dictFile dataPath=\"lang/de-DE/dict.xml\" />"));
+            });
+            ProjHandler.Inst.EditObject(Unit<Valrozo.Model.Globalization.Globalizer>(p));
+            GlobalizeEditor ge = Assert.IsType<GlobalizeEditor>(App.TWDesign.ActiveDesPage);
+            Valrozo.CYREZA.Ctls.Table.UI.CXTableView view = ((Valrozo.CYREZA.Ctls.Table.UI.CXTable)Field(ge, "m_tblDictEntries")).BasicDataView;
+            Answered(delegate { Assert.NotNull(ge.CreateNewTranslation()); });
+            EditingBox(view).Text = "greeting";
+            Assert.StartsWith(RM.GetString("msgErrGlobEditIDExists"), Answered(delegate { Assert.False(view.StopEditing()); }));
+            EditingBox(view).Text = "hello";
+            Assert.Equal("", Answered(delegate { Assert.True(view.StopEditing()); }));
+            Answered(delegate { Assert.True(ProjHandler.Inst.CheckedSaveProject()); });
+            string de = File.ReadAllText(Path.Combine(p.Path, "lang", "de-DE", "dict.xml"));
+            Assert.Contains("id=\"greeting\">Hallo<", de);
+            Assert.DoesNotContain("hello", de);
         }
     }
 }
