@@ -134,7 +134,7 @@ namespace Valrozo.Tests
         [Fact]
         public void StructuralDataElementsOpenAsTreeNodes()
         {
-            Project p = OpenCopy(delegate(string aDir) {
+            OpenCopy(delegate(string aDir) {
                 string f = Path.Combine(aDir, "DataSchema.xsd");
                 File.WriteAllText(f, File.ReadAllText(f).Replace("maxOccurs=\"unbounded\">", "maxOccurs=\"unbounded\"><xs:annotation>"
                     + "<xs:appinfo><lapp:lp_elm struct=\"true\" descatt=\"name\"/></xs:appinfo></xs:annotation>"));
