@@ -38,11 +38,12 @@ namespace Valrozo.Tests
             }
         }
 
-        private static Project OpenCopy()
+        private static Project OpenCopy(Action<string> aPrepare = null)
         {
             MainForm mf = App;
             string dir = Path.Combine(Path.GetTempPath(), "j12_" + Guid.NewGuid().ToString("N"));
             TestFolders.CopyDir(Path.Combine(Application.StartupPath, "Templates", "Examples", "Contacts"), dir);
+            if (aPrepare != null) aPrepare(dir);
             // an unsaved project of an earlier test is closed without saving
             string msg = Answered(delegate { ProjHandler.Inst.OpenProject(Path.Combine(dir, "ProjectConf.cxp"), true); });
             Assert.True(dir == ProjHandler.Inst.CurrentProject.Path.TrimEnd('/'), msg);
@@ -128,6 +129,60 @@ namespace Valrozo.Tests
             Assert.True(tr.setXmlAttributeValue("targetPath", "user/transform/out.html"));
             Assert.True(tr.setXmlAttributeValue("showResult", "Internal"));
             return tr;
+        }
+
+        [Fact]
+        public void StructuralDataElementsOpenAsTreeNodes()
+        {
+            OpenCopy(delegate(string aDir) {
+                string f = Path.Combine(aDir, "DataSchema.xsd");
+                File.WriteAllText(f, File.ReadAllText(f).Replace("maxOccurs=\"unbounded\">", "maxOccurs=\"unbounded\"><xs:annotation>"
+                    + "<xs:appinfo><lapp:lp_elm struct=\"true\" descatt=\"name\"/></xs:appinfo></xs:annotation>"));
+            });
+            Valrozo.Ctls.Structure.ProjectTreeView tree = Array.Find(AllControls(App.TWStructure), c => c is Valrozo.Ctls.Structure.ProjectTreeView) as Valrozo.Ctls.Structure.ProjectTreeView;
+            TreeNode data = Array.Find(AllNodes(tree.Nodes), n => n.Text == "Data.xml");
+            Assert.Equal(new[] { "Anna Example", "Ben Sample" }, Array.ConvertAll(AllNodes(data.Nodes), n => n.Text));
+        }
+
+        private static TreeNode[] AllNodes(TreeNodeCollection aNodes)
+        {
+            System.Collections.Generic.List<TreeNode> l = new System.Collections.Generic.List<TreeNode>();
+            foreach (TreeNode n in aNodes) { l.Add(n); l.AddRange(AllNodes(n.Nodes)); }
+            return l.ToArray();
+        }
+
+        /// <summary>Selects aComp in the schema's design page and starts editing its property aName.</summary>
+        private static Valrozo.CYREZA.Ctls.Table.UI.CXTableView EditProperty(Component aComp, string aName)
+        {
+            ProjHandler.Inst.EditObject(Schema);
+            ProjHandler.Inst.SelectedComponents.ReplaceCompColl(aComp, (Valrozo.Ctls.DesPage.GenDesPageWithSelection)App.TWDesign.ActiveDesPage);
+            Application.DoEvents();
+            object props = Field(App, "twnProps");
+            Valrozo.CYREZA.Ctls.Table.UI.CXTableView view = ((Valrozo.CYREZA.Ctls.Table.UI.CXTable)Field(props, "m_tblCompProperties")).BasicDataView;
+            view.StartEditing(((Valrozo.Ctls.Property.MemberSpecTableModel)Field(props, "m_tblModelMemberSpecs")).FindPropertyIndex(aName), 1);
+            return view;
+        }
+
+        private static Control EditingBox(Valrozo.CYREZA.Ctls.Table.UI.CXTableView aView)
+        {
+            return (Control)typeof(Valrozo.CYREZA.Ctls.Table.UI.Editor.CXGenCellEditor).GetProperty("EditingControl", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Field(aView, "currEditor"));
+        }
+
+        [Fact]
+        public void DuplicateElementNameIsRefusedAndTypeCellOffersDataTypes()
+        {
+            OpenCopy();
+            Component el = NewContactChild("note", "xs:string");
+            Valrozo.CYREZA.Ctls.Table.UI.CXTableView view = EditProperty(el, "name");
+            EditingBox(view).Text = "phone";
+            Assert.StartsWith(RM.GetString("msgEdElmNameInvalidNameM"), Answered(delegate { Assert.False(view.StopEditing()); }));
+            view.CancelEditing();
+            Assert.Equal("note", el.getXmlAttributeValue("name"));
+            view = EditProperty(el, "type");
+            System.Collections.Generic.List<Valrozo.TypeLib.XML.TypeEditor.DataTypeEditorCommand> types =
+                (System.Collections.Generic.List<Valrozo.TypeLib.XML.TypeEditor.DataTypeEditorCommand>)Field(Field(view, "currEditor"), "m_dataTypeCmdList");
+            Assert.Equal("", Answered(types.Find(t => t.XmlDataTypeName == "xs:date").perform));
+            Assert.Equal("xs:date", el.getXmlAttributeValue("type"));
         }
 
         [Fact]
@@ -311,6 +366,31 @@ namespace Valrozo.Tests
             System.Xml.XmlDocument baseDict = new System.Xml.XmlDocument();
             baseDict.Load(Path.Combine(p.Path, "lang", "dict.xml"));
             Assert.Equal(2, baseDict.DocumentElement.GetElementsByTagName("entry").Count);
+        }
+
+        [Fact]
+        public void DuplicateTranslationIdIsRefusedAndRenameKeepsTranslations()
+        {
+            Project p = OpenCopy(delegate(string aDir) {
+                string lang = Path.Combine(aDir, "lang"), conf = Path.Combine(aDir, "ProjectConf.cxp");
+                File.WriteAllText(Path.Combine(lang, "dict.xml"), File.ReadAllText(Path.Combine(lang, "dict.xml")).Replace("</dict>", "<entry id=\"greeting\">Hello</entry></dict>"));
+                Directory.CreateDirectory(Path.Combine(lang, "de-DE"));
+                File.WriteAllText(Path.Combine(lang, "de-DE", "dict.xml"), "<?xml version=\"1.0\" encoding=\"utf-8\"?>"
+                    + "<dict xmlns=\"http://schemas.globdict.example/L_GlobDict.xsd\"><entry id=\"greeting\">Hallo</entry></dict>");
+                File.WriteAllText(conf, File.ReadAllText(conf).Replace("<dictFile dataPath=\"lang/dict.xml\" />", "<dictFile dataPath=\"lang/dict.xml\" /><dictFile dataPath=\"lang/de-DE/dict.xml\" />"));
+            });
+            ProjHandler.Inst.EditObject(Unit<Valrozo.Model.Globalization.Globalizer>(p));
+            GlobalizeEditor ge = Assert.IsType<GlobalizeEditor>(App.TWDesign.ActiveDesPage);
+            Valrozo.CYREZA.Ctls.Table.UI.CXTableView view = ((Valrozo.CYREZA.Ctls.Table.UI.CXTable)Field(ge, "m_tblDictEntries")).BasicDataView;
+            Answered(delegate { Assert.NotNull(ge.CreateNewTranslation()); });
+            EditingBox(view).Text = "greeting";
+            Assert.StartsWith(RM.GetString("msgErrGlobEditIDExists"), Answered(delegate { Assert.False(view.StopEditing()); }));
+            EditingBox(view).Text = "hello";
+            Assert.Equal("", Answered(delegate { Assert.True(view.StopEditing()); }));
+            Answered(delegate { Assert.True(ProjHandler.Inst.CheckedSaveProject()); });
+            string de = File.ReadAllText(Path.Combine(p.Path, "lang", "de-DE", "dict.xml"));
+            Assert.Contains("id=\"greeting\">Hallo<", de);
+            Assert.DoesNotContain("hello", de);
         }
     }
 }
