@@ -189,7 +189,11 @@ namespace Valrozo.Tests
         static object Field(object anObj, params string[] aNames)
         {
             foreach (string n in aNames)
-                anObj = anObj.GetType().GetField(n, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(anObj);
+            {
+                FieldInfo fi = null;   // private fields of a base class too
+                for (Type ty = anObj.GetType(); fi == null; ty = ty.BaseType) fi = ty.GetField(n, BindingFlags.NonPublic | BindingFlags.Instance);
+                anObj = fi.GetValue(anObj);
+            }
             return anObj;
         }
 
@@ -377,6 +381,49 @@ namespace Valrozo.Tests
             Assert.Single(msgs);   // the confirmation, answered Yes
             Assert.False(File.Exists(file));
             Assert.True(string.IsNullOrEmpty(c0.getXmlAttributeValue("doc")));
+        }
+
+        [Fact]
+        public void LinkAndCopyPutsFileIntoChosenFolderOfNewProject()
+        {
+            Project p = OpenContacts(true);   // like a project made from a template: no linkfiles folder
+            Component c0 = Data(p).L_Components[0];
+            Select(c0);
+            MemberSpecTableModel props = (MemberSpecTableModel)Field(Form, "twnProps", "m_tblModelMemberSpecs");
+            Valrozo.CYREZA.Ctls.Table.UI.CXTableView view = ((Valrozo.CYREZA.Ctls.Table.UI.CXTable)Field(Form, "twnProps", "m_tblCompProperties")).BasicDataView;
+            int row = props.FindPropertyIndex("doc");
+            string src = Path.Combine(Path.GetTempPath(), "j21src_" + Guid.NewGuid().ToString("N") + ".html");
+            File.WriteAllText(src, "linked");
+            string chosen = null;
+            List<string> msgs = Run(() =>
+            {
+                view.StartEditing(row, 1);
+                System.Windows.Forms.Timer t = new System.Windows.Forms.Timer();
+                t.Interval = 200;
+                t.Tick += (s, e) =>
+                {
+                    foreach (System.Windows.Forms.Form f in new List<System.Windows.Forms.Form>(EnumForms()))
+                    {
+                        if (!(f is Valrozo.Dialog.DlgLinkFileWSou) || !f.Visible) continue;
+                        t.Stop();
+                        ((Valrozo.Dialog.DlgLinkFileWSou)f).SourceFileName = src;
+                        Valrozo.CYREZA.IO.CXFolderCtl tree = (Valrozo.CYREZA.IO.CXFolderCtl)Field(f, "m_FolderCtl");
+                        tree.SelectedNode = tree.Nodes[0];   // the project's linkfiles folder
+                        tree.Perform(Valrozo.CYREZA.IO.CmdType.New);   // a new subfolder, then selected
+                        tree.SelectedNode.EndEdit(false);
+                        chosen = tree.SelectedFolder;
+                        ((Button)Field(f, "m_btnOk")).PerformClick();
+                    }
+                };
+                t.Start();
+                ((CxLinkEditor)Field(view, "currEditor")).Perform(CxLinkCmdType.LnkCrCp);
+                t.Dispose();
+            });
+            Assert.Empty(msgs);
+            Assert.StartsWith(ProjHandler.Inst.LinkFileDir + Path.DirectorySeparatorChar, chosen);
+            string target = Path.Combine(chosen, Path.GetFileName(src));
+            Assert.Equal("linked", File.ReadAllText(target));
+            Assert.Equal(target, p.GetFullPathString(c0.getXmlAttributeValue("doc")));
         }
     }
 }

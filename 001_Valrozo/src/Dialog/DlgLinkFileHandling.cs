@@ -328,12 +328,13 @@ namespace Valrozo.Dialog
 		
 		public string TargetDirectory
 		{
+			// The folder read while the dialog is open (OK reads it) is kept: Mono's TreeView
+			// loses its selection with its handle once the dialog has closed.
 			get
 			{
-				if(m_LoadIsDone)
-					return m_FolderCtl.SelectedFolder;
-				else
-					return m_TargetDirectory;
+				if(m_LoadIsDone && m_FolderCtl.IsHandleCreated)
+					m_TargetDirectory = m_FolderCtl.SelectedFolder;
+				return m_TargetDirectory;
 			}
 			
 			// A null value picks the last target folder used by any instance, but only when it

@@ -416,6 +416,8 @@ namespace Valrozo.TypeLib.XML.TypeEditor
 
 			ManualStopping = true;
 			
+			// The project's link files folder is made on first use, as for new documents.
+			AppConnector.Inst.EnsureValidTargetDir( prjDocDir, true, sm_allowedSpecialFoldersForSave );
 			DlgLinkFileWSou dlg = new DlgLinkFileWSou();
 			dlg.BaseDirectory = prjDocDir;
 			FileInfo lgFileIn = null;
