@@ -283,6 +283,29 @@ namespace Valrozo.Tests
         }
 
         [Fact]
+        public void RichTextBoldOnAWordIsSaved()
+        {
+            Project p = OpenCopy();
+            SimpleTextFile rtx = Unit<SimpleTextFile>(p);
+            ProjHandler.Inst.EditObject(rtx);
+            SimpleTextEditPage page = Assert.IsType<SimpleTextEditPage>(App.TWDesign.ActiveDesPage);
+            RichTextBox box = (RichTextBox)page.TextEditingControl;
+            box.Select(box.Find("belongs"), "belongs".Length);
+            new Valrozo.Ctls.DesPage.Edit.Text.Cmd.SimpleTextFormatCmd(App.TWDesign, Valrozo.Ctls.DesPage.Edit.Text.Cmd.SimpleTextFormatType.Bold).perform();
+            Answered(delegate { Assert.True(ProjHandler.Inst.CheckedSaveProject()); });
+            System.Xml.XmlDocument doc = new System.Xml.XmlDocument();
+            doc.Load(Path.Combine(p.Path, "SimpleText.rtx"));
+            using (RichTextBox saved = new RichTextBox())
+            {
+                saved.Rtf = doc.DocumentElement.InnerText;
+                saved.Select(saved.Find("belongs"), "belongs".Length);
+                Assert.True(saved.SelectionFont.Bold);
+                saved.Select(saved.Find("note"), "note".Length);
+                Assert.False(saved.SelectionFont.Bold);
+            }
+        }
+
+        [Fact]
         public void SearchListsMatchingElements()
         {
             OpenCopy();
