@@ -320,6 +320,20 @@ namespace Valrozo.Tests
         }
 
         [Fact]
+        public void SearchButtonShowsItsTextAndRunsTheSearch()
+        {
+            OpenCopy();
+            ProjHandler.Inst.GetSearchReplaceCmd().perform();
+            SearchReplacePage page = Assert.IsType<SearchReplacePage>(App.TWDesign.ActiveDesPage);
+            Button search = (Button)Field(page, "m_btnSearch");
+            foreach (ButtonBase b in new ButtonBase[] { search, (ButtonBase)Field(page, "m_rbtSchema") })
+                Assert.True(b.Visible && b.Width > TextRenderer.MeasureText(b.Text, b.Font).Width && b.Height > b.Font.Height, b.Text + " " + b.Size);
+            ((Control)Field(page, "m_cbxSearchFor")).Text = "555";
+            Assert.Equal("", Answered(search.PerformClick));
+            Assert.Equal(2, ResultRows(page));
+        }
+
+        [Fact]
         public void TranslationLanguageAndEntryAreWritten()
         {
             Project p = OpenCopy();
