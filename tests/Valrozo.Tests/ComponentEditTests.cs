@@ -360,6 +360,30 @@ namespace Valrozo.Tests
         }
 
         [Fact]
+        public void StartApplicationHandsDocumentToDesktopOpener()
+        {
+            string bin = Path.Combine(Path.GetTempPath(), "j21bin_" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(bin);
+            string log = Path.Combine(bin, "opened.txt");
+            File.WriteAllText(Path.Combine(bin, "xdg-open"), "#!/bin/sh\nprintf '%s' \"$1\" > '" + log + "'\n");
+            System.Diagnostics.Process.Start("chmod", "+x " + Path.Combine(bin, "xdg-open")).WaitForExit();
+            Project p = OpenContacts(true);
+            Component c0 = Data(p).L_Components[0];
+            Select(c0);
+            string page = Path.Combine(ProjHandler.Inst.LinkFileDir, "page.html");
+            Directory.CreateDirectory(ProjHandler.Inst.LinkFileDir);
+            File.WriteAllText(page, "<html/>");
+            AppConnector con = AppConnector.Inst;
+            Run(() => con.SetLinkEndInCurrComp(page));
+            string path = Environment.GetEnvironmentVariable("PATH");
+            Environment.SetEnvironmentVariable("PATH", bin + Path.PathSeparator + path);
+            try { Assert.Empty(Run(() => ((CmdStartApp)Field(con, "m_CmdStart")).perform())); }   // Extras > Start application
+            finally { Environment.SetEnvironmentVariable("PATH", path); }
+            for (int i = 0; i < 50 && !File.Exists(log); i++) Thread.Sleep(100);
+            Assert.Equal(page, File.ReadAllText(log));
+        }
+
+        [Fact]
         public void LinkEditorNewDocumentFromTemplateThenDeleteFile()
         {
             Project p = OpenContacts(true);

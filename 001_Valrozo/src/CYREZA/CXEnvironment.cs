@@ -234,7 +234,13 @@ namespace Valrozo.CYREZA
             Process p = null;
             try
             {
-               p = Process.Start(aStartCmd);
+               // On Unix a document (an existing file other than an .exe, which Mono starts itself)
+               // goes to the desktop's opener, xdg-open: Mono would try to execute it.
+               if (Environment.OSVersion.Platform == PlatformID.Unix && File.Exists(aStartCmd)
+                   && !".exe".Equals(Path.GetExtension(aStartCmd), StringComparison.OrdinalIgnoreCase))
+                  p = Process.Start(new ProcessStartInfo("xdg-open", "\"" + Path.GetFullPath(aStartCmd) + "\""));
+               else
+                  p = Process.Start(aStartCmd);
                // Process.Start can return null when no new process is started, for example when an
                // existing one is reused; in that case no exit code is read.
                if (p != null && waitForExit)
