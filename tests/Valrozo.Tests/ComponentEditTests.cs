@@ -27,8 +27,15 @@ namespace Valrozo.Tests
     {
         static readonly BlockingCollection<Action> sQueue = new BlockingCollection<Action>();
 
+        /// <summary>Holds a stand-in desktop opener (xdg-open, first on PATH) that logs the document it gets.</summary>
+        static readonly string sOpener = Path.Combine(Path.GetTempPath(), "j21open_" + Guid.NewGuid().ToString("N"));
+
         static ComponentEditTests()
         {
+            Directory.CreateDirectory(sOpener);
+            File.WriteAllText(Path.Combine(sOpener, "xdg-open"), "#!/bin/sh\nprintf '%s' \"$1\" > \"$0.tmp\" && mv \"$0.tmp\" \"$0.log\"\n");
+            System.Diagnostics.Process.Start("chmod", "+x " + Path.Combine(sOpener, "xdg-open")).WaitForExit();
+            Environment.SetEnvironmentVariable("PATH", sOpener + Path.PathSeparator + Environment.GetEnvironmentVariable("PATH"));
             Thread ui = new Thread(() => { foreach (Action a in sQueue.GetConsumingEnumerable()) a(); });
             ui.SetApartmentState(ApartmentState.STA);
             ui.IsBackground = true;
@@ -362,11 +369,6 @@ namespace Valrozo.Tests
         [Fact]
         public void StartApplicationHandsDocumentToDesktopOpener()
         {
-            string bin = Path.Combine(Path.GetTempPath(), "j21bin_" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(bin);
-            string log = Path.Combine(bin, "opened.txt");
-            File.WriteAllText(Path.Combine(bin, "xdg-open"), "#!/bin/sh\nprintf '%s' \"$1\" > '" + log + "'\n");
-            System.Diagnostics.Process.Start("chmod", "+x " + Path.Combine(bin, "xdg-open")).WaitForExit();
             Project p = OpenContacts(true);
             Component c0 = Data(p).L_Components[0];
             Select(c0);
@@ -375,10 +377,9 @@ namespace Valrozo.Tests
             File.WriteAllText(page, "<html/>");
             AppConnector con = AppConnector.Inst;
             Run(() => con.SetLinkEndInCurrComp(page));
-            string path = Environment.GetEnvironmentVariable("PATH");
-            Environment.SetEnvironmentVariable("PATH", bin + Path.PathSeparator + path);
-            try { Assert.Empty(Run(() => ((CmdStartApp)Field(con, "m_CmdStart")).perform())); }   // Extras > Start application
-            finally { Environment.SetEnvironmentVariable("PATH", path); }
+            string log = Path.Combine(sOpener, "xdg-open.log");
+            File.Delete(log);
+            Assert.Empty(Run(() => ((CmdStartApp)Field(con, "m_CmdStart")).perform()));   // Extras > Start application
             for (int i = 0; i < 50 && !File.Exists(log); i++) Thread.Sleep(100);
             Assert.Equal(page, File.ReadAllText(log));
         }
