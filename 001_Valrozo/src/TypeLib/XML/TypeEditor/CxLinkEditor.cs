@@ -414,10 +414,10 @@ namespace Valrozo.TypeLib.XML.TypeEditor
 			string targFileName = null;
 			string targDir = null;
 
-			ManualStopping = true;
-			
 			// The project's link files folder is made on first use, as for new documents.
 			AppConnector.Inst.EnsureValidTargetDir( prjDocDir, true, sm_allowedSpecialFoldersForSave );
+			ManualStopping = true;
+			
 			DlgLinkFileWSou dlg = new DlgLinkFileWSou();
 			dlg.BaseDirectory = prjDocDir;
 			FileInfo lgFileIn = null;
