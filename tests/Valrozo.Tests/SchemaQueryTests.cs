@@ -338,6 +338,29 @@ namespace Valrozo.Tests
         }
 
         [Fact]
+        public void RichTextBoldOnAWordIsSaved()
+        {
+            Project p = OpenCopy();
+            SimpleTextFile rtx = Unit<SimpleTextFile>(p);
+            ProjHandler.Inst.EditObject(rtx);
+            SimpleTextEditPage page = Assert.IsType<SimpleTextEditPage>(App.TWDesign.ActiveDesPage);
+            RichTextBox box = (RichTextBox)page.TextEditingControl;
+            box.Select(box.Find("belongs"), "belongs".Length);
+            new Valrozo.Ctls.DesPage.Edit.Text.Cmd.SimpleTextFormatCmd(App.TWDesign, Valrozo.Ctls.DesPage.Edit.Text.Cmd.SimpleTextFormatType.Bold).perform();
+            Answered(delegate { Assert.True(ProjHandler.Inst.CheckedSaveProject()); });
+            System.Xml.XmlDocument doc = new System.Xml.XmlDocument();
+            doc.Load(Path.Combine(p.Path, "SimpleText.rtx"));
+            using (RichTextBox saved = new RichTextBox())
+            {
+                saved.Rtf = doc.DocumentElement.InnerText;
+                saved.Select(saved.Find("belongs"), "belongs".Length);
+                Assert.True(saved.SelectionFont.Bold);
+                saved.Select(saved.Find("note"), "note".Length);
+                Assert.False(saved.SelectionFont.Bold);
+            }
+        }
+
+        [Fact]
         public void SearchListsMatchingElements()
         {
             OpenCopy();
@@ -349,6 +372,20 @@ namespace Valrozo.Tests
             Assert.Equal(1, ResultRows(page));
             page.RunSearch("Nobody");
             Assert.Equal(0, ResultRows(page));
+        }
+
+        [Fact]
+        public void SearchButtonShowsItsTextAndRunsTheSearch()
+        {
+            OpenCopy();
+            ProjHandler.Inst.GetSearchReplaceCmd().perform();
+            SearchReplacePage page = Assert.IsType<SearchReplacePage>(App.TWDesign.ActiveDesPage);
+            Button search = (Button)Field(page, "m_btnSearch");
+            foreach (ButtonBase b in new ButtonBase[] { search, (ButtonBase)Field(page, "m_rbtSchema") })
+                Assert.True(b.Visible && b.Width > TextRenderer.MeasureText(b.Text, b.Font).Width && b.Height > b.Font.Height, b.Text + " " + b.Size);
+            ((Control)Field(page, "m_cbxSearchFor")).Text = "555";
+            Assert.Equal("", Answered(search.PerformClick));
+            Assert.Equal(2, ResultRows(page));
         }
 
         [Fact]
