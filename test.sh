@@ -4,7 +4,6 @@
 set -eu
 cd "$(dirname "$0")"
 dotnet build tests/Valrozo.Tests/Valrozo.Tests.csproj -nologo -v q
-export MONO_IOMAP=all
 # Mono's WebBrowser loads the browser engine stand-in (bin/mono-webkit.dll) with this setting.
 export MONO_BROWSER_ENGINE=webkit
 # The runner stands beside the program in bin/tests, so that Application.StartupPath is the

@@ -600,11 +600,11 @@ namespace Valrozo.CYREZA.Help
 					}
 				}
 
-				// A bare file name with no directory goes under help\#cc#\html\ in the base path,
-				// e.g. "a.html" becomes "<base>\help\#cc#\html\a.html".
+				// A bare file name with no directory goes under help/#cc#/html/ in the base path,
+				// e.g. "a.html" becomes "<base>/help/#cc#/html/a.html" (with the system's separator).
 				if(file == null || ! file.Contains(Path.DirectorySeparatorChar.ToString()) )
 				{
-					basePath += "help\\" + CURRENTCULTURE_REPLACEMENT_ID + "\\html\\";
+					basePath += Path.Combine("help", CURRENTCULTURE_REPLACEMENT_ID, "html") + Path.DirectorySeparatorChar;
 				}
 
 				// fill in minimal file name
@@ -653,7 +653,7 @@ namespace Valrozo.CYREZA.Help
 			}
 			else
 			{
-				fullName	= CombinePaths(basePath, filePath, '\\');
+				fullName	= CombinePaths(basePath, filePath, Path.DirectorySeparatorChar);
 				fullName	= ConvertFromRelFileString(fullName);
 			}
 			return fullName;
