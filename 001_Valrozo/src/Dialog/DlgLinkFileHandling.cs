@@ -37,7 +37,8 @@ namespace Valrozo.Dialog
 		string m_BaseDirectory, m_TargetDirectory;
 		/// <summary>
 		/// False until OnLoad hands the buffered directories to the folder control; BaseDirectory
-		/// and TargetDirectory read and write the buffer fields before that and the control after.
+		/// and TargetDirectory read and write the buffer fields before that and the control after
+		/// (TargetDirectory keeps what it read, for after the dialog has closed).
 		/// </summary>
 		bool m_LoadIsDone;
 		

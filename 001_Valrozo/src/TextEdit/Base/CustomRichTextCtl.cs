@@ -107,11 +107,31 @@ namespace Valrozo.TextEdit.Base
         }
         // The format setters the edit page uses report their change as a text change, which
         // Mono's RichTextBox does not raise for format-only changes.
-        public new Font SelectionFont { get { return base.SelectionFont; } set { base.SelectionFont = value; OnTextChanged(EventArgs.Empty); } }
-        public new Color SelectionColor { get { return base.SelectionColor; } set { base.SelectionColor = value; OnTextChanged(EventArgs.Empty); } }
-        public new Color SelectionBackColor { get { return base.SelectionBackColor; } set { base.SelectionBackColor = value; OnTextChanged(EventArgs.Empty); } }
-        public new HorizontalAlignment SelectionAlignment { get { return base.SelectionAlignment; } set { base.SelectionAlignment = value; OnTextChanged(EventArgs.Empty); } }
-        public new bool SelectionBullet { get { return base.SelectionBullet; } set { base.SelectionBullet = value; OnTextChanged(EventArgs.Empty); } }
+        public new Font SelectionFont
+        {
+            get { return base.SelectionFont; }
+            set { base.SelectionFont = value; OnTextChanged(EventArgs.Empty); }
+        }
+        public new Color SelectionColor
+        {
+            get { return base.SelectionColor; }
+            set { base.SelectionColor = value; OnTextChanged(EventArgs.Empty); }
+        }
+        public new Color SelectionBackColor
+        {
+            get { return base.SelectionBackColor; }
+            set { base.SelectionBackColor = value; OnTextChanged(EventArgs.Empty); }
+        }
+        public new HorizontalAlignment SelectionAlignment
+        {
+            get { return base.SelectionAlignment; }
+            set { base.SelectionAlignment = value; OnTextChanged(EventArgs.Empty); }
+        }
+        public new bool SelectionBullet
+        {
+            get { return base.SelectionBullet; }
+            set { base.SelectionBullet = value; OnTextChanged(EventArgs.Empty); }
+        }
         public int CaretLine
         {
             get { return m_caretLine; }

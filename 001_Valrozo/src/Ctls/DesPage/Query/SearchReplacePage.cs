@@ -786,7 +786,9 @@ using Valrozo.TypeLib.XML;
       // calculate horizontal sizes and positions
 
       // compute preferred sizes (under Mono only a self-sizing button or option measures its text)
-      foreach (ButtonBase lBtn in new ButtonBase[] { m_rbtSchema, m_rbtData, m_chbProp, m_chbCont, m_chbCaseSens, m_btnSearch, m_btnReplace, m_btnReplAll }) lBtn.AutoSize = true;
+      foreach (ButtonBase lBtn in new ButtonBase[] { m_rbtSchema, m_rbtData, m_chbProp, m_chbCont,
+                                                     m_chbCaseSens, m_btnSearch, m_btnReplace, m_btnReplAll })
+        lBtn.AutoSize = true;
       m_lblSearchFor.Size = m_lblSearchFor.PreferredSize;
       m_cbxSearchFor.Height = m_cbxSearchFor.PreferredHeight;
       m_lblReplaceWith.Size = m_lblReplaceWith.PreferredSize;
