@@ -1234,10 +1234,11 @@ namespace Valrozo.CYREZA.Backup {
 
         // The restore excludes the configured exceptions plus the generation's own control file.
         // Excepted items in the target survive both the delete and the copy.
+        string[] exceptList = aBUWArgs.ExceptList ?? new string[0];
         string[] filesToIgnore = 
-                 new string[aBUWArgs.ExceptList.Length + 1];
-        for (int i = 0; i < aBUWArgs.ExceptList.Length; i++) {
-          filesToIgnore[i] = aBUWArgs.ExceptList[i];
+                 new string[exceptList.Length + 1];
+        for (int i = 0; i < exceptList.Length; i++) {
+          filesToIgnore[i] = exceptList[i];
         }
         filesToIgnore[filesToIgnore.Length - 1] 
                                       = ctlFileToIgnore;
