@@ -389,8 +389,7 @@ namespace Valrozo.CYREZA
       internal void restoreLastSplitWins()
       {
          // Tile windows of the split window that remains visible are excluded. If no split window
-         // is visible this list stays null, and the Contains call below throws for any hidden
-         // recorded window.
+         // is visible this list stays null, and no recorded window is excluded.
          System.Collections.Generic.List<ICXTileWin> aTWinList = null;
          foreach (CXMultiTileWin w in splitWinList)
          {
@@ -403,7 +402,7 @@ namespace Valrozo.CYREZA
          mainControl.SuspendLayout();
          foreach (ICXTileWin tWin in lastVisibleTileWins)
          {
-            if (!tWin.Visible && !aTWinList.Contains(tWin))
+            if (!tWin.Visible && (aTWinList == null || !aTWinList.Contains(tWin)))
             {
                tWin.Visible = true;
             }
