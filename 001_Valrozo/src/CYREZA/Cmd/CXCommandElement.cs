@@ -157,9 +157,9 @@ namespace Valrozo.CYREZA.Cmd
 
 		public virtual void setEnabled( bool ena )
 		{
-			// This compares against the effective state. While the parent group is disabled,
-			// setEnabled(false) therefore does nothing and the own flag stays true.
-			bool oldV= isEnabled();
+			// This compares against the own flag. While the parent group is disabled,
+			// setEnabled(false) therefore still clears the own flag.
+			bool oldV= enabled;
 			if(oldV != ena)
 			{
 				enabled = ena;
