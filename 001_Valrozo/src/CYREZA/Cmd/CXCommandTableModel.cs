@@ -39,6 +39,10 @@ namespace Valrozo.CYREZA.Cmd
 				{
 					m_cmdList.Clear();
 				}
+				if (cmdGroup != null)
+				{
+					cmdGroup.CommandGroupChangedEvent -= new CXCommandGroupChangedEventHandler(OnCmdGrpChanged_cmdGrp);
+				}
 				cmdGroup = null;
 				if (colsModel != null)
 				{
