@@ -600,9 +600,9 @@ namespace Valrozo.CYREZA.Ctls.Calendar
 
 		private bool SetFirstDayOfMonth()
 		{
-			// The date is built in the current culture's calendar, while Year, Month and
-			// DaysInMonth are treated as Gregorian.
-			System.Globalization.Calendar cal = Thread.CurrentThread.CurrentCulture.Calendar;
+			// The date is built in the Gregorian calendar, in which Year, Month and
+			// DaysInMonth are treated.
+			System.Globalization.Calendar cal = new GregorianCalendar();
 			DateTime dt = new DateTime(this.Year, this.Month, 1, cal);
 			return InnerSetDate(dt);
 		}
@@ -611,7 +611,7 @@ namespace Valrozo.CYREZA.Ctls.Calendar
 		private bool SetLastDayOfMonth()
 		{
 			int daysInMonth = DateTime.DaysInMonth(this.Year, this.Month);
-			System.Globalization.Calendar cal = Thread.CurrentThread.CurrentCulture.Calendar;
+			System.Globalization.Calendar cal = new GregorianCalendar();
 			DateTime dt = new DateTime(this.Year, this.Month, daysInMonth, cal);
 			return InnerSetDate(dt);
 		}
