@@ -427,9 +427,9 @@ namespace Valrozo.CYREZA.Ctls.Calendar
 
 		private TimeSpan GetCalDelta(CXCalendar aCal)
 		{
-			System.Globalization.Calendar cal = Thread.CurrentThread.CurrentCulture.Calendar;
-			// The first of the calendar's month is built in the current culture's calendar, so
-			// Year and Month are read in that calendar's terms.
+			System.Globalization.Calendar cal = new GregorianCalendar();
+			// The first of the calendar's month is built in the Gregorian calendar, in which
+			// Year and Month are given.
 			DateTime calDateTime = new DateTime(aCal.Year,aCal.Month,1,cal);
 			return (calDateTime.Subtract(m_currDate)).Duration();
 		}//GetCalDelta
@@ -447,7 +447,7 @@ namespace Valrozo.CYREZA.Ctls.Calendar
 		//delegate DateTime
 		private void SetDateFromCal(CXCalendar aCal)
 		{
-			System.Globalization.Calendar clndr = Thread.CurrentThread.CurrentCulture.Calendar;
+			System.Globalization.Calendar clndr = new GregorianCalendar();
 			DateTime calDateTime = new DateTime(
 				aCal.Year,
 				aCal.Month,
@@ -664,12 +664,10 @@ namespace Valrozo.CYREZA.Ctls.Calendar
 		private bool SetCurrentDate(System.DateTime aDateTime)
 		{
 			bool changed = false;
-            System.Globalization.Calendar clndr = Thread.CurrentThread.CurrentCulture.Calendar;
 			DateTime datetime = new DateTime(
 				aDateTime.Year,
 				aDateTime.Month,
-				aDateTime.Day,
-				clndr);
+				aDateTime.Day);
 
 			if (!datetime.Equals(m_currDate))
 			{
@@ -724,7 +722,7 @@ namespace Valrozo.CYREZA.Ctls.Calendar
 						// minus one month. Example: mid Jan 2024 gives base Dec 2023.
 						case "midCal":
 							//top cal is always preceding
-							System.Globalization.Calendar clndr = Thread.CurrentThread.CurrentCulture.Calendar;
+							System.Globalization.Calendar clndr = new GregorianCalendar();
 							DateTime calDateTime = new DateTime(
 							    m_midCal.Year,
 								m_midCal.Month,
@@ -735,7 +733,7 @@ namespace Valrozo.CYREZA.Ctls.Calendar
 							break;
 						case "bottomCal":
 							//all cal are preceding
-							System.Globalization.Calendar clndr2 = Thread.CurrentThread.CurrentCulture.Calendar;
+							System.Globalization.Calendar clndr2 = new GregorianCalendar();
 							DateTime calDateTime2 = new DateTime(
 								m_bottomCal.Year,
 								m_bottomCal.Month,
