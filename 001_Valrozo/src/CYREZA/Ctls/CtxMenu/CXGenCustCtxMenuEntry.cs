@@ -64,6 +64,7 @@ namespace Valrozo.CYREZA.Ctls.CtxMenu
             // The type marker is read before GetNextEntryItems moves anIndex on to the next
             // entry's marker.
             String mnuTyp = anItemList[anIndex];
+            int entryStart = anIndex;
             Dictionary<String, String> itemPropertyDict = GetNextEntryItems(anItemList, ref anIndex);
             switch (mnuTyp)
             {
@@ -79,6 +80,10 @@ namespace Valrozo.CYREZA.Ctls.CtxMenu
                 default:
                     // For an unknown marker, its properties have already been skipped, so parsing
                     // recurses on the next entry. Running past the end of the list throws.
+                    if (anIndex == entryStart)
+                    {
+                        anIndex = anItemList.Count;
+                    }
                     mnuEntry = GetMenuEntry(anItemList, ref anIndex);
                     break;
             }
