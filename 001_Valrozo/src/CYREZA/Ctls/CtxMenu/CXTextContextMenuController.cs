@@ -494,6 +494,8 @@ namespace Valrozo.CYREZA.Ctls.CtxMenu
                 m_tsiPaste.Enabled = (clipBoardText !=null && clipBoardText.Length > 0);
 
                 AdjustAcceptTabTsItem(txtBox);
+                m_tsiAcceptTab.Enabled = true;
+                m_tsiCustomize.Enabled = true;
 
                 // Don't set enabled on seperator menu items after loading
                 for (int i = m_stnItemCount; i < m_ctmStnText.Items.Count - 1; i++)
