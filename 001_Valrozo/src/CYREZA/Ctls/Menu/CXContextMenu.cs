@@ -128,7 +128,11 @@ namespace Valrozo.CYREZA.Ctls.Menu
 			{
 				int i = anIndex;
 				foreach ( CXGenMenuItem item in tmpItem )
-					genAddLItem(i++, item);
+				{
+					int countBefore = this.MenuItems.Count;
+					genAddLItem(i, item);
+					i += this.MenuItems.Count - countBefore;
+				}
 			}
 
 			else
