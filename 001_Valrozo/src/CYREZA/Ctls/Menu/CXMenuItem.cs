@@ -290,12 +290,11 @@ namespace Valrozo.CYREZA.Ctls.Menu
 			if (!ShowShortcut)
 				sCutStr = "";
 
-			// CmdElement is dereferenced here, so a non-separator item is drawn only with a
-			// command bound.
+			// A non-separator item without a bound command is drawn with no image name.
 			CXMenuPainter.Inst.DrawSubItem(
 				g,
 				diea.Bounds, hl, Enabled,
-				Checked, CmdElement.ImageName,
+				Checked, CmdElement != null ? CmdElement.ImageName : null,
 				Text, sCutStr, 
 				false,
 				false);
