@@ -17,6 +17,8 @@ namespace Valrozo.CYREZA.Ctls.Panel
 		/// </summary>
 		private bool				l_Visible;	// ignoriere base.Visible
         private bool              visibleSplitter;
+        private bool              topLeftVisible;
+        private bool              bottomRightVisible;
         private bool              toggleSplitAlignAllowed;
 	    private int				minWidth;
 	    private int				minHeight;
@@ -179,11 +181,12 @@ namespace Valrozo.CYREZA.Ctls.Panel
                 if ( mlc != null)
                     return mlc.L_Visible;                    
                 else
-                    return topOrLeftPnl.Visible;
+                    return topLeftVisible;
             }
             set {
                 // Order: splitter visibility, then own visibility from both areas, then minimum
                 // sizes, which depend on the splitter state.
+                topLeftVisible = value;
                 topOrLeftPnl.Visible = value;
                 this.checkSplitterVisibility();
                 this.Visible = ( this.TopLeftVisible || this.BottomRightVisible);
@@ -200,9 +203,10 @@ namespace Valrozo.CYREZA.Ctls.Panel
                 if ( mlc != null)
                     return mlc.L_Visible;                    
                 else
-                    return bottomOrRightPnl.Visible;
+                    return bottomRightVisible;
             }
             set {
+                bottomRightVisible = value;
                 bottomOrRightPnl.Visible = value;
                 this.checkSplitterVisibility();
                 this.Visible = ( this.TopLeftVisible || this.BottomRightVisible);
