@@ -614,8 +614,9 @@ namespace Valrozo.CYREZA.Ctls.TWin
 
 		private void OnTabbedPanelClick_tbpWins(object sender, EventArgs e)
 		{
-			// This assumes a current tile window exists when the tab panel is clicked.
-			CXWinApplication.CurrentApplication.HelpManager.setTypeHelp(CurrentTileWin.GetType());
+			// Help is set only when a current tile window exists.
+			if (CurrentTileWin != null)
+				CXWinApplication.CurrentApplication.HelpManager.setTypeHelp(CurrentTileWin.GetType());
 		}
 		#endregion
 
