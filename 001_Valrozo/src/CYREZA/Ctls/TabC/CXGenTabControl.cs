@@ -66,6 +66,7 @@ namespace Valrozo.CYREZA.Ctls.TabC
         {
             if( disposing )
             {
+                CXUITheme.SInst.ColorsChangedEvent -= new EventHandler(OnColorsChanged_Theme);
                 if( components != null )
                 {
                     components.Dispose();
