@@ -44,6 +44,9 @@ namespace Valrozo.CYREZA.Ctls.TabC
      {
       if (components != null) 
         components.Dispose();
+
+      CXUITheme.SInst.ToolStripStyleChanged -= new EventHandler(this.OnToolStripStyleChanged_Theme);
+      CXUITheme.SInst.StandardAppFontChanged -= new EventHandler(this.UITheme_StandardAppFontChanged);
       
      }
     base.Dispose( disposing );
@@ -170,7 +173,7 @@ namespace Valrozo.CYREZA.Ctls.TabC
      SetMenuFont();
 
      // Both handlers subscribe to the shared theme singleton, which keeps this control reachable
-     // until they are removed; Dispose shown here does not remove them.
+     // until they are removed; Dispose removes them.
      CXUITheme.SInst.ToolStripStyleChanged += new EventHandler(this.OnToolStripStyleChanged_Theme);
      CXUITheme.SInst.StandardAppFontChanged += new EventHandler(this.UITheme_StandardAppFontChanged);
     }
