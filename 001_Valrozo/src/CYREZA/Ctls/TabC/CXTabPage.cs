@@ -121,7 +121,7 @@ namespace Valrozo.CYREZA.Ctls.TabC
 					if (myTabColl != null) {
 						if (l_Visible) {
 							// l-am facut vizibil -> daca abscent, devine tab curent
-							if (myTabColl.TabbedPanel.CurrentPage == null)
+							if (myTabColl.TabbedPanel != null && myTabColl.TabbedPanel.CurrentPage == null)
 								myTabColl.TabbedPanel.CurrentPage = this;
 						} else {
 							// am facut tabul invizibil -> trec la urmatorul vizibil din dreapta
