@@ -220,6 +220,11 @@ namespace Valrozo.CYREZA.Ctls.TabC
 		{
 			if( disposing )
 			{
+				CXUITheme.SInst.ColorsChangedEvent -= new EventHandler(OnColorStyleChanged_Theme);
+				CXUITheme.SInst.TabCtlSizeRelChangedEvent -= new EventHandler(OnTabCtlSizeRelChanged_Theme);
+				CXUITheme.SInst.TabCtlControlBoxChangedEvent -= new EventHandler(OnTabCtlControlBoxChanged_Theme);
+				CXUITheme.SInst.IconStyleChangedEvent -= new EventHandler(OnIconStyleChanged_sysDes);
+
 				if(components != null)
 				{
 					components.Dispose();
