@@ -154,8 +154,20 @@ namespace Valrozo.CYREZA.Ctls.Table.Model {
 		public void Clear()
 		{
 			bool fireEvent = !IsEmpty();
+			int oldMin = m_minIndex, oldMax = m_maxIndex;
+			int firstAltered = m_firstAltered, lastAltered = m_lastAltered;
+			int firstInProgress = m_firstInProgress, lastInProgress = m_lastInProgress;
 			m_values.SetAll(false);
 			InitVars();
+			m_firstAltered = firstAltered;
+			m_lastAltered = lastAltered;
+			m_firstInProgress = firstInProgress;
+			m_lastInProgress = lastInProgress;
+			if (fireEvent) {
+				SetProgressMarker(oldMin);
+				SetProgressMarker(oldMax);
+				FireListSelectionChanged();
+			}
 		}
 
 		public virtual void SetRange(int startIndex, int endIndex)
@@ -699,14 +711,19 @@ namespace Valrozo.CYREZA.Ctls.Table.Model {
 
         iRealEnd = iRealStart;
       }
-      else
+      else if (startIndex < endIndex)
       {
         iRealStart = GetNextPermittedIndex(startIndex, false);
         iRealEnd = GetPreviousPermittedIndex(endIndex, false);
       }
+      else
+      {
+        iRealStart = GetPreviousPermittedIndex(startIndex, false);
+        iRealEnd = GetNextPermittedIndex(endIndex, false);
+      }
       
       // When no permitted row lies inside start..end the call does nothing.
-      if (iRealStart >= 0 && iRealEnd >= iRealStart) base.SetRange(iRealStart, iRealEnd);
+      if (iRealStart >= 0 && iRealEnd >= 0 && (startIndex < endIndex ? iRealEnd >= iRealStart : iRealStart >= iRealEnd)) base.SetRange(iRealStart, iRealEnd);
     }
  
 		public override int GetNextSelectableIndexIncl(int aStartIndex, bool isLoopAllowed)
