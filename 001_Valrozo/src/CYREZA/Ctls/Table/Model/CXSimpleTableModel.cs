@@ -150,12 +150,12 @@ namespace Valrozo.CYREZA.Ctls.Table.Model
                 columnIDs = new ArrayList();
             else
                 columnIDs = aColumnList;
-			// rowCnt is taken before the padding below, so rows that checkRows appends are not
-			// counted in RowCount.
+			// rowCnt is taken before the padding below; checkRows only pads the existing rows,
+			// so the row count stays the same.
 			rowCnt = tableData.Count;
 			colCnt = columnIDs.Count;
 			//make sure the number of each elements arraylists has each count eq colCnt
-            checkRows(0, tableData.Capacity);
+            checkRows(0, tableData.Count - 1);
 			fireTableStructureChanged();
         }
 
