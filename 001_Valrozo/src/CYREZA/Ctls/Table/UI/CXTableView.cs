@@ -892,6 +892,8 @@ namespace Valrozo.CYREZA.Ctls.Table.UI
 					l_TableModel.ColumnSortChangedEvent -= new EventHandler(this.OnColumnSortChanged_tableModel);
                 }
 				l_TableModel = aTableModel;
+				if (aTableModel != null && this.l_ColsModel != null && hasAutoSyncColModel)
+					this.createColsFromTableModel();
 				CXTableChangedEventArgs tabCha = new CXTableChangedEventArgs(CXChangeType.Full, -1, -1, -1, -1);
 				this.tableModelChanged(tabCha);
 				if (l_TableModel != null) {
