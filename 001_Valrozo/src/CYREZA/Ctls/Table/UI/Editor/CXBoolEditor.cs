@@ -34,11 +34,11 @@ namespace Valrozo.CYREZA.Ctls.Table.UI.Editor {
 
 		/// <summary>
 		/// Stores the negated value, so preparing flips the checkbox; a non-bool value becomes
-		/// true. A null value throws on GetType.
+		/// true. A null value counts as false.
 		/// </summary>
 		protected override void SetCellValue(object aValue) {
 			bool chkboxVal = false; // vorbelegung bei fehlern mit false
-			if (aValue.GetType() == typeof(bool))
+			if (aValue != null && aValue.GetType() == typeof(bool))
 				chkboxVal = (bool)aValue;
 			m_checked = !chkboxVal;
 		}
