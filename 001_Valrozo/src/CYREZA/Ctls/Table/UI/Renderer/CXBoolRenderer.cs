@@ -214,8 +214,8 @@ namespace Valrozo.CYREZA.Ctls.Table.UI.Renderer
 			//checkbox isn't updated in no case when ImmediateAction is active.
 			this.SetStyle(ControlStyles.StandardDoubleClick, !this.TableView.ImmediateAction);
 
-			// The cast requires the cell value to be a non-null bool; any other value throws here.
-			this.m_checked = (bool)this.CellValue;
+			// A null or database null value shows as unchecked; any other non-bool value throws here.
+			this.m_checked = this.CellValue != null && !(this.CellValue is DBNull) && (bool)this.CellValue;
 		}
 		protected override void L_PaintContent(Graphics aGrfx, Rectangle aRect)
 		{
