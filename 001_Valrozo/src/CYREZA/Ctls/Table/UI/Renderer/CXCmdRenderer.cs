@@ -107,8 +107,8 @@ namespace Valrozo.CYREZA.Ctls.Table.UI.Renderer {
                 L_SetText(m_cmdGen.Text);
             } else {
                 m_cmdImage = null;
-                // Non-command values are shown as plain text; CellValue must not be null here.
-                L_SetText(CellValue.ToString());
+                // Non-command values are shown as plain text; a null CellValue shows as empty text.
+                L_SetText(CellValue != null ? CellValue.ToString() : string.Empty);
             }
         }
         protected override void L_PaintContent(Graphics aGrfx, Rectangle aRect) {
@@ -133,7 +133,7 @@ namespace Valrozo.CYREZA.Ctls.Table.UI.Renderer {
                 int imgX = 0;
                 if (HorizAlign == StringAlignment.Center) {
                     imgX = (int)Math.Round(((double)(aRect.Width)) / 2 - ((double)paintImg.Width) / 2);
-                    textRect = new Rectangle(new Point(aRect.Location.X, imgTop + paintImg.Height + L_ICON_VSPACING), aRect.Size);
+                    textRect = Rectangle.FromLTRB(aRect.Left, imgTop + paintImg.Height + L_ICON_VSPACING, aRect.Right, aRect.Bottom);
                 } else {
                     imgX = aRect.Left + L_ICON_HSPACING;
                     textRect = new Rectangle(new Point(imgX + paintImg.Width + L_ICON_HSPACING, aRect.Location.Y), aRect.Size);
@@ -141,7 +141,7 @@ namespace Valrozo.CYREZA.Ctls.Table.UI.Renderer {
                 if (!m_hideImage) {
                     // Integer division happens before Math.Ceiling, so this centres vertically
                     // rounding down, e.g. height 25 and icon 16 gives top plus 4.
-                    imgTop = aRect.Top + (int)Math.Ceiling((double)(aRect.Height / 2)) - (int)Math.Ceiling((double)(paintImg.Height / 2));
+                    if (HorizAlign != StringAlignment.Center) imgTop = aRect.Top + (int)Math.Ceiling((double)(aRect.Height / 2)) - (int)Math.Ceiling((double)(paintImg.Height / 2));
                     imgRect = new Rectangle(imgX, imgTop, paintImg.Width, paintImg.Height);
                     CXIconStyle curToolStripStyle = CXUITheme.ToolStrips.GetToolStripIconStyle(CXToolStripWinType.Main);
                     // The subdued drawing is used only for non-hot cells in the Classic16 style.
