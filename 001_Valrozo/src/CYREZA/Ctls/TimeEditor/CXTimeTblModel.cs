@@ -157,9 +157,8 @@ namespace Valrozo.CYREZA.Ctls.TimeEditor {
 					if (CXDateTime.IsIn12HourMode && CXDateTime.AmPmDesignatorAtStart) {
 						leadCols++;
 					}
-					// The row comes from the modulo of the hour, not from hour minus m_startHour,
-					// so it matches only when the two agree.
-					int rowIndex=aDateTime.Hour % CXDateTime.DayTimePeriodRangeLength;
+					// The row is the hour minus m_startHour.
+					int rowIndex=aDateTime.Hour-m_startHour;
 					// Column is leading columns plus the minute step: 9:30 at a 15-minute step
 					// with one leading column gives column 3.
 					int colIndex=(aDateTime.Minute / CXDateTime.MinutePeriodRangeLength)+leadCols;
