@@ -325,8 +325,8 @@ namespace Valrozo.CYREZA.Ctls.TimeEditor
 		/// </summary>
 		/// <returns></returns>
 		private DateTime GetDateTime() {
-			System.Globalization.Calendar lCalendar = Thread.CurrentThread.CurrentCulture.Calendar;
-			// The default result is year 1 in the current culture's calendar; it is returned only
+			System.Globalization.Calendar lCalendar = new GregorianCalendar();
+			// The default result is year 1 in the Gregorian calendar; it is returned only
 			// if the mode matches no case.
 			DateTime lResultDtTm = new DateTime(1, 1, 1, 0, 0, 0, lCalendar);
 			object loTime;
@@ -419,7 +419,7 @@ namespace Valrozo.CYREZA.Ctls.TimeEditor
 		/// </summary>
 		/// <param name="aDateTime"></param>
 		private void InnerSetDateTime(DateTime aDateTime) {
-			System.Globalization.Calendar lCalendar = Thread.CurrentThread.CurrentCulture.Calendar;
+			System.Globalization.Calendar lCalendar = new GregorianCalendar();
 			String fmtStr = null;
 			switch (m_editMode) {
 				case TimeEditMode.DateTime:
