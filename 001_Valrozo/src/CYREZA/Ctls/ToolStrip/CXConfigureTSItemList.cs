@@ -338,8 +338,9 @@ namespace Valrozo.CYREZA.Ctls.ToolStrip {
 
     /// <summary>
     /// Counts main-toolbar items before aTSItem, plus reserved slots. Returns -1 if the item is not
-    /// in the list. A reserved index is consumed only when a contiguous run starting at the current
-    /// position i reaches it. Example: reserved {0,1} with items A, B both on main gives 2 for A
+    /// in the list. A reserved index is a position in the full item list, reserved slots and overflow
+    /// items included; it is consumed when the walk reaches that position, together with any run of
+    /// reserved slots that follows. Example: reserved {0,1} with items A, B both on main gives 2 for A
     /// and 3 for B.
     /// </summary>
     public int GetInsertIndex(ToolStripItem aTSItem) {
@@ -352,9 +353,9 @@ namespace Valrozo.CYREZA.Ctls.ToolStrip {
       }
       bool found = false;
       for (int i = 0; i < m_innerList.Count; i++) {
-        // Consumes a whole run of consecutive reserved slots starting at i. A reserved value below
-        // i that was not reached earlier is never counted.
-        for (int j = i; reservedIndices.Contains((int)j); j++) {
+        // Consumes a whole run of consecutive reserved slots starting at the full-list position of
+        // item i, which is i plus the reserved slots consumed so far.
+        for (int j = i + m_reservedIndices.Count - reservedIndices.Count; reservedIndices.Contains((int)j); j++) {
           reservedIndices.Remove((int)j);
           retVal++;
         }
