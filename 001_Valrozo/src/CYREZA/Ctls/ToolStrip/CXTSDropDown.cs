@@ -78,9 +78,9 @@ namespace Valrozo.CYREZA.Ctls.ToolStrip
         }
         else
         {
-          // This branch assumes a plain command group; a composite without a drop-down window
-          // reaches it with CmdGroup null.
-          if (CmdGroup.HasDynSubCommands)
+          // This branch covers a plain command group or a composite without a drop-down window,
+          // whose sub-command group is checked instead, as in BuildItems.
+          if ((vCompositeCmd != null ? vCompositeCmd.SubCommands : CmdGroup).HasDynSubCommands)
           {
             WinToolStripDropDown.Opening -= new CancelEventHandler(OnOpening_TSDDown);
           }
@@ -224,7 +224,7 @@ namespace Valrozo.CYREZA.Ctls.ToolStrip
         vTSItem = base.GetNewToolStripItem();
 
         ToolStripMenuItem vMenuItem = vTSItem as ToolStripMenuItem;
-        if (vMenuItem != null && vMenuItem.DropDown != null)
+        if (vMenuItem != null && vMenuItem.DropDown != null && CmdGroup != null)
         {
 
           //Das Item kann schon hier die linksBündigen Haeckchenspalten-Attribute bekommen.
