@@ -323,6 +323,27 @@ namespace Valrozo.CYREZA.Ctls.ToolStrip
             }
         }
 
+        private int ItemIndexFor (int aGrpIndex)
+        {
+            int itemIndex = 0;
+            for (int i = 0; i < aGrpIndex; i++)
+            {
+                CXCommandElement cmdEl = m_cmdGrp[i];
+                foreach (CXTSItem tsIt in m_items)
+                {
+                    CXTSActiveItem atsIt = tsIt as CXTSActiveItem;
+                    CXTSItemGroup grpTsIt = tsIt as CXTSItemGroup;
+                    if ((atsIt != null && atsIt.CmdElement == cmdEl)
+                        || (grpTsIt != null && grpTsIt.CmdGroup == cmdEl))
+                    {
+                        itemIndex++;
+                        break;
+                    }
+                }
+            }
+            return itemIndex;
+        }
+
         private void MoveTSItem (CXCommandElement aCmdElement)
         {
             // The new position is read from the command group before removal, then the item is
@@ -333,7 +354,7 @@ namespace Valrozo.CYREZA.Ctls.ToolStrip
                 // at first remove ...
                 this.RemoveTSItem(aCmdElement);
                 // ... then (re)insert element
-                this.AddNewTSItem(grpIndex, aCmdElement, null, true);
+                this.AddNewTSItem(ItemIndexFor(grpIndex), aCmdElement, null, true);
             }
         }
 
@@ -355,7 +376,7 @@ namespace Valrozo.CYREZA.Ctls.ToolStrip
                     // An added element whose index cannot be found is ignored.
                     int grpIndex = cmdGrp.IndexOf(cea.ChangedElement);
                     if (grpIndex >= 0)
-                        this.AddNewTSItem(grpIndex, cea.ChangedElement, null, true);
+                        this.AddNewTSItem(ItemIndexFor(grpIndex), cea.ChangedElement, null, true);
                 }
                 else if (cea.ElementChangeType == CXCommandGroupChangedEventArgs.ChangeType.Removed)
                 {
