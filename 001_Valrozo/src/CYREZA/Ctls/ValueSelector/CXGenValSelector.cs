@@ -129,11 +129,11 @@ namespace Valrozo.CYREZA.Ctls.ValueSelector
         /// </param>
         protected override void Dispose(bool disposing)
         {
-            // No managed members are released here; the theme subscription is only removed by
-            // L_Dispose, which Dispose does not call.
+            // The theme subscription is removed by L_Dispose, which Dispose calls when disposing.
             if (disposing)
             {
                 // Managed Objects should be disposed.
+                L_Dispose();
             }
 
             base.Dispose(disposing);
