@@ -124,13 +124,16 @@ namespace Valrozo.CYREZA.Ctls.ValueSelector
 		{
             this.DisposeItems();
 
+            int valIndex = -1;
             foreach (String currStr in m_valList)
             {
-                // Null and empty strings get no menu item, so menu positions and value indices
-                // drift apart once such an entry appears; OnClick_mnuItem uses the menu position.
+                valIndex++;
+                // Null and empty strings get no menu item; each item keeps its value index in
+                // Tag, since menu positions and value indices may differ.
                 if ((currStr != null) && (currStr.Length > 0))
                 {
                     ToolStripMenuItem item = new ToolStripMenuItem(currStr);
+                    item.Tag = valIndex;
                     item.Click += this.OnClick_mnuItem;
                     this.ContextMenuStrip.Items.Add(item);
                 }
@@ -339,9 +342,8 @@ namespace Valrozo.CYREZA.Ctls.ValueSelector
                                     as ToolStripMenuItem);
                 if (menuItem != null)
                 {
-                    // Compares menu positions with the value index, so the check mark is only
-                    // right when no value was skipped as empty.
-                    menuItem.Checked = currIndex == this.m_currValIndex;
+                    // Compares the value index stored in Tag with the current value index.
+                    menuItem.Checked = (int)menuItem.Tag == this.m_currValIndex;
                 }
             }
 
@@ -367,8 +369,8 @@ namespace Valrozo.CYREZA.Ctls.ValueSelector
             ToolStripMenuItem mi = (sender as ToolStripMenuItem);
             if (mi != null)
             {
-                // IndexOf gives the menu position, used directly as a value index.
-                int itemIndex = this.ContextMenuStrip.Items.IndexOf(mi);
+                // Tag holds the value index of the item.
+                int itemIndex = (int)mi.Tag;
                 this.ValueIndex = itemIndex;
             }
 
