@@ -116,7 +116,7 @@ namespace Valrozo.CYREZA.Dialog
 			};
 			this.ExplText = string.Format(m_statisticFmt, parms);
 			// Whole percent with integer math: 37 of 40 gives 3700 / 40 = 92.
-			this.ProcValue = aPrStatistic.AmountProcessed * 100 / aPrStatistic.AmountTotal;
+			this.ProcValue = aPrStatistic.AmountTotal != 0 ? aPrStatistic.AmountProcessed * 100 / aPrStatistic.AmountTotal : 0;
 		}		// internal void ReportProgress
 
 		/// <summary>
