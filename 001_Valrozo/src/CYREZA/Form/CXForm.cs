@@ -346,9 +346,11 @@ namespace Valrozo.CYREZA.Form
 
     protected override void OnClosing(CancelEventArgs cea)
     {
-      Application.RemoveMessageFilter(this);
-
       base.OnClosing(cea);
+      if( cea.Cancel )
+        return;
+
+      Application.RemoveMessageFilter(this);
 
       // Both the application-wide switch and this form's switch must be on for anything to be
       // written.
