@@ -141,11 +141,11 @@ namespace Valrozo.CYREZA.Globalization
 
          StringBuilder expr=new StringBuilder();
          expr.Append(CYREZA_CXGLOBALDICTPREFIX);
-         expr.Append(":entry[@id='");
-         // The key is inserted verbatim inside single quotes, so a key that contains an apostrophe
-         // yields an invalid XPath expression and SelectSingleNode throws.
-         expr.Append(aValue);
-         expr.Append("']");
+         expr.Append(":entry[@id=");
+         // The key is written as an XPath string literal whose quoting suits any apostrophes or
+         // quotation marks it contains.
+         expr.Append(XPathLiteral(aValue));
+         expr.Append("]");
          String xPathExpr=expr.ToString();
 
          if (m_levelSubFilePath != null)
@@ -298,6 +298,20 @@ namespace Valrozo.CYREZA.Globalization
          }
 
          return result;
+      }
+
+      private static String XPathLiteral(String aText)
+      {
+         String text=aText ?? String.Empty;
+         if (text.IndexOf('\'') < 0)
+         {
+            return "'" + text + "'";
+         }
+         if (text.IndexOf('"') < 0)
+         {
+            return "\"" + text + "\"";
+         }
+         return "concat('" + text.Replace("'", "',\"'\",'") + "')";
       }
 
       private void setBaseDir(String aBaseDirectory)
