@@ -178,7 +178,7 @@ namespace Valrozo.CYREZA.IO
          // and a directory that does not exist leaves the tree empty.
          set
          {
-            if (m_BaseDir != null)
+            if (Nodes.Count > 0)
             {
                 Nodes.Clear();
             }
@@ -333,6 +333,8 @@ namespace Valrozo.CYREZA.IO
                }
                if (dirInfo != null)
                {
+                  // Load the existing subfolders first, so a placeholder child is replaced.
+                  FillSubDir(SelectedNode);
                   dirInfo.Create();
                   TreeNode newNode = new TreeNode(fldName, 5, 6);
                   newNode.Tag = path;
@@ -493,7 +495,14 @@ namespace Valrozo.CYREZA.IO
                     newNode.Tag = path;
                     newNode.Nodes.Add("");
                     aCurrNode.Nodes.Add(newNode);
-                    FillSubDir(newNode, aDepth);
+                    // A subfolder that cannot be read keeps its placeholder and is read again on expand.
+                    try
+                    {
+                        FillSubDir(newNode, aDepth);
+                    }
+                    catch (UnauthorizedAccessException)
+                    {
+                    }
                 }
             }
          }
@@ -571,6 +580,7 @@ namespace Valrozo.CYREZA.IO
                {
                   Directory.Move(oldPath, newPath);
                   e.Node.Tag = newPath;
+                  UpdateSubTags(e.Node, oldPath, newPath);
                }
                catch (Exception ex)
                {
@@ -584,6 +594,19 @@ namespace Valrozo.CYREZA.IO
             {
                e.CancelEdit = true;
             }
+         }
+      }
+
+      private void UpdateSubTags(TreeNode aNode, string aOldPath, string aNewPath)
+      {
+         foreach (TreeNode n in aNode.Nodes)
+         {
+            string tag = n.Tag as string;
+            if (tag != null && tag.StartsWith(aOldPath, StringComparison.Ordinal))
+            {
+               n.Tag = aNewPath + tag.Substring(aOldPath.Length);
+            }
+            UpdateSubTags(n, aOldPath, aNewPath);
          }
       }
 
