@@ -1003,6 +1003,12 @@ namespace Valrozo.CYREZA.Imaging.CXWia
                 catch (CXWiaException) { }
             }
 
+            // Liegt die aktuelle Auflösung nicht in der Liste, den ersten Eintrag wählen:
+            if (m_cbxResolution.Items.Count > 0 && m_cbxResolution.SelectedIndex < 0)
+            {
+                m_cbxResolution.SelectedIndex = 0;
+            }
+
             // Falls unter gegebenem Zubehör unbestimmt:
             if (m_cbxResolution.Items.Count == 0)
             {
