@@ -2127,11 +2127,15 @@ namespace Valrozo.CYREZA.Imaging.CXWia
                         m_handlingSelect = ScannerSelect.Flatbed;
                         break;
                     default:
-                        // Any value other than exactly the FEEDER or FLATBED flag lands here; a
-                        // non-zero result of (scanSel & 3) is read as Duplex before the value 4 is
-                        // tested, so a combined value such as FEEDER|FRONT_ONLY maps to Duplex,
-                        // not FrontOnly.
-                        if ((scanSel & 3) != 0)
+                        // Any value other than exactly the FEEDER or FLATBED flag lands here; the
+                        // FRONT_ONLY flag is tested first, so a combined value such as
+                        // FEEDER|FRONT_ONLY maps to FrontOnly; otherwise a non-zero result of
+                        // (scanSel & 3) is read as Duplex before the value 4 is tested.
+                        if ((scanSel & (int)WIA_DPS_DOCUMENT_HANDLING_SELECT.FRONT_ONLY) != 0)
+                        {
+                            m_handlingSelect = ScannerSelect.FrontOnly;
+                        }
+                        else if ((scanSel & 3) != 0)
                         {
                             m_handlingSelect = ScannerSelect.Duplex;
                         }
