@@ -143,6 +143,8 @@ namespace Valrozo.CYREZA.Print {
 		/// clones replace them.
 		/// </summary>
 		public void PerformPageSettingsDialog() {
+			if(this.m_pageSettings == null || this.m_printerSettings == null) InitPageSettings();
+			if(this.m_pageSettings == null || this.m_printerSettings == null) return;
 			PageSetupDialog psDlg = null;
 			try {
 				psDlg = new PageSetupDialog();
