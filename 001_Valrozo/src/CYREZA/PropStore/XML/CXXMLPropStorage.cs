@@ -155,7 +155,7 @@ namespace Valrozo.CYREZA.PropStore.XML {
 				DateTime dt = (DateTime)newVal;
 				sNewVal = XmlConvert.ToString(dt, XmlDateTimeSerializationMode.Local);
 			}
-			else {
+			else if(newVal != null) {
 				sNewVal=TypeDescriptor.GetConverter(newVal).ConvertToString(null, defCulture, newVal);
 			}
 			coreSetProperty(compNames, propName, sNewVal);
