@@ -697,7 +697,7 @@ namespace Valrozo.CYREZA.Utils
         {
           // Only exact opaque black (255,0,0,0) matches; near-black or semi-transparent black is
           // left unchanged.
-          if (anImageCopy.GetPixel(i, j).Equals(Color.Black))
+          if (anImageCopy.GetPixel(i, j).ToArgb() == Color.Black.ToArgb())
           {
             anImageCopy.SetPixel(i, j, aColor);
           }
