@@ -121,9 +121,9 @@ namespace Valrozo.CYREZA.Utils
             throw new ArgumentNullException("No Uri specified");
          }
          UriBuilder uriBuilder = new UriBuilder(anUri);
-         // UriBuilder.Query includes its leading '?', which ParseQueryString ignores; the setter
+         // UriBuilder.Query includes its leading '?', which is dropped before encoding; the setter
          // adds a new '?' in front of the result.
-         uriBuilder.Query = BaseGetEncodedString(uriBuilder.Query);
+         uriBuilder.Query = BaseGetEncodedString(uriBuilder.Query.StartsWith("?") ? uriBuilder.Query.Substring(1) : uriBuilder.Query);
          return uriBuilder.Uri;
       }
       //---------------------------------
@@ -150,6 +150,11 @@ namespace Valrozo.CYREZA.Utils
             else {
                StringBuilder valSb = new StringBuilder();
                foreach (string key in queryPars) {
+                  if (key == null) {
+                     valSb.Append(BaseGetEncodedSimpleString(queryPars[key]));
+                     valSb.Append('&');
+                     continue;
+                  }
                   string keyVal = BaseGetEncodedSimpleString(key);
                   string parVal = BaseGetEncodedSimpleString(queryPars[key]);
                   valSb.Append(keyVal);
