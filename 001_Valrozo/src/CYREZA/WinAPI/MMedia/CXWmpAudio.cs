@@ -81,7 +81,7 @@ namespace Valrozo.CYREZA.WinAPI.MMedia {
 			// Position events are held back while the base timer runs or while the base blocks
 			// them, so the base's own position updates are not reported twice.
 			if (!PreventWmpPosChangeEvent && !TimerIsRunning) {
-				FirePositionChangedEvent((int) newPosition);
+				FirePositionChangedEvent((int) (newPosition * 1000));
 			}
 		}
 	
