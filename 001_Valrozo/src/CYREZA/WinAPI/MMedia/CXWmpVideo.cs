@@ -144,15 +144,15 @@ namespace Valrozo.CYREZA.WinAPI.MMedia
             // Does nothing when no player is attached, so it can be called repeatedly.
             if (m_player != null)
             {
+                // The filter is removed from the application first. Otherwise it would keep
+                // inspecting every message against controls that are being torn down.
+                if (m_ignMsgFilter != null)
+                {
+                    Application.RemoveMessageFilter(m_ignMsgFilter);
+                    m_ignMsgFilter.Clear();
+                }
                 if (m_displayControl != null)
                 {
-                    // The filter is removed from the application first. Otherwise it would keep
-                    // inspecting every message against controls that are being torn down.
-                    if (m_ignMsgFilter != null)
-                    {
-                        Application.RemoveMessageFilter(m_ignMsgFilter);
-                        m_ignMsgFilter.Clear();
-                    }
                     // Takes the ActiveX control out of the host before it is closed and released.
                     m_displayControl.Controls.Remove(m_player);
                 }
@@ -167,6 +167,7 @@ namespace Valrozo.CYREZA.WinAPI.MMedia
 
                     // Close media
                     m_player.close();
+                    m_player.Dispose();
                 }
                 catch (Exception ex)
                 {
