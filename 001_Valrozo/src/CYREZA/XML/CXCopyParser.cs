@@ -167,7 +167,7 @@ namespace Valrozo.CYREZA.XML {
                 case XmlNodeType.Attribute:
 
                     //STN attributes (xmlns:stn=namespace/stn/xxx/... don't belong to the source - strip them)
-                    if ((m_reader.Prefix != "xmlns") || (!m_reader.Value.StartsWith (m_stripNamespace))) {
+                    if ((m_reader.Prefix != "xmlns") || (m_stripNamespace == null) || (!m_reader.Value.StartsWith (m_stripNamespace))) {
 
                         if (((!string.IsNullOrEmpty (m_stopOnNamespace)) && (m_stopOnNamespace == m_reader.NamespaceURI))) {
                             //check whether to stop
@@ -215,7 +215,7 @@ namespace Valrozo.CYREZA.XML {
                     }
                     break;
                 case XmlNodeType.XmlDeclaration:
-                    if ((m_writer != null) && (m_writer.Settings.OmitXmlDeclaration)) {
+                    if ((m_writer != null) && (m_writer.Settings != null) && (m_writer.Settings.OmitXmlDeclaration)) {
                         m_writer.WriteProcessingInstruction ("xml", "version=\"1.0\" encoding=\"utf-8\"");
                     }
                     break;
@@ -231,7 +231,8 @@ namespace Valrozo.CYREZA.XML {
                         if (m_reader.HasAttributes) {
                             xPubURL = m_reader.GetAttribute ("PUBLIC");
                             xSysURL = m_reader.GetAttribute ("SYSTEM");
-                        } else if (!string.IsNullOrEmpty (m_reader.Name)) {
+                        }
+                        if (!string.IsNullOrEmpty (m_reader.Name)) {
                             xSubset = m_reader.Value;
                         }
                         m_writer.WriteDocType (m_reader.Name, xPubURL, xSysURL, xSubset);
