@@ -58,7 +58,7 @@ namespace Valrozo.CYREZA.XML
       private void L_Init(string aSourcePath, string aValidationNamespace)
       {
          m_sourcePath = aSourcePath;
-         FileStream fs = new FileStream(m_sourcePath, FileMode.Open);
+         FileStream fs = new FileStream(m_sourcePath, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
          L_Init(fs, aValidationNamespace);
       }
       //--------------------------------------------
