@@ -456,8 +456,8 @@ namespace Valrozo.CYREZA.XML.Filter {
             xpExpressions [index] = GenerateXPExpr (parts [index], caseSens);
           }
 
-          // Literal braces in the template text must be written as \{ and \}; they then reach
-          // string.Format unescaped, which would treat them as format items.
+          // Literal braces in the template text must be written as \{ and \}; they are doubled in
+          // the template so string.Format emits them as plain braces.
           xPath = string.Format (template, xpExpressions);
         }
       }
@@ -553,6 +553,8 @@ namespace Valrozo.CYREZA.XML.Filter {
                 strBld.Append (ch);
               } else {
                 templ.Append (ch);
+                if (ch == '{' || ch == '}')
+                  templ.Append (ch);
               }
             }
             break;
