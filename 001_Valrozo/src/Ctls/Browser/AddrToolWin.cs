@@ -113,8 +113,8 @@ namespace Valrozo.Ctls.Browser {
       // set default mode
       m_addrToolCtl.CurrentMode = AddrToolControl.Mode.Favorites;
       
-      // The panel follows theme changes for as long as it exists. These handlers are never removed
-      // here.
+      // The panel follows theme changes for as long as it exists. These handlers are removed in
+      // Dispose.
       CXUITheme.SInst.StandardAppFontChanged += new EventHandler( OnStandardAppFontChanged_Theme);
       CXUITheme.SInst.ColorsChangedEvent += new EventHandler( OnColorsChangedEvent_Theme);
       CXUITheme.SInst.ToolStripStyleChanged += new EventHandler( OnToolStripStyleChanged_Theme);
@@ -218,6 +218,15 @@ namespace Valrozo.Ctls.Browser {
 
     protected override void OnOpened( EventArgs e) {
       base.OnOpened (e);
+    }
+
+    protected override void Dispose( bool disposing) {
+      if ( disposing) {
+        CXUITheme.SInst.StandardAppFontChanged -= new EventHandler( OnStandardAppFontChanged_Theme);
+        CXUITheme.SInst.ColorsChangedEvent -= new EventHandler( OnColorsChangedEvent_Theme);
+        CXUITheme.SInst.ToolStripStyleChanged -= new EventHandler( OnToolStripStyleChanged_Theme);
+      }
+      base.Dispose( disposing);
     }
 
     protected override void OnClosing( ToolStripDropDownClosingEventArgs e) {
