@@ -378,9 +378,11 @@ namespace Valrozo.Ctls.DesPage.Edit.XML {
 			set {
 				if (this.m_showRootFlag != value) {
 					if (value) {
+						m_rowsCache.Insert(0, this.m_rootNode);
+						this.fireTableRowsInserted(0, 0);
 					} else {
-						// Hiding the root drops cache row 0; showing it again does not insert the
-						// row back until the cache is rebuilt.
+						// Hiding the root drops cache row 0; showing it again inserts the root row
+						// back at 0.
 						m_rowsCache.RemoveAt(0);
 						this.fireTableRowsDeleted(0, 0);
 					}
