@@ -41,6 +41,7 @@ namespace Valrozo.Ctls.DesPage
         {
             if (disposing)
             {
+                CXUITheme.SInst.IconStyleChangedEvent -= new EventHandler(this.OnIconStyleChanged_Theme);
                 if (components != null)
                 {
                     components.Dispose();
