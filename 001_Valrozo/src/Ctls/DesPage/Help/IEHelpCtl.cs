@@ -147,8 +147,7 @@ namespace Valrozo.Ctls.DesPage.Help
             this.ResumeLayout(false);
             this.PerformLayout();
 
-            // Static event subscription; it is never removed in l_close, so the theme keeps a
-            // reference to this page.
+            // Static event subscription; it is removed again in l_close.
             CXUITheme.SInst.StandardAppFontChanged += UITheme_StandardAppFontChanged;
         }
         private void SetMenuFont()
@@ -338,6 +337,7 @@ namespace Valrozo.Ctls.DesPage.Help
             m_wbrMain.DocumentTitleChanged -= OnDocumentTitleChanged_wbrMain;
             m_wbrMain.StatusTextChanged -= OnStatusTextChanged_wbrMain;
             m_wbrMain.Navigating -= OnNavigating_wbrMain;
+            CXUITheme.SInst.StandardAppFontChanged -= UITheme_StandardAppFontChanged;
 
             // On close im Basisfenster
             base.l_close();
