@@ -294,7 +294,7 @@ namespace Valrozo.Ctls.DesPage
           this.Size = m_activeTool.Size;
           // Makes the empty tool as tall as the collection, so switching back to it later keeps
           // the panel height.
-          EmptyTool.Height = this.Height; // empty tool height hack
+          m_emptyTool.Height = this.Height; // empty tool height hack
           // we notify our ActiveToolChangedEvent listeners that indeed the active Tool has changed.
           OnActiveToolChangedEvent();
         }
@@ -339,7 +339,7 @@ namespace Valrozo.Ctls.DesPage
     /// </summary>
     private void OnSizeChanged_GenTool(object sender, EventArgs e)
     {
-      if (sender == this.ActiveTool)
+      if (sender == m_activeTool)
         this.Size = m_activeTool.Size;
     }
 
