@@ -83,10 +83,13 @@ namespace Valrozo.Ctls.DesPage.VarText.Comp
         /// </summary>
         protected override VarTextControl L_CloneDef()
         {
-            // The clone is created as a VarTextTextBox, not as a combo box, and only the control
-            // definition is copied.
-            VarTextTextBox l_ctl = new VarTextTextBox( ID, this.BuildByInstrType );
+            // The clone is created as a combo box; the control definition and the item list are copied.
+            VarTextComboBox l_ctl = new VarTextComboBox( ID, this.BuildByInstrType );
             this.CloneControlDef( l_ctl );
+            foreach( VarTextListItem l_item in m_cbxItems )
+            {
+                l_ctl.AddItem( l_item.Value, l_item.UIValue );
+            }
             return l_ctl;
         }
 
