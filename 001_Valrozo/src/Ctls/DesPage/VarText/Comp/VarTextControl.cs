@@ -394,9 +394,9 @@ namespace Valrozo.Ctls.DesPage.VarText.Comp {
                     if (vOffset > 0) {
                         labelY += vOffset;
                     } else {
-                        // When the label is taller, the control moves up by the negative offset
-                        // and the row takes the label height.
-                        setY += vOffset;
+                        // When the label is taller, the control moves down by the size of the
+                        // negative offset and the row takes the label height.
+                        setY -= vOffset;
                         overAllHeight = aLabel.Height;
                     }
                     aLabel.Location = new Point(x, labelY);
