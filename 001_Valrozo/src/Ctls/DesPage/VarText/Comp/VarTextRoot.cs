@@ -144,7 +144,11 @@ namespace Valrozo.Ctls.DesPage.VarText.Comp {
         doRearrange = true;
       }
       if(doRearrange || forceAdjust) {
-        AdjustPanelAndContent();
+        if(m_panel == null) {
+          BuildPanel();
+        } else {
+          AdjustPanelAndContent();
+        }
       }
     }
 
