@@ -177,7 +177,7 @@ namespace Valrozo.Ctls.DesPage.VarText.PI
                         CXXPContainsInstr.WriteExpression(anXmlWriter, strCaseSens, strValueExpr, strRestEnd);
                     } else {
                         // * something
-                        CXXPEndsWithInstr.WriteExpression(anXmlWriter, strCaseSens, strValueExpr, strRestBegin);
+                        CXXPEndsWithInstr.WriteExpression(anXmlWriter, strCaseSens, strValueExpr, strStripEnd);
                     }
                 } else {
                     // something * or something
