@@ -106,7 +106,7 @@ namespace Valrozo.Ctls.DesPage.VarText.PI
                         String strMessage = CXResMan.RM.GetString("msgProcInstrVarRefIDChkErr");
                         // If the ID has no control, refVarTextCtrl is null and this line is
                         // reached with it.
-                        strMessage = String.Format(strMessage, STN_INSTR_TYPENAME, "checkbox", refVarTextCtrl.BuildByInstrType );                        
+                        strMessage = String.Format(strMessage, STN_INSTR_TYPENAME, "checkbox", refVarTextCtrl != null ? (object)refVarTextCtrl.BuildByInstrType : null );                        
                         this.ThrowAttValExc(ATT_ID_NAME, this.ID, strMessage);
                     }
                 }
