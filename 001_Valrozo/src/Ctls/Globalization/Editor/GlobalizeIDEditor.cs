@@ -59,11 +59,15 @@ namespace Valrozo.Ctls.Globalization.Editor
             Model.Project aCurrProj = Valrozo.Main.ProjHandler.Inst.CurrentProject;
             aCurrProj.MementoHolder.StartRecording(this); 
             // If the base throws, for example because the ID already exists, StopRecording is
-            // never reached.
-            bool flag = base.StopEditing();
+            // still reached.
+            bool flag = false;
+            try {
+                flag = base.StopEditing();
+            } finally {
 			string strDesc = Valrozo.CYREZA.CXResMan.RM.GetString("msgDPGlobEditDictIDCha");
 			strDesc = string.Format(strDesc, this.OldCellValue, this.EditingControl.Text);
 			aCurrProj.MementoHolder.StopRecording(this, strDesc ); 
+            }
             return flag;
         }
 
