@@ -305,6 +305,7 @@ namespace Valrozo.Ctls.Globalization.Editor {
       DictEntry aDEntry;
       int aDestIntex;
       GlobalizeTableRow aRow;
+      if (m_baseDictionary == null) return;
       if (aSortOrder == CXTableColumn.SortOrder.Asc) {
         aRowIndex = 0;
         for (; aRowIndex < m_baseDictionary.L_Components.Count; aRowIndex++) {
