@@ -147,9 +147,8 @@ namespace Valrozo.Ctls.Globalization.Editor
 				theNewDEntry.Value = aValue;
 			}
 			string theMsgUndo = CXResMan.RM.GetString("msgDPGlobEditNewDEntry");
-			// This line dereferences theNewDEntry even though the null check above allows it to be
-			// null.
-			theMsgUndo        = string.Format(theMsgUndo, aGlobTableModel.TranslDictionary.CultureName, theNewDEntry.ID, theNewDEntry.Value);
+			// The message uses the base ID and the given value, which the new entry takes.
+			theMsgUndo        = string.Format(theMsgUndo, aGlobTableModel.TranslDictionary.CultureName, m_baseEntry.ID, aValue);
 
 			m_baseEntry.getProject().MementoHolder.StopRecording(this, theMsgUndo);
 		}
