@@ -16,6 +16,8 @@ namespace Valrozo.Ctls.ImageDevice.Memento {
 
     private CmdType m_cmdType;
 
+    private int m_count = 1;
+
     public SimpleEdit(Valrozo.Ctls.TWin.ImageDevice anImgDevice, CmdType aCmdType) : base(anImgDevice) {
 
       m_cmdType           = aCmdType;
@@ -59,10 +61,15 @@ namespace Valrozo.Ctls.ImageDevice.Memento {
 
     public override void SetOldStateFrom(ICXMemento aMemento) {
 
+      SimpleEdit typedEditItem = aMemento as SimpleEdit;
+      if (typedEditItem != null && typedEditItem != this && typedEditItem.m_cmdType == m_cmdType) {
+        m_count += typedEditItem.m_count;
+      }
     }
     
     public override object Undo() {
 
+      for (int i = 0; i < m_count; i++)
       switch (m_cmdType) {
 
         // A rotation is undone by turning the other way, while a flip is its own inverse. Other
@@ -86,7 +93,9 @@ namespace Valrozo.Ctls.ImageDevice.Memento {
 
     public override object Redo() {
       // Redo repeats the recorded command as it was.
-      ImgDevice.Perform(m_cmdType);
+      for (int i = 0; i < m_count; i++) {
+        ImgDevice.Perform(m_cmdType);
+      }
       return null;
     }
   }
