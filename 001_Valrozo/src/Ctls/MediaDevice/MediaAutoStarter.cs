@@ -224,7 +224,7 @@ namespace Valrozo.Ctls.MediaDevice
         {
             // Checking Enabled drops an Elapsed event that was already queued when Abort or
             // L_Dispose stopped the timer.
-            if (m_timer.Enabled)
+            if (m_timer != null && m_timer.Enabled)
             {
                 StartMedia();
                 // The timer is stopped after the start, so the media starts only once per
