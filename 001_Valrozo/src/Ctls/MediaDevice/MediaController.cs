@@ -113,7 +113,8 @@ namespace Valrozo.Ctls.MediaDevice
       propNames.Add(m_name);
       
       // These assign the assignments directly, not through the format properties, so
-      // m_completeFormats is not cleared here.
+      // m_completeFormats is cleared here.
+      m_completeFormats = null;
       m_mciAudioAsgm.SupportedFileTypes = propStore.getPropertyValue(propNames, "MciAudioFmts", STN_MCIAUDIO_FILETYPES);
       m_wmpAudioAsgm.SupportedFileTypes = propStore.getPropertyValue(propNames, "WmpAudioFmts", STN_WMPAUDIO_FILETYPES);
       m_mciVideoAsgm.SupportedFileTypes = propStore.getPropertyValue(propNames, "MciVideoFmts", STN_MCIVIDEO_FILETYPES);
