@@ -353,6 +353,7 @@ namespace Valrozo.Ctls.Structure {
               nodes.Add(tn);
             } else {
               TreeNode tnNew = GetNewNode(c);
+              if (tnNew == null) continue;
               aTn.Nodes.Insert(nodeIdx, tnNew);
               hasChanged = true;
               AddAllSubNodes(tnNew, c);
