@@ -1075,8 +1075,8 @@ namespace Valrozo.Ctls.TWin
                     try
                     {
                         Uri auri = CXIOUtils.GetUriFromFullLink(aLink);
-                        isExtAddr = true;
-                        Uri tuUri = CheckUriForInternalUse(auri);
+                        isExtAddr = (auri != null);
+                        Uri tuUri = isExtAddr ? CheckUriForInternalUse(auri) : null;
                         if (tuUri != null)
                         {
                             ShowDevice();
