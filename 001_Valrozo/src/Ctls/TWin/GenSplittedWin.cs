@@ -474,7 +474,7 @@ namespace Valrozo.Ctls.TWin
             {
                 // When a pane loses its last tile window, the other pane becomes active so the
                 // commands point to a pane that may still hold windows.
-                if (m_mtwTopLeft == m_mtwActiveMTW)
+                if (m_mtwTopLeft == mtw)
                 {
                     SetActiveMTW(m_mtwBottomRight);
                 }
