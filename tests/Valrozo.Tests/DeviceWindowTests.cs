@@ -171,12 +171,12 @@ namespace Valrozo.Tests
             }
             System.Drawing.Bitmap shot = Load();
             // the screen is no mirror image of itself, so unflipped pixels fail the checks below
-            Assert.False(Same(shot, Turned(shot, System.Drawing.RotateFlipType.Rotate180FlipX)));
-            // HorFlip mirrors top and bottom, VerFlip left and right; the second is undone, then redone
+            Assert.False(Same(shot, Turned(shot, System.Drawing.RotateFlipType.RotateNoneFlipX)));
+            // HorFlip mirrors left and right, VerFlip top and bottom; the second is undone, then redone
             Run(() => imd.Perform(Ctls.ImageDevice.Cmd.CmdType.HorFlip));
             Run(() => imd.Perform(Ctls.ImageDevice.Cmd.CmdType.VerFlip));
             Run(() => imd.MementoHolder.goBackward());
-            Assert.True(Ui(() => Same(Turned(shot, System.Drawing.RotateFlipType.Rotate180FlipX), (System.Drawing.Bitmap)imd.CurrentImage)));
+            Assert.True(Ui(() => Same(Turned(shot, System.Drawing.RotateFlipType.RotateNoneFlipX), (System.Drawing.Bitmap)imd.CurrentImage)));
             Run(() => imd.MementoHolder.goForward());
             // both flips are in the saved file (Replace reloads it, which ends the undo history)
             Assert.Empty(Run(() => imd.GeneralSaveController.Perform(Ctls.ImageDevice.Cmd.SaveType.Replace)));

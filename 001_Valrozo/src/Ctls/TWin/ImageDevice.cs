@@ -846,13 +846,13 @@ namespace Valrozo.Ctls.TWin
                         break;
 
                     case CmdType.HorFlip:
-                        m_ppnImage.RotateFlip(RotateFlipType.Rotate180FlipX);
+                        m_ppnImage.RotateFlip(RotateFlipType.RotateNoneFlipX);
                         m_imgDirty.DoFlipHorizontal();
                         m_mementoHolder.Add(new Memento.SimpleEdit(this, aCmdType));
                         break;
 
                     case CmdType.VerFlip:
-                        m_ppnImage.RotateFlip(RotateFlipType.RotateNoneFlipX);
+                        m_ppnImage.RotateFlip(RotateFlipType.RotateNoneFlipY);
                         m_imgDirty.DoFlipVertical();
                         m_mementoHolder.Add(new Memento.SimpleEdit(this, aCmdType));
                         break;
