@@ -931,10 +931,11 @@ namespace Valrozo.Ctls.TWin {
       }
 
       // When the current player cannot record, it is replaced by an MCI recorder; the old player
-      // is not unregistered or disposed here.
+      // is unregistered and disposed first.
       if (audioRec == null) {
         Form mainForm = FindForm();
         if (mainForm != null) {
+          DisconnectInnerPlayer();
           audioRec = m_mediaController.GetMciAudioRecorder(mainForm);
           SetMPlayer(audioRec);
         }
