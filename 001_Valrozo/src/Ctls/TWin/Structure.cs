@@ -181,12 +181,12 @@ namespace Valrozo.Ctls.TWin
 
 		public CmdToggleTBVisible getCmdTBVisible()
 		{
-			// Each call makes a new command and reports it as checked, whatever the current
-			// visibility of the toolbar.
+			// Each call makes a new command and reports it as checked when the toolbar
+			// is currently visible.
 			m_cmdTBVisible = new CmdToggleTBVisible(this);
 			m_cmdTBVisible .Name    = "cmdTBStruct";
 			m_cmdTBVisible .Text    = this .Text;
-			m_cmdTBVisible .Checked = true;
+			m_cmdTBVisible .Checked = m_ltsMainToolbar .VisibleState;
 			return m_cmdTBVisible;
 		}
 		#endregion
