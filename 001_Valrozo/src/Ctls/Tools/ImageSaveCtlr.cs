@@ -305,6 +305,7 @@ namespace Valrozo.Ctls.Tools
             try
             {
                 CoreSave(anImage, aFullPath, memoryStream);
+                memoryStream.Position = 0;
                 newImage = Image.FromStream(memoryStream, true);
             }
             catch (CXStnException)
