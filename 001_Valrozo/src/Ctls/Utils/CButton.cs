@@ -53,9 +53,9 @@ namespace Valrozo.Ctls.Utils
 		protected override void OnMouseUp(MouseEventArgs mea)
 		{
 			base.OnMouseUp(mea);
-			// A release inside the button fires the click here unless OnClick already ran during
+			// A left-button release inside the button fires the click here unless OnClick already ran during
 			// this press.
-			if (!m_actionByClick && this.ClientRectangle.Contains(mea.X, mea.Y)) {
+			if (mea.Button == MouseButtons.Left && !m_actionByClick && this.ClientRectangle.Contains(mea.X, mea.Y)) {
 				PerformClick();
 				m_actionByMouseUp = true;
 				if (!this.Focused) this.Focus();
