@@ -482,7 +482,17 @@ namespace Valrozo.Dialog
 			// never for the first root node.
 			if( m_lbxFiles.Items.Count==0 && m_FolderCtl.SelectedNode!=m_FolderCtl.Nodes[0] )
 			{
-				bool lTMP_DeleteOk = (Directory.GetDirectories(m_FolderCtl.SelectedFolder).Length==0);
+				bool lTMP_DeleteOk = false;
+				
+				try
+				{
+					lTMP_DeleteOk = (Directory.GetDirectories(m_FolderCtl.SelectedFolder).Length==0);
+				}
+				
+				catch(Exception me)
+				{
+					CXWAUtil.L_Ignore(me);
+				}
 				
 				m_FolderCtl.LabelEdit = lTMP_DeleteOk;
 				m_FolderCtl.CmdRenameEnabled = lTMP_DeleteOk;
