@@ -935,9 +935,10 @@ namespace Valrozo.Dialog.Preferences
 			
 			if (m_nudGenTabStylePercActive.Value == (decimal) -1)
 			{
+				bool wasHandling = m_percChangeWithEventHandling;
 				m_percChangeWithEventHandling = false;
 				m_nudGenTabStylePercActive.Value =  (decimal) StnActiveVisualStylePerc;
-				m_percChangeWithEventHandling = true;
+				m_percChangeWithEventHandling = wasHandling;
 			}
 			
 			PrefStyleUtil.SyncCtlForeColor(m_nudGenTabStylePercActive, m_genTabStyleActivePerc, true);
@@ -953,9 +954,10 @@ namespace Valrozo.Dialog.Preferences
 			
 			if (m_nudGenTabStylePercInactive.Value == (decimal) -1)
 			{
+				bool wasHandling = m_percChangeWithEventHandling;
 				m_percChangeWithEventHandling = false;
 				m_nudGenTabStylePercInactive.Value =  (decimal) StnInactiveVisualStylePerc;
-				m_percChangeWithEventHandling = true;
+				m_percChangeWithEventHandling = wasHandling;
 			}
 			
 			PrefStyleUtil.SyncCtlForeColor(m_nudGenTabStylePercInactive, m_genTabStyleInactivePerc, true);
