@@ -353,6 +353,9 @@ namespace Valrozo.Dialog.Preferences {
       
       if(ctl!=null) {
         ctl.ForeColor = Color.Empty;
+        if(ctl == m_txbStnFolder && string.IsNullOrEmpty(m_coreValStnFolder)) {
+          ctl.Text = "";
+        }
       }
     }
     private void Nud_OnLeave(object sender, EventArgs e) {
@@ -369,6 +372,11 @@ namespace Valrozo.Dialog.Preferences {
       TextBox txbCtl = sender as TextBox;
       
       if(txbCtl!=null) {     
+        if(string.IsNullOrEmpty(txbCtl.Text)) {
+          m_valChangeWithEventHandling = false;
+          txbCtl.Text = "clipboard";
+          m_valChangeWithEventHandling = true;
+        }
         SyncTbxForeColor(txbCtl, false);
         
         // sanity test
@@ -417,9 +425,9 @@ namespace Valrozo.Dialog.Preferences {
           m_coreValStnFolder = txbCtl.Text;
         }
         
-        // An emptied box shows the placeholder text; the flag stops that text from becoming the
-        // chosen folder, which stays empty.
-        if(string.IsNullOrEmpty(txbCtl.Text)) {
+        // An emptied box without focus shows the placeholder text; the flag stops that text from
+        // becoming the chosen folder, which stays empty.
+        if(string.IsNullOrEmpty(txbCtl.Text) && !txbCtl.Focused) {
           m_valChangeWithEventHandling = false;
           txbCtl.Text = "clipboard";
           m_valChangeWithEventHandling = true;
