@@ -794,10 +794,11 @@ namespace Valrozo.Dialog
                 this.SaveTextItems( true );
                 bool wasFullUnsuccesfullSearch = this.m_isFirstSearch;
 
-                // The selection is replaced only if it holds exactly the search text, compared
-                // with ==, which is ordinal and case-sensitive. If the user moved the selection
-                // elsewhere, Replace acts as Find Next.
-                if ( this.m_cRichTextCtl.SelectedText == this.m_cbxSearchFor.Text )
+                // The selection is replaced only if it holds the search text, compared with case
+                // only when match case is on. If the user moved the selection elsewhere, Replace
+                // acts as Find Next.
+                if ( String.Equals( this.m_cRichTextCtl.SelectedText, this.m_cbxSearchFor.Text,
+                        this.m_chkxMatchCase.Checked ? StringComparison.Ordinal : StringComparison.CurrentCultureIgnoreCase ) )
                 {
                     this.DoReplace();
                     // After a replacement, a failed follow-up search must not report "item not
@@ -852,9 +853,12 @@ namespace Valrozo.Dialog
                 int aNoOfOccurance = 0;
                 // Each find selects the match and DoReplace overwrites it. After that the caret
                 // sits after the inserted text, so forward searching carries on after it.
-                while ( this.DoNextFind() >= 0 )
+                int aFound;
+                while ( ( aFound = this.DoNextFind() ) >= 0 )
                 {
                     this.DoReplace();
+                    // Backward searching continues before the inserted text.
+                    if ( !this.IsSearchDirForward ) { this.m_cRichTextCtl.SelectionStart = aFound; }
                     aNoOfOccurance++;
                 }
                 ProjHandler.Inst.CurrentProject.MementoHolder.StopRecording( this );
