@@ -106,13 +106,13 @@ namespace Valrozo.IO
                 {
                 
                     // check if project path is OK
-                    bool projPathIsOK = true;
+                    bool projPathIsOK = false;
                     try
                     {
                         // The project path is only offered as an alternative if the same check
-                        // throws for it too; if it passes, it is left out of the list.
+                        // passes for it; if it throws, it is left out of the list.
                         CXIOUtils.IsPathStartingWithSysPaths( projStnTargetPath, anAllowedSpecialFolderList);
-                        projPathIsOK = false;
+                        projPathIsOK = true;
                     }
                     catch (Exception subEx)
                     {
