@@ -442,6 +442,7 @@ namespace Valrozo.Main
          winViewGrp.ForToolbar = false;
          winViewGrp.Text = CXResMan.RM.GetString("tWinStructTitle");
          winViewGrp.add( this.twnStruct.GetCmdGroup() );
+         winCmdGrp.add( winViewGrp );
 
          winViewGrp = new CXCommandGroup("WinPropGrp", true, false);
          winViewGrp.MenuCheckMarginChangeable = true;            
