@@ -279,7 +279,10 @@ namespace Valrozo.Model
 				cc .Add(comp);
 			// The candidate list is built as a copy and checked before the real children are
 			// synchronized, so a failed check changes nothing.
-			cc .Insert(anInsertIndex, aComp);
+			if (anInsertIndex == -1)
+				cc .Add(aComp);
+			else
+				cc .Insert(anInsertIndex, aComp);
 			aTargetComponent .VerifySubComponents(cc);	// may throw exception!
 			Project pr = aTargetComponent .getProject();
 			if (pr != null)
