@@ -262,8 +262,12 @@ namespace Valrozo.Model
       if (m_dispNameComp != null)
       {
         string dispNameVal = m_dispNameComp.getXmlValue();
-        XMLElementSpec elemSpec = m_dispNameComp.TypeDict.ElementSpec;
-        string translAltDispValue = elemSpec.ConvertSchemaValueStringToUIString(dispNameVal);
+        string translAltDispValue = dispNameVal;
+        if (m_dispNameComp.TypeDict != null)
+        {
+          XMLElementSpec elemSpec = m_dispNameComp.TypeDict.ElementSpec;
+          translAltDispValue = elemSpec.ConvertSchemaValueStringToUIString(dispNameVal);
+        }
         if (!string.IsNullOrEmpty(translAltDispValue))
           newDisplayName = translAltDispValue;
       }
