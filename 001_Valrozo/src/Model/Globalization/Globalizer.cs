@@ -357,6 +357,8 @@ namespace Valrozo.Model.Globalization {
     }
 
     internal void NewPathForDictFile(GlobDictFile aDictFile, string aNewPath, string anOldPath) {
+      m_baseDictCache = null;
+      m_translDictCache = null;
       if (m_doContinuousRefresh) {
         // The old path is handled first, so a move within the chain still ends with the file added
         // back.
@@ -464,6 +466,7 @@ namespace Valrozo.Model.Globalization {
     }
 
     private void OnComponentAdded_L_Components(object sender, CompCollChangedEventArgs e) {
+      m_baseDictCache = null;
       m_translDictCacheValid = true;
       if (m_doContinuousRefresh) {
         GlobDictFile aDict = e.Component as GlobDictFile;
@@ -472,6 +475,7 @@ namespace Valrozo.Model.Globalization {
     }
     
     private void OnComponentRemoved_L_Components(object sender, CompCollChangedEventArgs e) {
+      m_baseDictCache = null;
       m_translDictCacheValid = true;
       if (m_doContinuousRefresh) {
         GlobDictFile aDict = e.Component as GlobDictFile;
