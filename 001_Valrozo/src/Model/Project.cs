@@ -236,6 +236,7 @@ namespace Valrozo.Model {
         internal static void IsAdmittedBackupDir(String aProjectPath, String aBackupPath, Project aProject) {
             String            errMsg                = null;
             Boolean           isAdmitted            = true;
+            Boolean           isOwnBUDir            = false;
 
             //---  the project's own backup directory needs no further checks  
             String            foreignBUPath         = System.IO.Path.Combine(aProjectPath, "backup");
@@ -243,6 +244,7 @@ namespace Valrozo.Model {
             // errMsg stays null, so no exception is thrown and the content check below is skipped.
             if (CXIOUtils.IsPathASubPathOf(aBackupPath, foreignBUPath, true)) {
                 isAdmitted = false;
+                isOwnBUDir = true;
             }
             //---  backup directory must not contain the project directory  -
             if (isAdmitted) {
@@ -303,7 +305,7 @@ namespace Valrozo.Model {
                 }
             }
             //---  if allowed, check content of foreign backup directory  ---
-            if (errMsg == null) {
+            if (errMsg == null && !isOwnBUDir) {
                 try {
                     DirectoryInfo backUpDir = new DirectoryInfo(aBackupPath);
                     // A non-empty target is accepted only if it holds exactly one file that yields
@@ -1093,10 +1095,10 @@ namespace Valrozo.Model {
         private int GetFileCounterExExtLength(String aFileNameWithoutExt) {
             int nameLength         = -1;
             int underscorePos      = aFileNameWithoutExt.LastIndexOf('_');
-            // This method does not check for a directory separator, unlike GetFileCounterExExt. It
-            // measures any trailing "_xyz", so for "Data_2" it returns 2 (the underscore plus the
-            // digit). That length is what GetNextFreeFileName strips off.
-            if (underscorePos > 0 && underscorePos < (aFileNameWithoutExt.Length - 1)) {
+            // Only a trailing counter accepted by GetFileCounterExExt is measured, so for "Data_2"
+            // it returns 2 (the underscore plus the digit). That length is what GetNextFreeFileName
+            // strips off.
+            if (underscorePos > 0 && GetFileCounterExExt(aFileNameWithoutExt) >= 0) {
                 nameLength         = aFileNameWithoutExt.Length - underscorePos;
             }
             return nameLength;
@@ -1202,6 +1204,12 @@ namespace Valrozo.Model {
                     AppConnector.Inst.EnsureDevStateAfterFileOperation(modalLinks);
 
                 } catch (Exception e) {
+                    try {
+                        GetFullProjectAccess();
+                        Directory.SetCurrentDirectory(Path);
+                    } catch (Exception exc) {
+                        CXWAUtil.L_Ignore(exc);
+                    }
                     // Every failure after the existence check, including a failed move, surfaces
                     // as SysException carrying only the original message.
                     throw new SysException(e.Message);
