@@ -110,8 +110,8 @@ namespace Valrozo.Model {
         #region internal properties
 
         internal virtual XMLSchema InnerSchema {
-            // Throws if no inner schema component is assigned; IsEditable reads this.
-            get { return m_innerSchemaComponent.DataSchema; }
+            // Null if no inner schema component is assigned; IsEditable reads this.
+            get { return m_innerSchemaComponent == null ? null : m_innerSchemaComponent.DataSchema; }
         }
 
         internal I_SchemaComponent InnerSchemaComponent {
