@@ -300,13 +300,13 @@ namespace Valrozo.Model.Schema
                             aChkdCompList.Add(aGenSComp);
                             //Since the complexTypes are global and can be referenced by any element, we have to check
                             //all elements referencing this complexType
-                            CheckStructInAllDependendComps(aSchemaParent, aGenSComp, SchemaCmpType.Element, aChkdCompList);
+                            aFoundStructSetComp = CheckStructInAllDependendComps(aSchemaParent, aGenSComp, SchemaCmpType.Element, aChkdCompList);
                         }
                     }
                     else if (aGenSComp.SchemaComponentType == SchemaCmpType.ElementGroup)
                     {
-                        // As above, the result is not assigned to aFoundStructSetComp.
-                        CheckStructInAllDependendComps(aSchemaParent, aGenSComp, SchemaCmpType.ElementGroup, aChkdCompList);
+                        // As above, the result is assigned to aFoundStructSetComp.
+                        aFoundStructSetComp = CheckStructInAllDependendComps(aSchemaParent, aGenSComp, SchemaCmpType.ElementGroup, aChkdCompList);
                     }
                 }
             }
@@ -524,22 +524,29 @@ namespace Valrozo.Model.Schema
         {
             Project aProject = getProject();
 
+            bool isRecording = false;
             if (aProject != null && aProject.MementoHolder.Enabled)
             {
                 aProject.MementoHolder.StartRecording(this);
+                isRecording = true;
             }
 
-            bool wasChanged = base.PropertyChanged(aMemberSpec, oldValue, newValue, aMemento);
-
-            // Dependent syncing runs only for an actual change with undo enabled, so replaying an
-            // undo with recording disabled does not rewrite references a second time.
-            if ((aProject != null && aProject.MementoHolder.Enabled) && wasChanged)
+            bool wasChanged = false;
+            try
             {
-                SyncDependantSchemaComps(aMemberSpec, oldValue, newValue);
-                this.SetUnAppliedChangesStateSComp();
-                // StopRecording is reached only when the change happened; when nothing changed the
-                // recording begun above is not stopped here.
-                aProject.MementoHolder.StopRecording(this);
+                wasChanged = base.PropertyChanged(aMemberSpec, oldValue, newValue, aMemento);
+
+                // Dependent syncing runs only for an actual change with undo enabled, so replaying an
+                // undo with recording disabled does not rewrite references a second time.
+                if ((aProject != null && aProject.MementoHolder.Enabled) && wasChanged)
+                {
+                    SyncDependantSchemaComps(aMemberSpec, oldValue, newValue);
+                    this.SetUnAppliedChangesStateSComp();
+                }
+            }
+            finally
+            {
+                if (isRecording) aProject.MementoHolder.StopRecording(this);
             }
 
             return wasChanged;
