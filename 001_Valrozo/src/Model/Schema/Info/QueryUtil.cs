@@ -1256,16 +1256,18 @@ namespace Valrozo.Model.Schema.Info
 
 
 		/// <summary>
-		/// Only attribute groups are examined. Refs are followed into their global definitions, and
-		/// named groups are searched through their attributeGroup children.
+		/// Attribute groups, complexTypes and extensions are examined. Refs are followed into their
+		/// global definitions, and the others are searched through their attributeGroup children.
 		/// </summary>
 		private static void AddAllDirectAttGroupRefs(System.Collections.Generic.List<GenSchemaCmp> aGrpRefList, GenSchemaCmp aSchemaComp, SchemaFile aSchemaFile, GenSchemaCmp anExceptComp)
 		{
 			if( aSchemaComp != anExceptComp )
 			{
-				if( aSchemaComp.SchemaComponentType == SchemaCmpType.AttributeGroup )
+				if( aSchemaComp.SchemaComponentType == SchemaCmpType.AttributeGroup ||
+					aSchemaComp.SchemaComponentType == SchemaCmpType.ComplexType ||
+					aSchemaComp.SchemaComponentType == SchemaCmpType.Extension )
 				{
-					string aref = aSchemaComp.getXmlAttributeValue("ref");
+					string aref = aSchemaComp.SchemaComponentType == SchemaCmpType.AttributeGroup ? aSchemaComp.getXmlAttributeValue("ref") : null;
 					if( !string.IsNullOrEmpty(aref) )
 					{
 						int idx = aref.IndexOf( ':' );
