@@ -143,6 +143,7 @@ namespace Valrozo.Model.Schema {
 			lAnnotComp	= GetAnnotCompEnsured();
 			if (lAnnotComp != null) {
 				lAppInfoComp		= GetAppInfoCompEnsured();				
+				if (lAppInfoComp == null) return null;
 				lRetComp			= Component.CreateComponent (aDict.Element, lAppInfoComp.TypeDict.Schema, lAppInfoComp);
 				
 				// If no valid position exists, the new component is returned without being
