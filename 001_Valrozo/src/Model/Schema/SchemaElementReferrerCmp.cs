@@ -56,14 +56,15 @@ namespace Valrozo.Model.Schema
             string aErrorMsg = null;
 
             string aType = getXmlAttributeValue("type");
+            string aRef = getXmlAttributeValue("ref");
 
             switch(SchemaComponentType)
             {
                 // An element without a "type" attribute needs an inline simple or complex type
                 // child.
                 case(SchemaCmpType.Element):
-                    aErrorMsg = TestForEmptyAtt("name", "msgErrSValNoNameForEl");
-                    if (aErrorMsg == null && string.IsNullOrEmpty(aType))
+                    if (string.IsNullOrEmpty(aRef)) aErrorMsg = TestForEmptyAtt("name", "msgErrSValNoNameForEl");
+                    if (aErrorMsg == null && string.IsNullOrEmpty(aType) && string.IsNullOrEmpty(aRef))
                     {
                         bool aTypeExists = false;
                         foreach (object aCmp in L_Components)
@@ -87,8 +88,8 @@ namespace Valrozo.Model.Schema
                 // An attribute without a "type" attribute may only use an inline simple type
                 // child, so a complex type child does not count.
                 case(SchemaCmpType.Attribute):
-                    aErrorMsg = TestForEmptyAtt("name", "msgErrSValNoNameForAtt");
-                    if (aErrorMsg == null && string.IsNullOrEmpty(aType))
+                    if (string.IsNullOrEmpty(aRef)) aErrorMsg = TestForEmptyAtt("name", "msgErrSValNoNameForAtt");
+                    if (aErrorMsg == null && string.IsNullOrEmpty(aType) && string.IsNullOrEmpty(aRef))
                     {
                         bool aTypeExists = false;
                         foreach (object aCmp in L_Components)
@@ -211,9 +212,9 @@ namespace Valrozo.Model.Schema
                                     //komplexe Schemaelemente zu This SElReferrer müssen gelöscht werden
                                     if (aName != null && aName.Length>0) setXmlAttributeValue("name", null);
                                     if (aType != null && aType.Length>0) setXmlAttributeValue("type", null);
-                                    // Only the first child is removed, on the assumption that it
-                                    // is the inline type definition.
-                                    if (this.L_Components.Count > 0) this.L_Components.RemoveAt(0);
+                                    // An inline type definition child is removed; an annotation stays.
+                                    int aTypeIdx = GetInlineTypeIndex();
+                                    if (aTypeIdx >= 0) this.L_Components.RemoveAt(aTypeIdx);
                                     
                                     isSyncMsgNeeded = true;
                                 }
@@ -234,10 +235,17 @@ namespace Valrozo.Model.Schema
                                     isSyncMsgNeeded = true;
                                 }
 
-                                // This removal is recorded only when a recording was started above
-                                // for clearing "ref".
-                                if (aMemberSpec.Name.Equals("type") && this.L_Components.Count > 0){
-                                    this.L_Components.RemoveAt(0);
+                                // An inline type child is removed within the same recording as the
+                                // other changes.
+                                int aTypeIdx = GetInlineTypeIndex();
+                                if (aMemberSpec.Name.Equals("type") && aTypeIdx >= 0){
+                                    if (!m_newRecordingStarted)
+                                    {
+                                        aMementoHolder.StartRecording(this);
+                                        m_isInComplexPropChaMode=true;
+                                        m_newRecordingStarted = true;
+                                    }
+                                    this.L_Components.RemoveAt(aTypeIdx);
                                     isSyncMsgNeeded = true;
                                 }
                             }
@@ -322,6 +330,18 @@ namespace Valrozo.Model.Schema
                 
                 return aName;
             }
+        }
+        //---------------------------------------------------------------------
+        private int GetInlineTypeIndex()
+        {
+            for (int i = 0; i < L_Components.Count; i++)
+            {
+                GenSchemaCmp aGenSchemaComponent = L_Components[i] as GenSchemaCmp;
+                if (aGenSchemaComponent != null
+                    && (aGenSchemaComponent.SchemaComponentType == SchemaCmpType.SimpleType
+                        || aGenSchemaComponent.SchemaComponentType == SchemaCmpType.ComplexType)) return i;
+            }
+            return -1;
         }
         //---------------------------------------------------------------------
         private void ShowSElPropsSyncMsg()
