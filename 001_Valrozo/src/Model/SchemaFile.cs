@@ -61,6 +61,8 @@ namespace Valrozo.Model {
 
         private bool m_hasUnAppliedChanges;
 
+        private bool m_sharesDataSchema;
+
         /// <summary>
         /// HasUnAppliedChangesChangedEvent is fired when the property HasUnAppliedChanges changed.
         /// </summary>
@@ -116,9 +118,9 @@ namespace Valrozo.Model {
                 L_Components.ComponentAddedEvent     -= this.OnCompAdded_CompColl;
                 L_Components.ComponentRemovedEvent -= this.OnCompRemoved_CompColl;
                 L_Components.CompCollReplacedEvent -= this.OnCompCollReplaced_CompColl;
-                // Dispose also releases the data schema, which a copy made by GetProjectUnitCopy
-                // shares with its source.
-                if (m_dataSchema != null) {
+                // Dispose also releases the data schema, unless this is a copy made by
+                // GetProjectUnitCopy, which shares it with its source.
+                if (m_dataSchema != null && ! m_sharesDataSchema) {
                     m_dataSchema.L_Dispose();
                     m_dataSchema = null;
                 }
@@ -236,9 +238,9 @@ namespace Valrozo.Model {
         /// </param>
         /// <returns>the created element</returns>
         private XmlElement CreateRootElement(XmlDocument anXDoc) {
-            // The root element uses the "xs" prefix but is created in the data namespace. The xs
+            // The root element uses the "xs" prefix and is created in the W3C namespace. The xs
             // prefix itself is declared further down with the W3C namespace.
-            XmlElement schemaElement = anXDoc.CreateElement("xs", "schema", STN_CXDATANAMESPACE);
+            XmlElement schemaElement = anXDoc.CreateElement("xs", "schema", "http://www.w3.org/2001/XMLSchema");
 
             XmlAttribute schemaAttrib = anXDoc.CreateAttribute("id");
             schemaAttrib.Value = SchemaFile.STN_CXSCHEMA_ID;
@@ -331,9 +333,10 @@ namespace Valrozo.Model {
 
         protected override ProjectUnit GetProjectUnitCopy(XmlNode anXmlNode) {
             SchemaFile sFileCopy = new SchemaFile(anXmlNode, XMLSchema, TypeDict, true);
-            // The copy shares the same XMLSchema instance rather than a clone, so disposing either
-            // object disposes the shared schema.
+            // The copy shares the same XMLSchema instance rather than a clone, so only the
+            // source disposes the shared schema.
             sFileCopy.m_dataSchema = this.m_dataSchema;
+            sFileCopy.m_sharesDataSchema = true;
             sFileCopy.m_hasUnAppliedChanges = this.m_hasUnAppliedChanges;
             return sFileCopy;
         }
