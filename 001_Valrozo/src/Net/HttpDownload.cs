@@ -236,9 +236,12 @@ namespace Valrozo.Net
 						}
 						// If you get to here - we are connected! Let's get all of the content length
 					theStateHolder.TotalBytesToReceive = theHttpWebResp.ContentLength;
+					if(theHttpWebResp.StatusCode == HttpStatusCode.PartialContent && theHttpWebResp.ContentLength >= 0)
+						theStateHolder.TotalBytesToReceive += theStateHolder.TotalBytesReceived;
 						// Open the stream to get data from
 					theStream = theHttpWebResp.GetResponseStream();
 					int count = 0;
+					bool readFailed = false;
 					byte[] downBuffer = new byte[m_blockSize];
 					do
 						{
@@ -266,6 +269,7 @@ namespace Valrozo.Net
 							// A failed read ends this connection. The outer loop then reconnects
 							// and resumes from TotalBytesReceived.
 							count = 0;
+							readFailed = true;
 							Thread.Sleep(m_attemptDelay);
 							break;
 							}
@@ -283,8 +287,9 @@ namespace Valrozo.Net
 							}
 						}
 					while(count > 0);
+					EnsureStreamClose(theStream, theHttpWebResp);
 					// Try while number of received bytes is less than content size
-					if(theStateHolder.TotalBytesReceived >= theStateHolder.TotalBytesToReceive)
+					if(!readFailed && theStateHolder.TotalBytesReceived >= theStateHolder.TotalBytesToReceive)
 						break;
 					}
 				CallDownloadCompleted(theStateHolder, null, false);
