@@ -45,6 +45,7 @@ namespace Valrozo.TextEdit.Base
         {
             m_textMode = aTextMode;
             m_selectionHolder = new SelectionHolder();
+            m_lastText = string.Empty;
             m_selChaByCXSetting = false;
             m_isEditorModification = true;
             m_isDragDropModification = false;
@@ -233,6 +234,7 @@ namespace Valrozo.TextEdit.Base
                     }
                     CXSetSelection(currSelStart, currSelLen, false);
                     VScrollBarPosition = scrollBarPos;
+                    m_lastText = InternalGetText();
                 }
                 finally
                 {                    
@@ -277,6 +279,7 @@ namespace Valrozo.TextEdit.Base
                 CXSetSelection(aSelStart, aSelLen, false);
                 m_selChaByCXSetting = true;
                 APISetText(aText);
+                m_lastText = InternalGetText();
                 m_selChaByCXSetting = false;
                 CXSetSelection(aSelStartAfter, aSelLenAfter, true);
             }
@@ -300,8 +303,8 @@ namespace Valrozo.TextEdit.Base
             }
         }        
         /// <summary>
-        /// The m_isInBeforeTextChange guard drops a nested call. This covers the Rtf fallback,
-        /// which assigns Text and so re-enters this method: that inner set is ignored.
+        /// The m_isInBeforeTextChange guard drops a nested call. The Rtf fallback assigns
+        /// base.Text directly, so it does not re-enter this method.
         /// </summary>
         private void InternalSetText(string aVal)
         {
@@ -321,7 +324,7 @@ namespace Valrozo.TextEdit.Base
                         catch (ArgumentException ex)
                         {
                             CXWAUtil.L_Ignore(ex);
-                            Text = aVal;
+                            base.Text = aVal;
                         }
                     }
                     else
@@ -729,6 +732,7 @@ namespace Valrozo.TextEdit.Base
             if (!sendEvents)
             {
                 eventMask = NativeMethods.SendMessage(this.Handle, EM_GETEVENTMASK, 0, System.IntPtr.Zero);
+                NativeMethods.SendMessage(this.Handle, NativeMethods.EM_SETEVENTMASK, 0, System.IntPtr.Zero);
             }
 
             return eventMask;
