@@ -297,7 +297,7 @@ namespace Valrozo.TextEdit.Text {
             string strSepsRest = strSepsFound.Substring (lastOpenPairStartPos + 1);
             int nextStrPairStartPos = GetLastOpenPairStart (strSepsRest);
             if (nextStrPairStartPos < 0) {
-              ret = strSepsRest[0];
+              ret = strSepsFound[lastOpenPairStartPos];
             }
             else {
               ret = ' ';
