@@ -189,7 +189,7 @@ namespace Valrozo.TypeLib.XML.Facet {
     public bool checkValueString (string aValueString) {
 
       if (getFacetType () == typeof (XmlSchemaPatternFacet)) {
-        Match regexMatch = Regex.Match (aValueString, oriFacet.Value);
+        Match regexMatch = Regex.Match (aValueString, @"\A(?:" + oriFacet.Value + @")\z");
         if (regexMatch.Success) 
           return regexMatch.Value.Equals (aValueString);
       }
@@ -280,7 +280,7 @@ namespace Valrozo.TypeLib.XML.Facet {
       // The cast throws OverflowException when the integer part is outside the int range.
       int intPart = (int)decimal.Truncate (aDec);
 
-      nrDigits = getIntDigits (intPart);
+      nrDigits = (intPart == 0) ? 0 : getIntDigits (intPart);
       nrDigits += getFractionDigits (aDec);
 
       return nrDigits;
