@@ -114,13 +114,13 @@ namespace Valrozo.TypeLib.XML.Format
       else
       {
         // Attribute is the default dictionary, so an Undef segment without errors (empty format)
-        // looks up a null name in the attribute dictionary.
+        // has no value name and gets the no-value text.
         Dictionary<string, string> curDict = anAttValueDict;
         if (m_segType == DisplaySegmentType.Element)
         {
           curDict = anElValueDict;
         }
-        if (curDict != null)
+        if ((curDict != null) && (m_valName != null))
         {
           string val = null;
           if (curDict.TryGetValue(m_valName, out val))
