@@ -91,11 +91,14 @@ namespace Valrozo.TypeLib.XML.Renderer
 			if (this.CurrentComponent != null)
 			{
 				CompHeaderFormat lHf = this.GetCurrentHdrFmt(aRowIndex);
-				Font lFont = lHf.GetFont(this.CurrentComponent);
-				if (lFont != null) {this.Font = lFont;}
+				if (lHf != null)
+				{
+					Font lFont = lHf.GetFont(this.CurrentComponent);
+					if (lFont != null) {this.Font = lFont;}
 
-				lBackColor = lHf.GetBackColor(this.CurrentComponent);
-				lForeColor = lHf.GetForeColor(this.CurrentComponent);
+					lBackColor = lHf.GetBackColor(this.CurrentComponent);
+					lForeColor = lHf.GetForeColor(this.CurrentComponent);
+				}
 				
 			}
 
@@ -116,7 +119,7 @@ namespace Valrozo.TypeLib.XML.Renderer
 				CompHeaderFormat lHf = this.GetCurrentHdrFmt(this.CurrRow);
 				// The hatched uneditable background is skipped when the header format gives its
 				// own back colour, so that colour stays visible.
-				doPaint = (lHf.GetBackColor(this.CurrentComponent) == System.Drawing.Color.Empty);
+				doPaint = (lHf == null || lHf.GetBackColor(this.CurrentComponent) == System.Drawing.Color.Empty);
 			}
 
 			if (doPaint)
@@ -128,6 +131,7 @@ namespace Valrozo.TypeLib.XML.Renderer
 		private CompHeaderFormat GetCurrentHdrFmt(int aRowIndex)
 		{
 			CompHeaderFormat lHf = null;
+			if (this.CurrentComponent.UIFormats == null) return null;
 			// Expanded rows use the detail format, collapsed rows the title format.
 			if (this.IsExpanded(aRowIndex))
 			{
