@@ -1078,7 +1078,7 @@ namespace Valrozo.TypeLib.XML.Resolve {
 
 			bool currIterate = true;
 			// hasContent is computed once and never refreshed inside the loop, so after the first
-			// pass only the HasContent check at the loop end decides repetition.
+			// pass only the minOccurs and HasContent checks at the loop end decide repetition.
 			bool hasContent = HasContent( aTargetCompColl, newStartIndex, false );
 			while( currIterate )
 			{
@@ -1105,7 +1105,8 @@ namespace Valrozo.TypeLib.XML.Resolve {
 					}
 					else
 					{
-						currIterate = HasContent( aTargetCompColl, newStartIndex, false );
+						currIterate =	( currSeqCounter < m_minOccurs )
+									 || HasContent( aTargetCompColl, newStartIndex, false );
 					}
 				}
 				else
