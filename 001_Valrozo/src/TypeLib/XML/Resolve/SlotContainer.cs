@@ -388,8 +388,8 @@ namespace Valrozo.TypeLib.XML.Resolve
             if(m_possibleSlotCount > 0 && (anInsertPos < 0 || (anInsertPos >= m_slotStartIndex && anInsertPos <= m_slotEndIndex)))
             {
                 XMLTypeDict lTypeDict = this.Schema.GetXMLElementTypeDict(this.SchemaObject);
-                // lTypeDict is read without a null check whenever the menu test is requested.
-                if(aTestForAllowInMnuState == false || 
+                // An element without a type dict keeps the default and is allowed in both menus.
+                if(aTestForAllowInMnuState == false || lTypeDict == null ||
                         ((aReplState && lTypeDict.AllowInReplCmpMnu) || (!aReplState && lTypeDict.AllowInNewCmpMnu)))
                 {
                     int lPos = m_slotEndIndex;
