@@ -38,6 +38,14 @@ namespace Valrozo.TypeLib.XML.TypeEditor {
                 if (components != null) {
                     components.Dispose();
                 }
+                ProjHandler.Inst.ProjectChangedEvent
+                    -= new ProjectChangedEventHandler(
+                           OnProjectChanged_projHandler);
+                if (ProjHandler.Inst.CurrentProject != null) {
+                    ProjHandler.Inst.CurrentProject.ProjectColorsChangedEvent
+                        -= new System.EventHandler(
+                            OnProjectColorsChanged_ProjComp);
+                }
             }
             base.Dispose(disposing);
         }
