@@ -192,7 +192,7 @@ namespace Valrozo.TypeLib.XML.TypeEditor {
       */
     private int GetCmdIndex(String aFontSize) {
       // Matching is exact and case-sensitive on the text, so "12.0" or " 12" does not match "12".
-      return GetCmdIndex(aFontSize, 0, m_cmdGrpFontSizes.Count-1);
+      return GetCmdIndex(aFontSize, 0, MenuFontSizeCmds.Count-1);
     }
     
     /**
@@ -250,6 +250,11 @@ namespace Valrozo.TypeLib.XML.TypeEditor {
        finally {
           startWindow.Cursor = Cursors.Default;
         }
+      } else {
+        CXMenuForm sharedForm = sm_sfCxFontSizeEditor as CXMenuForm;
+        if (sharedForm != null) {
+          sharedForm.CmdGroup = MenuFontSizeCmds;
+        }
       }
       // This may return null if no command group could be built.
       return (CXSubForm)sm_sfCxFontSizeEditor;
@@ -289,7 +294,7 @@ namespace Valrozo.TypeLib.XML.TypeEditor {
       get {
         if (m_cmdGrpFontSizes == null) {
           // The commands are created lazily per editor instance and bound to this editor. The
-          // shared static form, however, keeps the group of whichever editor built it first.
+          // shared static form is given the group of the editor that requests it.
           m_cmdGrpFontSizes = new CXCommandGroup("grpFontSizes", false, false); // isParallel = false, reqSelection = false
                     
           // The percentage entries come first, then point sizes in ascending order; key up and key
