@@ -218,7 +218,9 @@ namespace Valrozo.TypeLib.XML.TypeEditor
 			String loTemplPath = Path.Combine( loApplDataPath, "DocTemplates" );
 
 			DirectoryInfo loTemplDirInfo = new DirectoryInfo( loTemplPath );
-			BuildDocTemplateCmds( cmdGrp, loTemplDirInfo );
+			if (loTemplDirInfo.Exists) {
+				BuildDocTemplateCmds( cmdGrp, loTemplDirInfo );
+			}
 
 			if (cmdGrp.Count > 0) {
 				cmdGrp.add( new PreferencesPageCmd( "PgLinks" ) );
