@@ -85,8 +85,8 @@ namespace Valrozo.TypeLib.XML.TypeEditor
 				// stays where it is.
 				if (cmdIndex >= -1 && (cmdIndex < m_cmdGrpCountVals.Count - 1)) {
 					cmdIndex++;
-					// m_cmdGrpCountVals is only filled by CountCmds, which runs when the drop-down
-					// is first built, so this relies on that having happened.
+					// m_cmdGrpCountVals is only filled by CountCmds, which GetCmdIndex above has
+					// already run.
 					DefaultEditorCommand defaultEditorCmd = m_cmdGrpCountVals[cmdIndex] as DefaultEditorCommand;
 					if (defaultEditorCmd != null) SetTextWithoutAutoFill(defaultEditorCmd.Text);
 				}
@@ -172,7 +172,7 @@ namespace Valrozo.TypeLib.XML.TypeEditor
 		//--------------------------------------------------------------------
 		private int GetCmdIndex(string aCountVal)
 		{
-			return GetCmdIndex(aCountVal, 0, m_cmdGrpCountVals.Count - 1);
+			return GetCmdIndex(aCountVal, 0, CountCmds.Count - 1);
 		}
 		//--------------------------------------------------------------------
 		private int GetCmdIndex(string aCountVal, int aStartIndex, int anEndIndex)
@@ -244,7 +244,7 @@ namespace Valrozo.TypeLib.XML.TypeEditor
 		{
 			string matchingVal = null;
 
-			foreach (CXCommandElement cmdElem in m_cmdGrpCountVals) {
+			foreach (CXCommandElement cmdElem in CountCmds) {
 				DefaultEditorCommand defaultEditorCmd = cmdElem as DefaultEditorCommand;
 				if (defaultEditorCmd != null) {
 					if (defaultEditorCmd.Text != null) {
