@@ -73,6 +73,7 @@ namespace Valrozo.TypeLib.XML.TypeEditor
 		public override void SetSchemaObject(XMLSchemaObjectInfo aSchemaObjectInfo, bool onlyRendering)
 		{
 			base.SetSchemaObject (aSchemaObjectInfo, onlyRendering);
+			m_fileDlgFilter = null;
 
 		
 			XmlSchemaAttribute xsdAtt = aSchemaObjectInfo.SchemaObject as XmlSchemaAttribute;
