@@ -699,7 +699,7 @@ namespace Valrozo.TypeLib.XML
 				{
 					// Types missing from the index are searched in this schema and its imports,
 					// then cached so later calls hit the table.
-					retST = GetXmlSchemaTypeFromSource(aQName, m_xmlSchema);
+					retST = GetXmlSchemaTypeFromSource(aQName, m_xmlSchema, new System.Collections.ArrayList());
 					if(retST != null)
 					{
 						AddNewSchemaType(retST);
@@ -884,9 +884,12 @@ namespace Valrozo.TypeLib.XML
 		///<param name="aSchema">the schema to examine</param>
 		///<returns></returns>
 		//-
-		private XmlSchemaType GetXmlSchemaTypeFromSource(XmlQualifiedName aQName, XmlSchema aSchema)
+		private XmlSchemaType GetXmlSchemaTypeFromSource(XmlQualifiedName aQName, XmlSchema aSchema, System.Collections.ArrayList aVisited)
 		{
 			XmlSchemaType retST = null;
+			if(aSchema == null || aVisited.Contains(aSchema))
+				return null;
+			aVisited.Add(aSchema);
 			foreach(XmlSchemaType xST in aSchema.SchemaTypes.Values)
 			{
 				if(xST.QualifiedName.Equals(aQName))
@@ -904,7 +907,7 @@ namespace Valrozo.TypeLib.XML
 					XmlSchemaExternal xExt = (XmlSchemaExternal) xObj;
 					if(xExt is XmlSchemaImport)
 					{
-						retST = GetXmlSchemaTypeFromSource(aQName, xExt.Schema);
+						retST = GetXmlSchemaTypeFromSource(aQName, xExt.Schema, aVisited);
 						if(retST != null)
 						{
 							break;
@@ -994,9 +997,14 @@ namespace Valrozo.TypeLib.XML
 							attArray.Add(xAttGrpRef.RefName);
 					}
 				}
-				// Keyed by the local group name; nested group references are kept as their
+				// Keyed by the local group name for the target or no namespace, otherwise by the
+				// qualified name; nested group references are kept as their
 				// qualified names and expanded only when the group is read.
-				m_xmlAttributeGroups.Add(xSchemaAttGrp.Name, attArray);
+				string grpNs = xSchemaAttGrp.QualifiedName.Namespace;
+				if(grpNs == null || grpNs.Length == 0 || grpNs.Equals(m_xmlSchema.TargetNamespace))
+					m_xmlAttributeGroups.Add(xSchemaAttGrp.Name, attArray);
+				else
+					m_xmlAttributeGroups.Add(xSchemaAttGrp.QualifiedName, attArray);
 			}
 		}
 		
@@ -1005,15 +1013,18 @@ namespace Valrozo.TypeLib.XML
 		//-
 		private void FillSchemaTypesDict()
 		{
-			FillSchemaTypesDict(m_xmlSchema);
+			FillSchemaTypesDict(m_xmlSchema, new System.Collections.ArrayList());
 		}
 
 		//-
 		///<summary>Fills the element dict with the values from the schema.</summary>
 		//-
-		private void FillSchemaTypesDict(XmlSchema aSchema)
+		private void FillSchemaTypesDict(XmlSchema aSchema, System.Collections.ArrayList aVisited)
 		{
 			string xPath = null;
+			if(aSchema == null || aVisited.Contains(aSchema))
+				return;
+			aVisited.Add(aSchema);
 			//special: must not used double, XmlQualifiedName overrides the Equals method
 			foreach(XmlSchemaType xsTy in aSchema.SchemaTypes.Values)
 			{
@@ -1054,7 +1065,7 @@ namespace Valrozo.TypeLib.XML
 				xExt = (XmlSchemaExternal) xObj;
 				if(xExt is XmlSchemaImport)
 				{
-					FillSchemaTypesDict(xExt.Schema);
+					FillSchemaTypesDict(xExt.Schema, aVisited);
 				}
 			}
 		}
@@ -1116,15 +1127,18 @@ namespace Valrozo.TypeLib.XML
 		//-
 		private void FillElementDict()
 		{
-			FillElementDict(m_xmlSchema);
+			FillElementDict(m_xmlSchema, new System.Collections.ArrayList());
 		}
 
 		//-
 		///<summary>Fills the element dict with the values from the schema.</summary>
 		//-
-		private void FillElementDict(XmlSchema aSchema)
+		private void FillElementDict(XmlSchema aSchema, System.Collections.ArrayList aVisited)
 		{
 			string xPath = "";
+			if(aSchema == null || aVisited.Contains(aSchema))
+				return;
+			aVisited.Add(aSchema);
 			
 			foreach(XmlSchemaElement xsE in aSchema.Elements.Values)
 			{
@@ -1136,7 +1150,7 @@ namespace Valrozo.TypeLib.XML
 				xExt = (XmlSchemaExternal) xObj;
 				if(xExt is XmlSchemaImport)
 				{
-					FillElementDict(xExt.Schema);
+					FillElementDict(xExt.Schema, aVisited);
 				}
 			}
 		}
