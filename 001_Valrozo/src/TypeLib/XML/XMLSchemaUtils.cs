@@ -269,6 +269,7 @@ namespace Valrozo.TypeLib.XML
 		{
 			XmlQualifiedName sBType = null;
 			XmlSchemaSimpleType baseSType = aSimpleType.BaseXmlSchemaType as XmlSchemaSimpleType;
+			if (baseSType == null) return aSimpleType.QualifiedName;
 			// Recurses up the simple base chain until a named built-in base is found.
 			if (!baseSType.QualifiedName.IsEmpty && baseSType.QualifiedName.Namespace.Equals(XmlSchema.Namespace))
 			{
@@ -1108,8 +1109,9 @@ namespace Valrozo.TypeLib.XML
 					nMin = GetMinuteOrSecondFromString(min, aCultureInfo);
 				}
 			}
-			// When no designator letter is found, hour and minute stay -1 and the DateTime
-			// constructor throws ArgumentOutOfRangeException.
+			// When no designator letter is found, hour and minute stay -1 and a FormatException
+			// is thrown.
+			if (nHour < 0 || nMin < 0) throw new System.FormatException();
 			return new DateTime(1, 1, 1, nHour, nMin, 0, aCultureInfo.Calendar);
 		}
 
