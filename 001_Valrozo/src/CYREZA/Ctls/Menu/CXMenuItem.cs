@@ -207,8 +207,11 @@ namespace Valrozo.CYREZA.Ctls.Menu
 			CXMenuItemGroup itmGrp = anL_Item as CXMenuItemGroup;
 			if (itmGrp != null) {
 				int ind = anIndex;
-				foreach (CXGenMenuItem item in itmGrp)
-					genAddLItem(ind++, item);
+				foreach (CXGenMenuItem item in itmGrp) {
+					int countBefore = MenuItems.Count;
+					genAddLItem(ind, item);
+					ind += MenuItems.Count - countBefore;
+				}
 			}
 			else {			
 				MenuItems.Add(anIndex, anL_Item);
