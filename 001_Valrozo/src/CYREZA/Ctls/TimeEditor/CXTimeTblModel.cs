@@ -239,8 +239,8 @@ namespace Valrozo.CYREZA.Ctls.TimeEditor {
 			}
 			int hour=m_startHour+aRowIndex;
 			int minute=(aColumnIndex-hourIndex)*CXDateTime.MinutePeriodRangeLength;
-			System.Globalization.Calendar cCal=System.Threading.Thread.CurrentThread.CurrentCulture.Calendar;
-			// The date part is fixed to 1/1/1 in the current calendar. An hour of 24 or more, or a
+			System.Globalization.Calendar cCal=new System.Globalization.GregorianCalendar();
+			// The date part is fixed to 1/1/1 in the Gregorian calendar. An hour of 24 or more, or a
 			// negative minute from a non-minute column, throws.
 			return new DateTime(1,1,1,hour,minute,0,cCal);
 		}//RawGetTime
