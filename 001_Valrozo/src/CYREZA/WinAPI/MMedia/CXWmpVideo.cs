@@ -389,8 +389,8 @@ namespace Valrozo.CYREZA.WinAPI.MMedia
             // streams of positions.
             if (!PreventWmpPosChangeEvent && !TimerIsRunning)
             {
-                // The WMP position is in seconds and is truncated to whole seconds here.
-                FirePositionChangedEvent((int)e.newPosition);
+                // The WMP position is in seconds; listeners get milliseconds.
+                FirePositionChangedEvent((int)(e.newPosition * 1000));
             }
         }//Player_OnPositionChange()
 
