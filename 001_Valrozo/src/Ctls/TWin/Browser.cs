@@ -142,6 +142,8 @@ namespace Valrozo.Ctls.TWin
                 {
                     components.Dispose();
                 }
+                // The tool strip does not dispose a drop-down it did not create.
+                ((ToolStripDropDownItem)m_cmdAddr.ToolStripItem).DropDown.Dispose();
             }
             base.Dispose(disposing);
         }
