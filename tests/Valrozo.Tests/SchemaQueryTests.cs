@@ -406,6 +406,20 @@ namespace Valrozo.Tests
         }
 
         [Fact]
+        public void DictionaryTableWithoutBaseDictionarySortsByHistory()
+        {
+            Project p = OpenCopy(delegate(string aDir) {
+                string conf = Path.Combine(aDir, "ProjectConf.cxp");
+                File.WriteAllText(conf, File.ReadAllText(conf).Replace("<dictFile dataPath=\"lang/dict.xml\" />", ""));
+            });
+            ProjHandler.Inst.EditObject(Unit<Valrozo.Model.Globalization.Globalizer>(p));
+            GlobalizeEditor ge = Assert.IsType<GlobalizeEditor>(App.TWDesign.ActiveDesPage);
+            Valrozo.CYREZA.Ctls.Table.Model.CXGenTableModel model = (Valrozo.CYREZA.Ctls.Table.Model.CXGenTableModel)Field(ge, "m_tableModel");
+            model.SortColumn(0, Valrozo.CYREZA.Ctls.Table.Model.CXTableColumn.SortOrder.Desc);
+            Assert.Equal(0, model.RowCount);
+        }
+
+        [Fact]
         public void DuplicateTranslationIdIsRefusedAndRenameKeepsTranslations()
         {
             Project p = OpenCopy(delegate(string aDir) {
