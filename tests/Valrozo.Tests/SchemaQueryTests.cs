@@ -338,6 +338,37 @@ namespace Valrozo.Tests
         }
 
         [Fact]
+        public void RichTextReplaceAllUpwardWithTheTermInTheReplacementEnds()
+        {
+            Project p = OpenCopy();
+            SimpleTextFile rtx = Unit<SimpleTextFile>(p);
+            ProjHandler.Inst.EditObject(rtx);
+            SimpleTextEditPage page = Assert.IsType<SimpleTextEditPage>(App.TWDesign.ActiveDesPage);
+            Valrozo.TextEdit.Base.CustomRichTextCtl ctl = (Valrozo.TextEdit.Base.CustomRichTextCtl)page.TextEditingControl;
+            ctl.Select(ctl.TextLength, 0);
+            Valrozo.Dialog.SearchAndReplaceDlg dlg = new Valrozo.Dialog.SearchAndReplaceDlg(ctl, Valrozo.Dialog.SearchAndReplaceDlg.Mode.Replace);
+            string msg = null;
+            using (Timer t = new Timer())
+            {
+                t.Interval = 300;
+                t.Tick += delegate {
+                    t.Stop();
+                    ((ComboBox)Field(dlg, "m_cbxSearchDir")).SelectedIndex = 2;
+                    ((Control)Field(dlg, "m_cbxSearchFor")).Text = "contact";
+                    ((Control)Field(dlg, "m_cbxReplaceWith")).Text = "contacts";
+                    msg = Answered(((Button)Field(dlg, "m_btnReplaceAll")).PerformClick);
+                    dlg.Close();
+                };
+                t.Start();
+                dlg.ShowDialog(App);
+            }
+            dlg.L_Dispose();
+            dlg.Dispose();
+            Assert.Contains(string.Format(RM.GetString("msgTxtSearchReplCnt"), 2), msg);
+            Assert.Contains("the contacts list", rtx.TextData);
+        }
+
+        [Fact]
         public void RichTextBoldOnAWordIsSaved()
         {
             Project p = OpenCopy();
