@@ -474,5 +474,20 @@ namespace Valrozo.Tests
             Assert.Contains("id=\"greeting\">Hallo<", de);
             Assert.DoesNotContain("hello", de);
         }
+
+        [Fact]
+        public void NewElementGetsEveryRequiredRepeatOfItsSequence()
+        {
+            Project p = OpenCopy(delegate(string aDir) {
+                string f = Path.Combine(aDir, "DataSchema.xsd");
+                File.WriteAllText(f, File.ReadAllText(f).Replace("<xs:element name=\"email\" type=\"xs:string\" minOccurs=\"0\" />",
+                    "<xs:element name=\"email\" type=\"xs:string\" minOccurs=\"0\" /><xs:element name=\"address\" minOccurs=\"0\"><xs:complexType>"
+                    + "<xs:sequence minOccurs=\"2\" maxOccurs=\"2\"><xs:element name=\"line\" type=\"xs:string\" /></xs:sequence></xs:complexType></xs:element>"));
+            });
+            Component dataContact = Unit<DataFile>(p);
+            while (dataContact.XmlElementName != "contact") dataContact = dataContact.L_Components[0];
+            Component address = dataContact.AppendNewComponent("address");
+            Assert.Equal(2, address.L_Components.Count);
+        }
     }
 }
