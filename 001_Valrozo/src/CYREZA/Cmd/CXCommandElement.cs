@@ -23,7 +23,7 @@ namespace Valrozo.CYREZA.Cmd
         /// </summary>
         private string m_abbrText;
 		private string shortDesc;
-		private bool enabled;
+		protected bool enabled;
 		private bool forToolbar;
 		private bool visibleOnTB;
 		private bool m_autoToolTip;

@@ -77,7 +77,7 @@ namespace Valrozo.CYREZA.Cmd
 		/// old value.
 		/// </summary>
 		public override void setEnabled(bool ena)	{
-			bool oldEnabled												= isEnabled();
+			bool oldEnabled												= enabled;
 			if (oldEnabled != ena)	{
 				base.setEnabled(ena);
 				foreach (CXCommandElement lCmdEl in cmdCoreList) lCmdEl.firePropertyChanged("Enabled", false, lCmdEl.isEnabled());
