@@ -114,7 +114,7 @@ namespace Valrozo.CYREZA.Ctls.Calendar
 		/** Get the table position of a day. */
 		public System.Drawing.Point GetPosition(int aDay)
 		{
-			System.Globalization.Calendar cal = Thread.CurrentThread.CurrentCulture.Calendar;
+			System.Globalization.Calendar cal = new System.Globalization.GregorianCalendar();
 			DateTime dt = new DateTime(m_year, m_month, aDay, cal);
 			return GetPosition(dt);
 		}
@@ -123,7 +123,7 @@ namespace Valrozo.CYREZA.Ctls.Calendar
 		public System.Drawing.Point GetPosition(DateTime aDateTime)
 		{
 			// Drops the time of day so whole days are counted from the first grid day.
-			System.Globalization.Calendar cal = Thread.CurrentThread.CurrentCulture.Calendar;
+			System.Globalization.Calendar cal = new System.Globalization.GregorianCalendar();
 			DateTime dt = new DateTime(aDateTime.Year, aDateTime.Month, aDateTime.Day, cal);
 
 			TimeSpan ts = dt.Subtract(m_firstCalDay);
@@ -160,7 +160,7 @@ namespace Valrozo.CYREZA.Ctls.Calendar
 			m_month = aMonth;
 			m_year = aYear;
 
-			System.Globalization.Calendar cal = Thread.CurrentThread.CurrentCulture.Calendar;
+			System.Globalization.Calendar cal = new System.Globalization.GregorianCalendar();
 			DateTime dt = new DateTime(m_year, m_month, 1, cal);
 
 			// Negative when the month starts after the first weekday, e.g. first weekday Monday
