@@ -108,6 +108,8 @@ public class AddrToolControl : Control
 			{
 				components.Dispose();
 			}
+			CXUITheme.SInst.StandardAppFontChanged -= OnStandardAppFontChanged_Theme;
+			CXUITheme.SInst.ColorsChangedEvent -= OnColorsChangedEvent_Theme;
 		}
 		
 		base.Dispose( disposing );
