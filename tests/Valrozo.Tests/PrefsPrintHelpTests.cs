@@ -14,7 +14,7 @@ namespace Valrozo.Tests
     using Valrozo.Main;
     using Xunit;
 
-    // Issue 15: preferences, printing and help, through the started application.
+    // Preferences, printing and help, through the started application.
     public class PrefsPrintHelpTests
     {
         private static MainForm StartApp()

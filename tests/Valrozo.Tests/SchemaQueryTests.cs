@@ -17,7 +17,7 @@ namespace Valrozo.Tests
     using static Valrozo.CYREZA.CXResMan;
 
     /// <summary>
-    /// Issue 12 jobs on a copy of the Contacts example, through the started program (evaluation
+    /// Schema and query jobs on a copy of the Contacts example, through the started program (evaluation
     /// start in a fresh HOME). Message boxes the jobs open are read and closed by a timer.
     /// </summary>
     public class SchemaQueryTests
