@@ -28,7 +28,7 @@ namespace Valrozo.Tests
         static readonly BlockingCollection<Action> sQueue = new BlockingCollection<Action>();
 
         /// <summary>Holds a stand-in desktop opener (xdg-open, first on PATH) that logs the document it gets.</summary>
-        static readonly string sOpener = Path.Combine(Path.GetTempPath(), "j21open_" + Guid.NewGuid().ToString("N"));
+        static readonly string sOpener = Path.Combine(Path.GetTempPath(), "opener_" + Guid.NewGuid().ToString("N"));
 
         static ComponentEditTests()
         {
@@ -103,7 +103,7 @@ namespace Valrozo.Tests
         /// <summary>Copies the Contacts example into a new temp folder and opens it.</summary>
         static Project OpenContacts(bool withLink = false)
         {
-            string dir = Path.Combine(Path.GetTempPath(), "j11ce_" + Guid.NewGuid().ToString("N"));
+            string dir = Path.Combine(Path.GetTempPath(), "compedit_" + Guid.NewGuid().ToString("N"));
             TestFolders.CopyDir(Path.Combine(Application.StartupPath, "Templates", "Examples", "Contacts"), dir);
             if (withLink)
             {
@@ -417,7 +417,7 @@ namespace Valrozo.Tests
             MemberSpecTableModel props = (MemberSpecTableModel)Field(Form, "twnProps", "m_tblModelMemberSpecs");
             Valrozo.CYREZA.Ctls.Table.UI.CXTableView view = ((Valrozo.CYREZA.Ctls.Table.UI.CXTable)Field(Form, "twnProps", "m_tblCompProperties")).BasicDataView;
             int row = props.FindPropertyIndex("doc");
-            string src = Path.Combine(Path.GetTempPath(), "j21src_" + Guid.NewGuid().ToString("N") + ".html");
+            string src = Path.Combine(Path.GetTempPath(), "linksrc_" + Guid.NewGuid().ToString("N") + ".html");
             File.WriteAllText(src, "linked");
             string chosen = null;
             List<string> msgs = Run(() =>

@@ -79,7 +79,7 @@ namespace Valrozo.Tests
         /// <summary>The Contacts example in a new temp folder, its contacts given a link attribute (cdt_Link), opened.</summary>
         private static Project OpenLinkProject()
         {
-            string dir = Path.Combine(Path.GetTempPath(), "j14dw_" + Guid.NewGuid().ToString("N"));
+            string dir = Path.Combine(Path.GetTempPath(), "devwin_" + Guid.NewGuid().ToString("N"));
             TestFolders.CopyDir(Path.Combine(Application.StartupPath, "Templates", "Examples", "Contacts"), dir);
             string xsd = Path.Combine(dir, "DataSchema.xsd");
             string s = File.ReadAllText(xsd);
@@ -261,7 +261,7 @@ namespace Valrozo.Tests
         [Fact]
         public void BrowserGoesToSecondPageAndBackWithTitlesAndNavigationState()
         {
-            string dir = Path.Combine(Path.GetTempPath(), "j14br_" + Guid.NewGuid().ToString("N"));
+            string dir = Path.Combine(Path.GetTempPath(), "browser_" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(dir);
             File.WriteAllText(Path.Combine(dir, "a.html"), "<html><head><title>Page A</title></head><body><a href=\"b.html\">B</a></body></html>");
             File.WriteAllText(Path.Combine(dir, "b.html"), "<html><head><title>Page B</title></head><body><a href=\"a.html\">A</a></body></html>");

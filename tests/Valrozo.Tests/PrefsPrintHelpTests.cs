@@ -86,7 +86,7 @@ namespace Valrozo.Tests
         {
             MainForm form = StartApp();
             Valrozo.Ctls.DesPage.Start.StartPageController spc = form.TWDesign.StartPageCtl;
-            string url = "http://127.0.0.1:9/j15/news.rss";
+            string url = "http://127.0.0.1:9/news.rss";
             string kept = null, taken = null;
             // only http is taken: the check refuses ftp with a message and the dialog stays open with the entry
             Assert.Equal(DialogResult.OK, PrefsOk("PgStartPg",
@@ -100,7 +100,7 @@ namespace Valrozo.Tests
             PrefsOk("PgStartPg", p => shown = ((TextBox)Field(p, "m_txbNewsURL")).Text);
             Assert.Equal(url, shown);
             // stored with the preferences and read back by the start page
-            ArrayList path = new ArrayList(new object[] { "j15" });
+            ArrayList path = new ArrayList(new object[] { "news" });
             spc.SaveState(path, CXWinApplication.CurrentApplication.AppPreferences);
             spc.NewsUrl = "http://127.0.0.1:9/other.rss";
             spc.RestoreState(path, CXWinApplication.CurrentApplication.AppPreferences);
@@ -144,7 +144,7 @@ namespace Valrozo.Tests
         public void ExternalBrowserFromPreferencesShowsHelp()
         {
             MainForm form = StartApp();
-            string dir = Path.Combine(Path.GetTempPath(), "j15_" + Guid.NewGuid().ToString("N"));
+            string dir = Path.Combine(Path.GetTempPath(), "prefs_" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(dir);
             string browser = Path.Combine(dir, "browser.sh"), got = Path.Combine(dir, "url.txt");
             File.WriteAllText(browser, "#!/bin/sh\necho \"$1\" > " + got + "\n");
@@ -173,7 +173,7 @@ namespace Valrozo.Tests
         public void PreviewOfXmlEditorPageCountsPages()
         {
             MainForm form = StartApp();
-            string dir = Path.Combine(Path.GetTempPath(), "j15_" + Guid.NewGuid().ToString("N"));
+            string dir = Path.Combine(Path.GetTempPath(), "prefs_" + Guid.NewGuid().ToString("N"));
             TestFolders.CopyDir(Path.Combine(Application.StartupPath, "Templates", "Examples", "Contacts"), dir);
             ProjHandler.Inst.OpenProject(Path.Combine(dir, "ProjectConf.cxp"), true);
             form.TWDesign.ShowCmpDefaultEditorPage(ProjHandler.Inst.CurrentProject.GetDefaultDataFile());

@@ -41,7 +41,7 @@ namespace Valrozo.Tests
         private static Project OpenCopy(Action<string> aPrepare = null)
         {
             MainForm mf = App;
-            string dir = Path.Combine(Path.GetTempPath(), "j12_" + Guid.NewGuid().ToString("N"));
+            string dir = Path.Combine(Path.GetTempPath(), "schemaquery_" + Guid.NewGuid().ToString("N"));
             TestFolders.CopyDir(Path.Combine(Application.StartupPath, "Templates", "Examples", "Contacts"), dir);
             if (aPrepare != null) aPrepare(dir);
             // an unsaved project of an earlier test is closed without saving
