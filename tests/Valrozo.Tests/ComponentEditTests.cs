@@ -256,7 +256,7 @@ namespace Valrozo.Tests
             Assert.Equal(3, df.L_Components.Count);
             Run(() => ProjHandler.Inst.CutObjects());
             Assert.Equal(2, df.L_Components.Count);
-            Assert.DoesNotContain(c0, (IEnumerable<Component>)ToList(df));
+            Assert.DoesNotContain(c0, ToList(df));
             Select(c1);
             Run(() => ProjHandler.Inst.ReplaceSelectedObjects());
             Assert.Equal("Anna Example", df.L_Components[1].getXmlAttributeValue("name"));
