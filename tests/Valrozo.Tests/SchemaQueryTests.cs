@@ -313,24 +313,7 @@ namespace Valrozo.Tests
             SimpleTextFile rtx = Unit<SimpleTextFile>(p);
             ProjHandler.Inst.EditObject(rtx);
             SimpleTextEditPage page = Assert.IsType<SimpleTextEditPage>(App.TWDesign.ActiveDesPage);
-            Valrozo.Dialog.SearchAndReplaceDlg dlg = new Valrozo.Dialog.SearchAndReplaceDlg(
-                (Valrozo.TextEdit.Base.CustomRichTextCtl)page.TextEditingControl, Valrozo.Dialog.SearchAndReplaceDlg.Mode.Replace);
-            string msg = null;
-            using (Timer t = new Timer())
-            {
-                t.Interval = 300;
-                t.Tick += delegate {
-                    t.Stop();
-                    ((Control)Field(dlg, "m_cbxSearchFor")).Text = "contact";
-                    ((Control)Field(dlg, "m_cbxReplaceWith")).Text = "person";
-                    msg = Answered(((Button)Field(dlg, "m_btnReplaceAll")).PerformClick);
-                    dlg.Close();
-                };
-                t.Start();
-                dlg.ShowDialog(App);
-            }
-            dlg.L_Dispose();
-            dlg.Dispose();
+            string msg = ReplaceAll((Valrozo.TextEdit.Base.CustomRichTextCtl)page.TextEditingControl, 0, "contact", "person");
             Assert.Contains(string.Format(RM.GetString("msgTxtSearchReplCnt"), 2), msg);
             Assert.Contains("persons", rtx.TextData);
             Assert.Contains("the person list", rtx.TextData);
@@ -346,16 +329,24 @@ namespace Valrozo.Tests
             SimpleTextEditPage page = Assert.IsType<SimpleTextEditPage>(App.TWDesign.ActiveDesPage);
             Valrozo.TextEdit.Base.CustomRichTextCtl ctl = (Valrozo.TextEdit.Base.CustomRichTextCtl)page.TextEditingControl;
             ctl.Select(ctl.TextLength, 0);
-            Valrozo.Dialog.SearchAndReplaceDlg dlg = new Valrozo.Dialog.SearchAndReplaceDlg(ctl, Valrozo.Dialog.SearchAndReplaceDlg.Mode.Replace);
+            string msg = ReplaceAll(ctl, 2, "contact", "contacts");
+            Assert.Contains(string.Format(RM.GetString("msgTxtSearchReplCnt"), 2), msg);
+            Assert.Contains("the contacts list", rtx.TextData);
+        }
+
+        // Replace All in the modal search dialog, search direction given by its list index; returns the message shown.
+        private static string ReplaceAll(Valrozo.TextEdit.Base.CustomRichTextCtl aCtl, int aSearchDir, string aFind, string aReplace)
+        {
+            Valrozo.Dialog.SearchAndReplaceDlg dlg = new Valrozo.Dialog.SearchAndReplaceDlg(aCtl, Valrozo.Dialog.SearchAndReplaceDlg.Mode.Replace);
             string msg = null;
             using (Timer t = new Timer())
             {
                 t.Interval = 300;
                 t.Tick += delegate {
                     t.Stop();
-                    ((ComboBox)Field(dlg, "m_cbxSearchDir")).SelectedIndex = 2;
-                    ((Control)Field(dlg, "m_cbxSearchFor")).Text = "contact";
-                    ((Control)Field(dlg, "m_cbxReplaceWith")).Text = "contacts";
+                    ((ComboBox)Field(dlg, "m_cbxSearchDir")).SelectedIndex = aSearchDir;
+                    ((Control)Field(dlg, "m_cbxSearchFor")).Text = aFind;
+                    ((Control)Field(dlg, "m_cbxReplaceWith")).Text = aReplace;
                     msg = Answered(((Button)Field(dlg, "m_btnReplaceAll")).PerformClick);
                     dlg.Close();
                 };
@@ -364,8 +355,7 @@ namespace Valrozo.Tests
             }
             dlg.L_Dispose();
             dlg.Dispose();
-            Assert.Contains(string.Format(RM.GetString("msgTxtSearchReplCnt"), 2), msg);
-            Assert.Contains("the contacts list", rtx.TextData);
+            return msg;
         }
 
         [Fact]
