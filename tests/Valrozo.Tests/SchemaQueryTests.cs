@@ -226,6 +226,28 @@ namespace Valrozo.Tests
         }
 
         [Fact]
+        public void ApplyThatLeavesOneOfTwoSchemasUnappliedKeepsVerifyAndApplyEnabled()
+        {
+            OpenCopy(delegate(string aDir) {
+                File.Copy(Path.Combine(aDir, "DataSchema.xsd"), Path.Combine(aDir, "DataSchema2.xsd"));
+                string f = Path.Combine(aDir, "ProjectConf.cxp");
+                File.WriteAllText(f, File.ReadAllText(f).Replace("<dataFile ", "<schemaFile name=\"Schema2\" dataPath=\"DataSchema2.xsd\" />\n  <dataFile "));
+            });
+            SchemaFile schema2 = (SchemaFile)ProjHandler.Inst.GetSchemaComponent("Schema2");
+            Component el = schema2.L_Components[0].L_Components[0].L_Components[0].L_Components[0].L_Components[0].L_Components[0].AppendNewComponent("element");
+            el.setXmlAttributeValue("name", "note");
+            el.setXmlAttributeValue("type", "xs:string");
+            // a required element the data files of the first schema lack
+            NewContactChild("note", "xs:string");
+            Valrozo.CYREZA.Cmd.CXGenericCommand verify = (Valrozo.CYREZA.Cmd.CXGenericCommand)Field(ProjHandler.Inst, "m_cmdVerifySchema");
+            Valrozo.CYREZA.Cmd.CXGenericCommand apply = (Valrozo.CYREZA.Cmd.CXGenericCommand)Field(ProjHandler.Inst, "m_cmdApplySchema");
+            Assert.Contains("'contact'", Answered(apply.perform));
+            Assert.False(schema2.HasUnAppliedChanges);
+            Assert.True(Schema.HasUnAppliedChanges);
+            Assert.True(verify.isEnabled() && apply.isEnabled());
+        }
+
+        [Fact]
         public void XPathQueryShowsResultsOrNoMatch()
         {
             Project p = OpenCopy();

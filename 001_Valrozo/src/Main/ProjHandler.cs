@@ -2708,8 +2708,11 @@ namespace Valrozo.Main
 			I_SchemaComponent schComp = sender as I_SchemaComponent;
 			if (schComp != null)
 			{
-				m_cmdVerifySchema.setEnabled(schComp.HasUnAppliedChanges);
-				m_cmdApplySchema.setEnabled(schComp.HasUnAppliedChanges);
+				bool hasUnAppliedChanges = false;
+				foreach (I_SchemaComponent aSchemaComp in m_loadedSchemas.Values)
+					hasUnAppliedChanges |= aSchemaComp.HasUnAppliedChanges;
+				m_cmdVerifySchema.setEnabled(hasUnAppliedChanges);
+				m_cmdApplySchema.setEnabled(hasUnAppliedChanges);
 			}
 		}
 
