@@ -212,6 +212,21 @@ namespace Valrozo.Tests
         }
 
         [Fact]
+        public void RestoreOffersToSaveTheModifiedProjectFirst()
+        {
+            string proj = MakeProject("p", 3);
+            OnUi(() => {
+                ProjHandler.Inst.OpenProject(proj, false);
+                new ManualBackupCmd(ProjHandler.Inst).perform();
+                Valrozo.Model.Component contact = ProjHandler.Inst.CurrentProject.DataFiles[0];
+                while (contact.XmlElementName != "contact") contact = contact.L_Components[0];
+                Assert.True(contact.setXmlAttributeValue("name", "Changed"));
+                Restore(Path.Combine(m_root, "restored"));
+            });
+            Assert.Contains("Changed", File.ReadAllText(Path.Combine(proj, "Data.xml")));
+        }
+
+        [Fact]
         public void ShowProtocolListsTheLogNewestFirst()
         {
             string proj = MakeProject("p", 3);

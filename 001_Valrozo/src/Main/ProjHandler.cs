@@ -1393,14 +1393,12 @@ namespace Valrozo.Main
 				{
 					DirectoryInfo sourceBUDir = dlgRest.SourceBackupDir;
 					DirectoryInfo targetBUDir = dlgRest.TargetBackupDir;
-					if (sourceBUDir != null && targetBUDir != null)
+					// The current project is closed before the restore writes files, so nothing
+					// of the old project stays attached while its directory may be overwritten.
+					// A modified project is offered for saving first; Cancel or a failed save
+					// keeps it open and nothing is restored.
+					if (sourceBUDir != null && targetBUDir != null && closeCurrentProject())
 					{
-						// The current project is dropped before the restore writes files, so
-						// nothing of the old project stays attached while its directory may be
-						// overwritten.
-						if (currProject != null)
-							this.setCurrentProject(null);
-
 						ProjectBackupController buController = null;
 						try
 						{
