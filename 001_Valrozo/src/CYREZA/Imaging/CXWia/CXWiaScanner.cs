@@ -2213,10 +2213,10 @@ namespace Valrozo.CYREZA.Imaging.CXWia
                 switch (m_scannerImageIntents)
                 {
                     case ScannerImageIntents.Color:
-                        // The data type, bits per pixel, the value written to the compression
-                        // property and the channel count are written alongside the intent so the
-                        // file header matches the pixel data. Each intent has its own set: colour
-                        // 3/24/8/3, grayscale 2/8/8/1, text 0/1/1/1.
+                        // The data type, bits per pixel, bits per channel and the channel count
+                        // are written alongside the intent so the file header matches the pixel
+                        // data. Each intent has its own set: colour 3/24/8/3, grayscale 2/8/8/1,
+                        // text 0/1/1/1.
                         imgIntVal = 3;      // WIA_DATA_COLOR
                         imgBPPVal = 24;
                         imgPPPVal = 8;
@@ -2248,7 +2248,7 @@ namespace Valrozo.CYREZA.Imaging.CXWia
                         // geschrieben.
                         this.SetProperty(aWiaDeviceItem, (int)CYREZA_WIA_PROPERTIES.CYREZA_WIA_PROP_DATATYPE, imgIntVal);
                         this.SetProperty(aWiaDeviceItem, (int)CYREZA_WIA_PROPERTIES.CYREZA_WIA_PROP_BITSPERPIXEL, imgBPPVal);
-                        this.SetProperty(aWiaDeviceItem, (int)CYREZA_WIA_PROPERTIES.CYREZA_WIA_PROP_COMPRESSION, imgPPPVal);
+                        this.SetProperty(aWiaDeviceItem, (int)CYREZA_WIA_PROPERTIES.CYREZA_WIA_PROP_BITSPERCHANNEL, imgPPPVal);
                         this.SetProperty(aWiaDeviceItem, (int)CYREZA_WIA_PROPERTIES.CYREZA_WIA_PROP_CHANNELS, imgPlnVal);
                     }
                 }
