@@ -212,12 +212,12 @@ namespace Valrozo.CYREZA.Ctls.Table.UI.Editor
 
         public virtual void CancelEditing()
         {
-            // Unlike StopEditing, the flag is cleared before DoEvents here, so focus messages
-            // pumped afterwards can reach AbortEditing again.
+            // As in StopEditing, the flag is cleared only after DoEvents, so focus messages
+            // pumped there do not reach AbortEditing again.
             m_manStopping = true;
             FireEditingCanceled();
-            m_manStopping = false;
             Application.DoEvents();
+            m_manStopping = false;
         }
 
         public virtual void AcceptEditing()
