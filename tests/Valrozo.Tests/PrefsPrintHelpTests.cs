@@ -114,6 +114,35 @@ namespace Valrozo.Tests
         }
 
         [Fact]
+        public void ScanFolderTypedAfterBackspacingToEmptyIsStored()
+        {
+            MainForm form = StartApp();
+            Valrozo.Ctls.Tools.ImageSaveCtlr ctlr = form.TWImageDevice.ScanController.ImageSaveController;
+            string shown = null;
+            try
+            {
+                // the user backspaces "pics" away, then types a new folder name
+                Assert.Equal(DialogResult.OK, PrefsOk("PgImViewScan", p => {
+                    TextBox txb = (TextBox)Field(p, "m_txbStnFolder");
+                    txb.Focus();
+                    txb.Text = "pics";
+                    txb.Select(4, 0);
+                    // each Backspace takes the character before the caret; a typed character replaces
+                    // the selection or goes in at the caret
+                    for (int i = 0; i < 4; i++) { txb.Select(txb.SelectionStart - 1, 1); txb.SelectedText = ""; }
+                    foreach (char c in "new") txb.SelectedText = c.ToString();
+                    shown = txb.Text;
+                }));
+                Assert.Equal("new", shown);
+                Assert.Equal("new", ctlr.StnFolder);
+            }
+            finally
+            {
+                ctlr.StnFolder = "";
+            }
+        }
+
+        [Fact]
         public void HelpTopicFoundInIndexShowsInDesignAndHelpWindow()
         {
             MainForm form = StartApp();

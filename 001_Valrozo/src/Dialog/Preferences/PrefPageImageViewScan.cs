@@ -496,12 +496,14 @@ namespace Valrozo.Dialog.Preferences
                 }
 
                 // An empty box gets "scans" for display only; the flag stops that text from
-                // replacing the "" just stored. Example: clearing the box stores "" and shows
-                // "scans" in grey once focus leaves.
+                // replacing the "" just stored, and the text is selected so that what the user
+                // types next replaces it. Example: clearing the box stores "" and shows "scans" in
+                // grey once focus leaves.
                 if (String.IsNullOrEmpty(aTxbCtl.Text))
                 {
                     m_valChangeWithEventHandling = false;
                     aTxbCtl.Text = "scans";
+                    aTxbCtl.SelectAll();
                     m_valChangeWithEventHandling = true;
                 }
 
