@@ -27,7 +27,7 @@ namespace Valrozo.TypeLib.XML.TypeEditor
 	{    
         /// <summary>
         /// The drop-down form is static and is only hidden, never disposed, so all editor instances
-        /// share it; it shows the command group of the instance that first built it.
+        /// share it; it shows the command group of the instance that last asked for it.
         /// </summary>
         private static  CXSubForm                           sm_sfCxFontNameEditor;
         private         CXCommandGroup                      m_cmdGrpFonts;
@@ -270,7 +270,7 @@ namespace Valrozo.TypeLib.XML.TypeEditor
 
         /// <summary>
         /// The wait cursor covers the first build of the system font list, which can take a while;
-        /// later calls reuse the static form.
+        /// later calls reuse the static form and set it to this instance's command group.
         /// </summary>
         protected override CXSubForm GetDropDownSubForm()
 		{
@@ -297,6 +297,10 @@ namespace Valrozo.TypeLib.XML.TypeEditor
                 {
                     currForm.Cursor = Cursors.Default;
                 }
+            }
+            else
+            {
+                ((CXMenuForm) sm_sfCxFontNameEditor).CmdGroup = MenuFontCmds;
             }
 			return sm_sfCxFontNameEditor;
         }
