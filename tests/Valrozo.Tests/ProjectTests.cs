@@ -253,6 +253,17 @@ namespace Valrozo.Tests
             Assert.True(Ui(() => ProjHandler.Inst.CurrentProject.IsReadOnly));
         }
 
+        [Fact]
+        public void DataPathThatIsNoPathIsRefused()
+        {
+            string p = CopyTemplate("D1");
+            Ui(() => ProjHandler.Inst.OpenProject(p, false));
+            Component unit = Ui(() => Find(ProjHandler.Inst.CurrentProject, "simpleText"));
+            // A NUL character is the one that paths on Linux refuse.
+            Assert.False(Ui(() => unit.setXmlAttributeValue("dataPath", "Simple\0Text.rtx")));
+            Assert.Equal("SimpleText.rtx", Ui(() => unit.getXmlAttributeValue("dataPath")));
+        }
+
         private static string NewsTexts(Valrozo.Ctls.DesPage.Start.NewsTableModel aModel)
         {
             string all = "";

@@ -280,8 +280,8 @@ namespace Valrozo.Model
       if (result && (aMemberSpec.Name.Equals("dataPath")))
       {
         // A dataPath change is rejected when the value is null or empty, or when its combination
-        // with the project path is not a usable file path. The FileInfo constructor throws for
-        // such paths, and that rejects the change.
+        // with the project path is not a usable file path. Path.Combine or the FileInfo
+        // constructor throws for such paths, and that rejects the change.
         result = false; //Assume that error.
         if (newValue!=null)
         {
@@ -289,9 +289,9 @@ namespace Valrozo.Model
           if (path!=null && path.Length>0)
           {            
             string prjPath = ProjHandler.Inst.ProjectPath;
-            string absPath = System.IO.Path.Combine(prjPath, path);
             try
             {
+              string absPath = System.IO.Path.Combine(prjPath, path);
               FileInfo finfo = new FileInfo(absPath);
               result= true; //No error.
             }
