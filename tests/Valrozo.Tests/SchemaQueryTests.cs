@@ -248,6 +248,17 @@ namespace Valrozo.Tests
         }
 
         [Fact]
+        public void AnnotationKeepsTheElementTypeAndAnInlineTypeClearsIt()
+        {
+            OpenCopy();
+            Component phone = Contact.L_Components[0].L_Components[0].L_Components[0];
+            Assert.Equal("", Answered(delegate { Assert.NotNull(phone.AppendNewComponent("annotation")); }));
+            Assert.Equal("xs:string", phone.getXmlAttributeValue("type"));
+            Assert.NotEqual("", Answered(delegate { Assert.NotNull(phone.AppendNewComponent("simpleType")); }));
+            Assert.Null(phone.getXmlAttributeValue("type"));
+        }
+
+        [Fact]
         public void XPathQueryShowsResultsOrNoMatch()
         {
             Project p = OpenCopy();

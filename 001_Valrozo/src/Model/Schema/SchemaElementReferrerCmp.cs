@@ -277,11 +277,13 @@ namespace Valrozo.Model.Schema
         //---------------------------------------------------------------------
         protected override void OnCompAdded_CompColl(object sender, CompCollChangedEventArgs e)
 		{   
-            // Adding an inline type child overrides "ref" and "type", so both are cleared.
+            // Adding an inline type child overrides "ref" and "type", so both are cleared; any
+            // other child, such as an annotation, leaves them as they are.
             bool isSyncMsgNeeded = false;
             
             Project aProject = getProject();
-            if (aProject!=null && aProject.MementoHolder.Enabled)
+            if (aProject!=null && aProject.MementoHolder.Enabled
+                && GetInlineTypeIndex() == L_Components.IndexOf(e.Component))
             {
                 string aRef = getXmlAttributeValue("ref");
                 string aType = getXmlAttributeValue("type");
