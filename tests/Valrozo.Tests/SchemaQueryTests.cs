@@ -248,6 +248,22 @@ namespace Valrozo.Tests
         }
 
         [Fact]
+        public void SchemaFileThatDidNotLoadIsReportedOnSaveVerifyAndApply()
+        {
+            Project p = OpenCopy(delegate(string aDir) {
+                string f = Path.Combine(aDir, "DataSchema.xsd");
+                File.WriteAllText(f, File.ReadAllText(f).Replace("name=\"phone\" type=\"xs:string\"", "name=\"phone\" type=\"ldsc:Missing\""));
+            });
+            Assert.Null(Schema.DataSchema);
+            p.setXmlAttributeValue("descID", "contacts");
+            Assert.Contains(RM.GetString("msgErrNoOrFltSchema"), Answered(delegate { Assert.False(ProjHandler.Inst.CheckedSaveProject()); }));
+            Contact.L_Components[0].L_Components[0].L_Components[0].setXmlAttributeValue("type", "xs:string");
+            Assert.Contains(RM.GetString("msgErrNoOrFltSchema"), Answered(ProjHandler.Inst.VerifySchema));
+            Assert.Contains(RM.GetString("msgErrNoOrFltSchema"), Answered(ProjHandler.Inst.ApplySchema));
+            Assert.True(Schema.HasUnAppliedChanges);
+        }
+
+        [Fact]
         public void AnnotationKeepsTheElementTypeAndAnInlineTypeClearsIt()
         {
             OpenCopy();

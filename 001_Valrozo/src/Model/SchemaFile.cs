@@ -852,7 +852,9 @@ namespace Valrozo.Model {
             foreach (DataFile df2 in dfArr) {
                 df = ( df2);
                 // Each data file is validated against the currently installed schema, not against
-                // a pending edit.
+                // a pending edit. Without a data schema (the schema file did not load), an
+                // XmlLoadException reports that the project has no valid schema.
+                if (m_dataSchema == null) throw new XmlLoadException(RM.GetString("msgXmlSchemaLoadErrorsM"), RM.GetString("msgErrNoOrFltSchema"), null, -1);
                 Valrozo.TypeLib.XML.XMLData.Validate(df.XMLData, m_dataSchema.XmlSchema);
             }
         }
@@ -932,8 +934,9 @@ namespace Valrozo.Model {
             XmlDocument db = new XmlDocument();
             db.LoadXml(myContent);
             // The new XMLSchema gets a cloned translator and the file URI of the current data
-            // schema. If m_dataSchema is null, this line throws NullReferenceException before any
-            // validation result is returned.
+            // schema. Without a data schema (the schema file did not load), an XmlLoadException
+            // reports that the project has no valid schema.
+            if (m_dataSchema == null) throw new XmlLoadException(RM.GetString("msgXmlSchemaLoadErrorsM"), RM.GetString("msgErrNoOrFltSchema"), null, -1);
             return new XMLSchema(db, m_dataSchema.Translator.CloneTranslator(), m_dataSchema.FileUri);
         }
 
