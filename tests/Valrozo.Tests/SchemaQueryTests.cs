@@ -6,6 +6,7 @@ namespace Valrozo.Tests
     using System.Text;
     using System.Windows.Forms;
     using Valrozo.CYREZA;
+    using Valrozo.CYREZA.Cmd;
     using Valrozo.Ctls.DesPage.Edit.Globalization;
     using Valrozo.Ctls.DesPage.Edit.Text;
     using Valrozo.Ctls.DesPage.Query;
@@ -99,11 +100,16 @@ namespace Valrozo.Tests
         private static SchemaFile Schema { get { return (SchemaFile)ProjHandler.Inst.GetSchemaComponent("Schema"); } }
 
         /// <summary>data/contact: the contact element, and a new element appended to its sequence.</summary>
-        private static Component Contact { get { return Schema.L_Components[0].L_Components[0].L_Components[0].L_Components[0]; } }
+        private static Component Contact { get { return ContactIn(Schema); } }
 
-        private static Component NewContactChild(string aName, string aType)
+        private static Component ContactIn(SchemaFile aSchema)
         {
-            Component el = Contact.L_Components[0].L_Components[0].AppendNewComponent("element");
+            return aSchema.L_Components[0].L_Components[0].L_Components[0].L_Components[0];
+        }
+
+        private static Component NewContactChild(string aName, string aType, SchemaFile aSchema = null)
+        {
+            Component el = ContactIn(aSchema ?? Schema).L_Components[0].L_Components[0].AppendNewComponent("element");
             el.setXmlAttributeValue("name", aName);
             if (aType != null) el.setXmlAttributeValue("type", aType);
             return el;
@@ -234,13 +240,11 @@ namespace Valrozo.Tests
                 File.WriteAllText(f, File.ReadAllText(f).Replace("<dataFile ", "<schemaFile name=\"Schema2\" dataPath=\"DataSchema2.xsd\" />\n  <dataFile "));
             });
             SchemaFile schema2 = (SchemaFile)ProjHandler.Inst.GetSchemaComponent("Schema2");
-            Component el = schema2.L_Components[0].L_Components[0].L_Components[0].L_Components[0].L_Components[0].L_Components[0].AppendNewComponent("element");
-            el.setXmlAttributeValue("name", "note");
-            el.setXmlAttributeValue("type", "xs:string");
+            NewContactChild("note", "xs:string", schema2);
             // a required element the data files of the first schema lack
             NewContactChild("note", "xs:string");
-            Valrozo.CYREZA.Cmd.CXGenericCommand verify = (Valrozo.CYREZA.Cmd.CXGenericCommand)Field(ProjHandler.Inst, "m_cmdVerifySchema");
-            Valrozo.CYREZA.Cmd.CXGenericCommand apply = (Valrozo.CYREZA.Cmd.CXGenericCommand)Field(ProjHandler.Inst, "m_cmdApplySchema");
+            CXGenericCommand verify = (CXGenericCommand)Field(ProjHandler.Inst, "m_cmdVerifySchema");
+            CXGenericCommand apply = (CXGenericCommand)Field(ProjHandler.Inst, "m_cmdApplySchema");
             Assert.Contains("'contact'", Answered(apply.perform));
             Assert.False(schema2.HasUnAppliedChanges);
             Assert.True(Schema.HasUnAppliedChanges);
